@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using GarriVel.GalraLix.ModelInterfaces;
+
+namespace GarriVel.GalraLix.ModelResources
+{
+    /// <summary>
+    /// Interaction logic for AuroraALXCanvas.xaml
+    /// </summary>
+    public partial class AuroraALXCanvas : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent must run first; the named led, mask, callout and hotSpot elements
+        /// are unset until then.
+        /// </summary>
+        public AuroraALXCanvas()
+        {
+            this.InitializeComponent();
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace GarriVel.CommandCenter.Tools
+{
+
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class HelperReaders
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace GarriVel.ThermalControls.Domain
+{
+    public interface ActiveOpenService
+    {
+        string PCModel { get; }
+    }
+}
