@@ -1,0 +1,110 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.CSharp;
+using Xunit;
+
+namespace GarriVel.Tests {
+    /// <summary>
+    /// Runs bin/RequiredApplicationsLauncher.exe against a folder of small programs that log their
+    /// start, with the Mono registry (MONO_REGISTRY_PATH, HOME) kept in that folder.
+    /// </summary>
+    public class RequiredApplicationsLauncherTests : IDisposable {
+        static readonly string[] Programs = {
+            "SOLRATRAServiceController", "DoorController", "CyberelGalraLixController", "ThermalController", "CyberelTactXMacroController"
+        };
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "ral-" + Guid.NewGuid().ToString("N"));
+        readonly string log;
+        Process running;
+
+        public RequiredApplicationsLauncherTests() {
+            Directory.CreateDirectory(dir);
+            log = Path.Combine(dir, "started.log");
+            foreach (string name in Programs) WriteProgram(name);
+        }
+
+        public void Dispose() {
+            if (running != null && !running.HasExited) running.Kill();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        /// <summary>One program that appends its own name and arguments to started.log beside it.</summary>
+        static readonly Lazy<string> Program = new Lazy<string>(() => {
+            // The launcher names the program as <folder>\<Name>.exe.
+            string source = "using System.IO; class P { static void Main(string[] a) { string p = System.Environment.GetCommandLineArgs()[0].Replace('\\\\', '/'); " +
+                            "File.AppendAllText(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(p)), \"started.log\"), " +
+                            "Path.GetFileNameWithoutExtension(p) + (a.Length > 0 ? \" \" + string.Join(\" \", a) : \"\") + \"\\n\"); } }";
+            var options = new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(Path.GetTempPath(), "ral-" + Guid.NewGuid().ToString("N") + ".exe") };
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
+            Assert.False(results.Errors.HasErrors);
+            return options.OutputAssembly;
+        });
+
+        void WriteProgram(string name) {
+            File.Copy(Program.Value, Path.Combine(dir, name + ".exe"));
+        }
+
+        void SetInstallPath(string folder) {
+            string key = Path.Combine(dir, "registry", "LocalMachine", "software", "cyberel", "command center");
+            Directory.CreateDirectory(key);
+            File.WriteAllText(Path.Combine(key, "values.xml"),
+                "<values>\n<value name=\"S1_KEY\"\ntype=\"string\">" + Path.Combine(folder, "CommandCenter.exe") + "</value>\n</values>\n");
+        }
+
+        /// <summary>
+        /// A native program named SOLRATRAServiceController runs (Mono names every managed process
+        /// mono-sgen), so the launcher neither starts the service controller nor waits 15 s for it.
+        /// </summary>
+        void StartServiceController() {
+            string other = Path.Combine(dir, "running");
+            Directory.CreateDirectory(other);
+            string program = Path.Combine(other, "SOLRATRAServiceController.exe");
+            File.Copy("/bin/sleep", program);
+            running = Process.Start(new ProcessStartInfo(program, "30") { UseShellExecute = false });
+            for (int i = 0; i < 50 && Process.GetProcessesByName("SOLRATRAServiceController").Length == 0; i++) Thread.Sleep(100);
+        }
+
+        void RunLauncher(string launcher, params string[] args) {
+            var info = new ProcessStartInfo("mono", "\"" + launcher + "\" " + string.Join(" ", args)) { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "registry");
+            info.EnvironmentVariables["HOME"] = dir;
+            using (var process = Process.Start(info)) Assert.True(process.WaitForExit(60000));
+        }
+
+        string[] WaitForLines(int count) {
+            string[] lines = new string[0];
+            for (int i = 0; i < 100 && lines.Length < count; i++) {
+                Thread.Sleep(100);
+                if (File.Exists(log)) lines = File.ReadAllLines(log);
+            }
+            Thread.Sleep(300);
+            return File.ReadAllLines(log);
+        }
+
+        [Fact]
+        public void StartsFromTheInstallFolderEachControllerNotSkippedAndNotRunning() {
+            StartServiceController();
+            SetInstallPath(dir);
+
+            RunLauncher(Path.Combine(Suite.Bin, "RequiredApplicationsLauncher.exe"), "-DOOR", "-galralix");
+
+            Assert.Equal(new[] { "ThermalController /auto", "CyberelTactXMacroController" }, WaitForLines(2));
+        }
+
+        [Fact]
+        public void WithoutTheInstallPathStartsFromItsOwnFolder() {
+            foreach (string file in new[] { "RequiredApplicationsLauncher.exe", "GarriVel.CommandCenter.Tools.dll", "GarriVelTools.dll" })
+                File.Copy(Path.Combine(Suite.Bin, file), Path.Combine(dir, file));
+            StartServiceController();
+
+            RunLauncher(Path.Combine(dir, "RequiredApplicationsLauncher.exe"), "-door", "-thermal", "-keypad");
+
+            Assert.Equal(new[] { "CyberelGalraLixController" }, WaitForLines(1));
+        }
+    }
+}
