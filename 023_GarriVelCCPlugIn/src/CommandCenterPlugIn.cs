@@ -116,7 +116,7 @@ namespace GarriVel.CC_PlugIn
 
         public IDataContext GetToken()
         {
-            return new KeyData(Encripting("CommandCenter Allowed"));
+            return new KeyData(Encripting("Execute"));
         }
 
         /// <summary>
