@@ -244,7 +244,11 @@ namespace GarriVel.CommandCenter
             if (!this.updateControl.Animate)
             {
                 UpdateOptionsView upgradeFormView = ObjectFactory.NewUpdateOptionsViewDlg(Assembly.GetEntryAssembly().GetName().Version.ToString(), false, false);
-                upgradeFormView.ShowView();
+                // Confirming the options starts a fresh availability check.
+                if (upgradeFormView.ShowView() == true)
+                {
+                    this.commandCenterApp.LaunchUpdateAvailabilityChecking();
+                }
             }
             else
             {
@@ -261,11 +265,23 @@ namespace GarriVel.CommandCenter
 
         private void supportClick(object sender, RoutedEventArgs e)
         {
-            // If the SupportSiteUrl setting is missing or empty, nothing happens.
-            var supportSiteUrl = ConfigurationManager.AppSettings["SupportSiteUrl"];
-            if (!string.IsNullOrEmpty(supportSiteUrl))
+            // The machine's help page wins; the SupportSiteUrl setting is the fallback. With
+            // neither, or on any error, nothing happens.
+            try
             {
-                Process.Start(supportSiteUrl);
+                var supportSiteUrl = new CommandCenterSupportPageHelper().GetSupportPage();
+                if (string.IsNullOrEmpty(supportSiteUrl))
+                {
+                    supportSiteUrl = ConfigurationManager.AppSettings["SupportSiteUrl"];
+                }
+
+                if (!string.IsNullOrEmpty(supportSiteUrl))
+                {
+                    Process.Start(Uri.EscapeUriString(supportSiteUrl));
+                }
+            }
+            catch
+            {
             }
         }
     
@@ -290,7 +306,7 @@ namespace GarriVel.CommandCenter
 
             // A named plugin is used only in these two modes. PlugInNameToLaunch must not be null,
             // because Length is read on it.
-            if(((this.commandCenterApp.Mode == LaunchingMode.UserDefinedApplication) || (this.commandCenterApp.Mode == LaunchingMode.DefaultApplication)) && this.commandCenterApp.PlugInNameToLaunch.Length > 0)
+            if(((this.commandCenterApp.Mode == LaunchingMode.Launch) || (this.commandCenterApp.Mode == LaunchingMode.Open)) && this.commandCenterApp.PlugInNameToLaunch.Length > 0)
             {
                 this.tryLaunchPlugIn(this.commandCenterApp.PlugInNameToLaunch);
             }

@@ -74,45 +74,14 @@ namespace GarriVel.CommandCenter {
                 return;
             }
             
-            Mode = LaunchingMode.Normal;
             ClosingMode = ClosingButtonMode.Close;
-            Params = new System.Collections.Hashtable();
-            
-            int maxIx = e.Args.Length - 1;
-            for (int ix = 0; ix != -1 && ix < maxIx; ix = processParams(ix, maxIx, e.Args)) {
-            }
+            LaunchArguments arguments = new LaunchArguments(e.Args);
+            Mode = arguments.Mode;
+            PlugInNameToLaunch = arguments.PlugInNameToLaunch;
+            Params = arguments.Params;
             
             Main mainWindow = new Main();
             mainWindow.Show();
-        }
-        
-        private int processParams(int currentIx, int maxIx, string[] args) {
-            int ix = currentIx;
-            
-            if (args[ix] == "/L" || args[ix] == "/l") {
-                if (ix + 1 <= maxIx && args[ix + 1].Length > 0) {
-                    Mode = LaunchingMode.Launch;
-                    ix++;
-                    PlugInNameToLaunch = args[ix];
-                }
-            }
-            
-            if (args[ix] == "/O" || args[ix] == "/o") {
-                if (ix + 2 <= maxIx) {
-                    Mode = LaunchingMode.Open;
-                    ix++;
-                    PlugInNameToLaunch = args[ix];
-                    string plugInName = args[ix];
-                    ix++;
-                    Params.Add(plugInName, new GarriVel.CC_PlugIn.PlugInParameter("/O", args[ix]));
-                }
-            }
-            
-            if (ix >= maxIx) {
-                return -1;
-            }
-            
-            return ix + 1;
         }
         
         private bool isApplicationLaunchingFromButton(string[] args) {
@@ -135,7 +104,10 @@ namespace GarriVel.CommandCenter {
             }
             
             newUpdatesChecked = true;
-            
+            LaunchUpdateAvailabilityChecking();
+        }
+        
+        public void LaunchUpdateAvailabilityChecking() {
             Thread updateThread = new Thread(checkUpdateAvailability) { IsBackground = true, Name = "CheckUpdate" };
             updateThread.SetApartmentState(ApartmentState.STA);
             updateThread.Start();

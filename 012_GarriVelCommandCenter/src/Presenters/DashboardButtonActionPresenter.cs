@@ -3,6 +3,7 @@ namespace GarriVel.CommandCenter.Presenters
     using System.Windows;
     using System.Windows.Controls;
     using CC_PlugIn;
+    using Controls;
     using Domain;
     using Tools;
     
