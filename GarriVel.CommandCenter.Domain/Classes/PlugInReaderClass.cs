@@ -68,7 +68,7 @@ namespace GarriVel.CommandCenter.Domain.Classes
                 }
 
                 types.AddRange(found.Where(type => type != null && type.IsClass && type.IsPublic && !type.IsAbstract
-                    && typeof(ICommandCenterPlugIn).IsAssignableFrom(type)));
+                    && type.GetInterfaces().Contains(typeof(ICommandCenterPlugIn))));
             }
 
             return types;
