@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using GarriVel.CC_PlugIn;
+using GarriVel.CommandCenter.Controls;
 using GarriVel.CommandCenter.Domain;
+using GarriVel.CommandCenter.Presenters;
+using GarriVel.CommandCenter.Tools;
 using Xunit;
 
 namespace GarriVel.Tests {
@@ -30,6 +34,47 @@ namespace GarriVel.Tests {
                 Assert.Equal("", arguments.PlugInNameToLaunch);
                 Assert.Empty(arguments.Params);
             }
+        }
+
+        [Fact]
+        public void OnLaunchChoiceIsStoredAndShownAgainAtTheNextStart() {
+            var view = new DashboardView();
+            var presenter = new DashboardButtonActionPresenter {
+                View = view, CommandCenterManager = new CommandCenterManager(new NoPlugIns())
+            };
+            presenter.CommandCenterManager.LoadAvailablePlugIns();
+
+            presenter.SetCommandCenterDefaultApplication("Thermal Controls");
+            // The window reads it back at start to choose the plug-in it opens.
+            Assert.Equal("Thermal Controls", new CommandCenterDefaultModuleHelper().GetDefaultModule());
+
+            presenter.Refresh();
+            Assert.Equal(new[] { "clear", "default Thermal Controls" }, view.Calls);
+        }
+
+        [Fact]
+        public void WindowStateAndBoundsSavedAtCloseAreRestoredAtStart() {
+            var helper = new CommandCenterWindowControlHelper();
+            helper.SetWindowState("Normal");
+            helper.SetWindowLocation(100, 50, 800, 600);
+
+            var restored = new CommandCenterWindowControlHelper();
+            Assert.Equal("Normal", restored.GetWindowState());
+            int left, top, width, height;
+            Assert.True(restored.GetWindowLocation(out left, out top, out width, out height));
+            Assert.Equal(new[] { 100, 50, 800, 600 }, new[] { left, top, width, height });
+        }
+
+        class NoPlugIns : IPlugInReader {
+            public PlugInCollection PlugIns { get; } = new PlugInCollection();
+            public bool ReadPlugIns() { return false; }
+        }
+
+        class DashboardView : DashboardButtonAction {
+            public readonly List<string> Calls = new List<string>();
+            public void ClearDashboardButtonActionDropDown() { Calls.Add("clear"); }
+            public void AddDashboardButtonAction(string plugInName, ICommandCenterPlugIn plugIn) { Calls.Add("add " + plugInName); }
+            public void SetDefaultDashboardButtonAction(string plugInName) { Calls.Add("default " + plugInName); }
         }
     }
 }
