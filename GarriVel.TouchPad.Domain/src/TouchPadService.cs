@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+
+namespace GarriVel.TouchPad.Domain
+{
+    public interface Translatable
+    {
+        void translate();
+    }
+
+    public interface Command
+    {
+        void execute();
+    }
+
+    /// <summary>Equal commands change the same setting; a redundant one changes nothing.</summary>
+    public interface EquatableCommand : Command, IEquatable<EquatableCommand>
+    {
+        bool IsRedundant { get; }
+    }
+
+    public interface CommandContainer
+    {
+        bool IsEmpty { get; }
+        IEnumerable<EquatableCommand> Commands { get; }
+
+        void add(EquatableCommand equatableCommand);
+        void clear();
+    }
+
+    public interface NavigationService
+    {
+    }
+
+    public interface TappingService
+    {
+        bool IsTapEnabled { get; }
+        bool IsDragEnabled { get; }
+        bool IsDragLockEnabled { get; }
+        bool IsDisabledIfMouseAttached { get; }
+
+        /// <summary>Keys are the tapping flags' bits: 1 tap, 2 drag, 4 drag lock.</summary>
+        EquatableCommand newCommandToSetTappingSettingsWith(Dictionary<int, bool> flags);
+        EquatableCommand newCommandToSetIsDisabledIfMouseAttachedWith(bool value);
+    }
+
+    public interface SensitivityService
+    {
+        int ContactArea { get; }
+        int FingerPressure { get; }
+
+        EquatableCommand newCommandToSetContactAreaWith(int value);
+        EquatableCommand newCommandToSetFingerPressureWith(int value);
+    }
+
+    public interface VirtualScrollingService
+    {
+        bool IsEnabledVerticalScrolling { get; }
+        bool IsEnabledHorizontalScrolling { get; }
+        bool IsEnabledCoasting { get; }
+        bool IsEnabledEdgeMotion { get; }
+        bool IsEnabledChiralMotion { get; }
+        bool ScrollItemUnderPointer { get; }
+        int ScrollingSpeed { get; }
+        int VerticalScrollSize { get; }
+        int HorizontalScrollSize { get; }
+
+        EquatableCommand newCommandToSetIsEnabledVerticalScrollingWith(bool value);
+        EquatableCommand newCommandToSetIsEnabledHorizontalScrollingWith(bool value);
+        EquatableCommand newCommandToSetIsEnabledCoastingWith(bool value);
+        EquatableCommand newCommandToSetIsEnabledEdgeMotionWith(bool value);
+        EquatableCommand newCommandToSetIsEnabledChiralMotionWith(bool value);
+        EquatableCommand newCommandToSetScrollItemUnderPointerWith(bool value);
+        EquatableCommand newCommandToSetScrollingSpeedWith(int value);
+        EquatableCommand newCommandToSetVerticalScrollSizeWith(int value);
+        EquatableCommand newCommandToSetHorizontalScrollSizeWith(int value);
+    }
+}
