@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using GarriVel.CC_PlugIn;
 using GarriVel.CommandCenter.Controls;
+using GarriVel.CommandCenter.Domain.Classes;
 using GarriVel.CommandCenter.Domain;
 using GarriVel.CommandCenter.Presenters;
 using GarriVel.CommandCenter.Tools;
@@ -34,6 +36,14 @@ namespace GarriVel.Tests {
                 Assert.Equal("", arguments.PlugInNameToLaunch);
                 Assert.Empty(arguments.Params);
             }
+        }
+
+        [Fact]
+        public void PlugInReaderFindsThePlugInClassesBuiltBesideTheProgram() {
+            // The Command Center reads its own folder, where the suite builds every plug-in.
+            var names = new PlugInReaderClass(Suite.Bin).FindPlugInTypes().Select(type => type.FullName).ToList();
+            Assert.Contains("GarriVel.TouchPad.App.TouchPadPlugIn", names);
+            Assert.DoesNotContain("GarriVel.CC_PlugIn.CommandCenterPlugIn", names);
         }
 
         [Fact]
