@@ -52,14 +52,15 @@ namespace UpgradeService
 
 namespace UpgradeService.Classes
 {
+    /// <summary>The callers pass false for every option; this stand-in has none.</summary>
     public static class ObjectFactory
     {
-        public static UpdateController NewApplicationUpdateController(bool silent, bool automatic, bool forced)
+        public static UpdateController NewApplicationUpdateController(bool option1, bool option2, bool option3)
         {
             return new UpdateController();
         }
 
-        public static UpdateOptionsView NewUpdateOptionsViewDlg(string version, bool silent, bool automatic)
+        public static UpdateOptionsView NewUpdateOptionsViewDlg(string version, bool option1, bool option2)
         {
             return new UpdateOptionsView(version);
         }
