@@ -12,6 +12,20 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// </summary>
         private API instance = null;
 
+        /// <summary>
+        /// The board this repository serves; the PID0x518 and PID0x519 repositories give theirs.
+        /// </summary>
+        private readonly ushort productId;
+
+        public APIRepository() : this(0x513)
+        {
+        }
+
+        protected APIRepository(ushort productId)
+        {
+            this.productId = productId;
+        }
+
         public API Instance
         {
             get
@@ -22,7 +36,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
         private API NewInstance()
         {
-            var device = new APIClass();
+            var device = new APIClass(productId);
 
             device.HIDevice = newHIDDevice();
             device.Watcher = newHIDDeviceWatcher();
@@ -41,7 +55,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         {
             var factory = new ObjectFactory();
 
-            return new HIDDeviceWatcherClass(0x513)
+            return new HIDDeviceWatcherClass(productId)
             {
                 USBEventWatcher = factory.NewUSBEventWatcherProvider(),
             };

@@ -22,8 +22,12 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         private const int SET_FAN_SPEED_MAX_ITERATION = 3;
         private const int SET_FAN_MODE_MAX_ITERATION = 5;
 
-        private const ushort APPLICATION_PID = 0x513;
-        private const ushort BOOTLOADER_PID = 0x8513;
+        /// <summary>
+        /// The board's product ID, 0x513 unless a repository of another board gives its own; in
+        /// the bootloader the board shows the same ID with bit 15 set.
+        /// </summary>
+        private readonly ushort APPLICATION_PID;
+        private readonly ushort BOOTLOADER_PID;
         private const ushort DEVICE_VENDOR_ID = 0x187C;
 
         private const int lockTimeout = 5000;
@@ -39,6 +43,16 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         private System.Threading.Thread threadDeviceAction;
         private bool continueRunning = true;
         private bool s3ModeInProgress = false;
+
+        /// <summary>
+        /// Hid keeps one board per process, so the product ID is set there too.
+        /// </summary>
+        public APIClass(ushort productId)
+        {
+            APPLICATION_PID = productId;
+            BOOTLOADER_PID = (ushort)(0x8000 | productId);
+            Hid.ApplicationPID = productId;
+        }
 
         public HIDDeviceWatcher Watcher { private get; set; }
         public Hid HIDevice;
@@ -263,7 +277,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // 8-byte chunks of it are sent.
             byte nbCharacterInBytes = (byte)modelName.Length;
 
-            return writeMultiplePackets(DataTypes.DataID.Model, characters, nbCharacterInBytes);
+            return writeMultiplePackets(DataID.Model, characters, nbCharacterInBytes);
         }
 
         public bool ReadModel(out string response)
@@ -305,7 +319,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             return ret;
         }
 
-        public bool ClearVisualization(DataTypes.DataID id)
+        public bool ClearVisualization(DataID id)
         {
             if (!IsConnected)
                 return false;
@@ -315,7 +329,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             return writeMultiplePackets(id, newArray, 640);
         }
 
-        public bool WriteStart(DataTypes.DataID id)
+        public bool WriteStart(DataID id)
         {
             if (!IsConnected)
                 return false;
@@ -346,7 +360,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// single WriteEnd closes the whole transfer. For example, 640 bytes take 80 chunks, which
         /// is 161 reports.
         /// </summary>
-        private bool writeMultiplePackets(DataTypes.DataID id, byte[] dataArray, int arrayLength)
+        private bool writeMultiplePackets(DataID id, byte[] dataArray, int arrayLength)
         {
             var payload = new byte[REPORT_LENGTH];
 
@@ -438,9 +452,9 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             // Before the board drops into the bootloader, the vents are parked both now and at
             // power-on, and the vent trigger is set to NoRef/0xFFFF.
-            SetActiveVentingFixedPositionPersistent(DataTypes.VentsPosition.ParkPosition);
-            SetActiveVentingPowerOnBehavior(DataTypes.VentsPosition.ParkPosition);
-            SetActiveVentsTrigger(DataTypes.VentsReference.NoRef, 0xFFFF);
+            SetActiveVentingFixedPositionPersistent(VentsPosition.ParkPosition);
+            SetActiveVentingPowerOnBehavior(VentsPosition.ParkPosition);
+            SetActiveVentsTrigger(VentsReference.NoRef, 0xFFFF);
             System.Threading.Thread.Sleep(400);
 
             //Entering Bootloader
@@ -684,7 +698,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             return forceOpenELCDevice();
         }
 
-        public bool SetActiveVentingFixedPositionPersistent(DataTypes.VentsPosition position)
+        public bool SetActiveVentingFixedPositionPersistent(VentsPosition position)
         {
             if (!IsConnected)
                 return false;
@@ -698,7 +712,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             // The position goes first into the persistent RAM slot and is then applied straight
             // away through SetActiveVentingFixedPosition.
-            bool response = writeMultiplePackets(DataTypes.DataID.VentsFixedPositionPersistentInRAM, payload, payload.Length);
+            bool response = writeMultiplePackets(DataID.VentsFixedPositionPersistentInRAM, payload, payload.Length);
 
             if (response)
                 response = SetActiveVentingFixedPosition(position);
@@ -722,15 +736,15 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             return response;
         }
-        public bool SetActiveVentingPowerOnBehavior(DataTypes.VentsPosition position)
+        public bool SetActiveVentingPowerOnBehavior(VentsPosition position)
         {
             byte[] payload = new byte[8];
             payload[0] = (byte)position;
 
-            return writeMultiplePackets(DataTypes.DataID.VentsPowerOnBehavior, payload, payload.Length);
+            return writeMultiplePackets(DataID.VentsPowerOnBehavior, payload, payload.Length);
         }
 
-        public bool SetActiveVentsTrigger(DataTypes.VentsReference elementID, UInt16 triggerValue)
+        public bool SetActiveVentsTrigger(VentsReference elementID, UInt16 triggerValue)
         {
             if (!IsConnected)
                 return false;
@@ -744,7 +758,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             payload[1] = (byte)((triggerValue & 0xFF00) >> 8);
             payload[2] = (byte)(triggerValue & 0xFF);
 
-            return writeMultiplePackets(DataTypes.DataID.VentsTrigger, payload, payload.Length);
+            return writeMultiplePackets(DataID.VentsTrigger, payload, payload.Length);
         }
 
         public ThermalConfiguration ReadThermalConfiguration()
@@ -897,7 +911,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             return false;
         }
 
-        public bool SetActiveVentingFixedPosition(DataTypes.VentsPosition position)
+        public bool SetActiveVentingFixedPosition(VentsPosition position)
         {
             byte[] payload = new byte[REPORT_LENGTH];
 

@@ -49,6 +49,13 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// 0x8513, and the queries check it for 0x8513.
         /// </summary>
         static ushort vendorId;
+        /// <summary>
+        /// The board looked for: 0x513 unless an APIClass of another board sets its own. In the
+        /// bootloader the board shows the same ID with bit 15 set.
+        /// </summary>
+        public static ushort ApplicationPID = 0x513;
+        public static ushort BootloaderPID { get { return (ushort)(0x8000 | ApplicationPID); } }
+
         static ushort productId;
 
         /// <summary>
@@ -255,7 +262,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             try
             {
-                const ushort default_PID = 0x513;
+                var default_PID = ApplicationPID;
                 var connectedPID = default_PID;
                 Hid.vendorId = 0;
                 Hid.productId = 0;
@@ -268,7 +275,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 if (!deviceFound)
                 {
                     // Fall back to the alternative PID
-                    var alternativePID = 0x8513;
+                    var alternativePID = BootloaderPID;
                     deviceFound = FindDevice(0x187c, (ushort)alternativePID);
                     connectedPID = (ushort)alternativePID;
                 }
@@ -445,7 +452,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return DeviceStatus.Unknown;
             }
 
-            if (productId == 0x8513)
+            if (productId == BootloaderPID)
             {
                 // Firmware for this PID is end of life, so the status is always reported as good
                 return DeviceStatus.Good;
@@ -762,7 +769,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return ChassisType.Unknown;
             }
 
-            if (productId == 0x8513)
+            if (productId == BootloaderPID)
             {
                 return ChassisType.Unknown;
             }
@@ -818,7 +825,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return FanMode.Unknown;
             }
 
-            if (productId == 0x8513)
+            if (productId == BootloaderPID)
             {
                 return FanMode.Unknown;
             }
@@ -864,8 +871,8 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             byte mode = report[5];
             switch (mode)
             {
-                case 1: return FanMode.Normal;
-                case 2: return FanMode.HighPerformance;
+                case 1: return FanMode.Automatic;
+                case 2: return FanMode.Manual;
                 default: return FanMode.Unknown;
             }
         }
@@ -885,7 +892,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return ThermalConfiguration.Unknown;
             }
 
-            if (productId == 0x8513)
+            if (productId == BootloaderPID)
             {
                 return ThermalConfiguration.Unknown;
             }
@@ -940,7 +947,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             {
                 return true;
             }
-            if(productId == 0x8513)
+            if(productId == BootloaderPID)
             {
                 return true;
             }

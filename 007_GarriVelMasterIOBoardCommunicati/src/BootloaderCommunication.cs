@@ -3,12 +3,12 @@ using System.IO;
 using System.Text;
 using System.Threading;
 
-namespace GarriVel.GalraLix.Communication.PID0x522.Classes
+namespace GarriVel.MasterIOBoard.Communication.PID0x513
 {
     /// <summary>
     /// These Bootloader Commands are working with F34x CPU.
     /// </summary>
-    class BootloaderCommunication
+    public class BootloaderCommunication
     {
         //  In MCU
         const uint MEMORY_SIZE = 0x8000;          // 32 kBytes
@@ -61,10 +61,10 @@ namespace GarriVel.GalraLix.Communication.PID0x522.Classes
         // Constants
         const ushort VID_Bootloader = 0x187C;       // Vendor ID
         /// <summary>
-        /// The same board shows up under 0x0522 in normal mode and 0x8522 in bootloader mode.
-        /// DeviceSettings.BootLoaderId 34082 is the same value in decimal.
+        /// A board shows up under its product ID in normal mode and under that ID with bit 15 set
+        /// in bootloader mode (0x513 and 0x8513, 0x522 and 0x8522).
         /// </summary>
-        const ushort PID_Bootloader = 0x8522;       // ELC bootload mode
+        static ushort PID_Bootloader { get { return Hid.BootloaderPID; } }       // ELC bootload mode
         const byte COMMAND_SUCCESS = 0x00;
         const byte COMMAND_FAIL = 0x01;
         const byte COMMAND_CRC_PASSED = 0xC0;       // Bootloader protocol CRC result
@@ -101,7 +101,7 @@ namespace GarriVel.GalraLix.Communication.PID0x522.Classes
 
             // The device is looked up by its normal-mode ID; 0x187C is the same vendor as
             // VID_Bootloader.
-            if (local.FindDevice(0x187C, 0x0522))
+            if (local.FindDevice(0x187C, Hid.ApplicationPID))
             {
                 local.OpenDevice();
                 byte[] array = new byte[9];
@@ -111,9 +111,9 @@ namespace GarriVel.GalraLix.Communication.PID0x522.Classes
                 array[0] = 2;
                 array[1] = (byte)OutputCommand.BootMode;
                 IntPtr deviceHandle = Hid.GetDeviceHandle();
-                Hid.SetReport(deviceHandle, array, 9);
+                Hid.SetReport(array, 9, 0);
                 array[1] = (byte)OutputCommand.ForceBootMode;
-                Hid.SetReport(deviceHandle, array, 9);
+                Hid.SetReport(array, 9, 0);
                 local.CloseElcDevice(deviceHandle);
             }
         }

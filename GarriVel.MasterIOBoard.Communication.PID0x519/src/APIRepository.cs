@@ -1,0 +1,12 @@
+namespace GarriVel.MasterIOBoard.Communication.PID0x519
+{
+    /// <summary>
+    /// The board API of the thermal board of 014: 007's API for product ID 0x519.
+    /// </summary>
+    public class APIRepository : PID0x513.APIRepository
+    {
+        public APIRepository() : base(0x519)
+        {
+        }
+    }
+}
