@@ -77,40 +77,16 @@ namespace CalbeTo
 
             #region config - read from registry
 
-            if (_pluginId == 1) //Windows Media Player Plugin
-                _mediaPluginKey = @"WMPPlugin";
-            else if (_pluginId == 2) //Winamp Plugin
-                _mediaPluginKey = @"WAMPPlugin";
-            else if (_pluginId == 3) //iTunes Plugin
-                _mediaPluginKey = @"WiTunesPlugin";
-            else //fail
+            _mediaPluginKey = ZoneColorSettings.PluginKey(_pluginId);
+            if (_mediaPluginKey == null) //fail
             {
-                // An unknown plugin id has no registry key name, so the dialog ends with false and
-                // nothing is read.
-                DialogResult = false;
+                // An unknown plugin id has no registry key name, so nothing is read. The dialog
+                // ends with false once it is shown (see _mainForm_Loaded): WPF refuses a
+                // DialogResult before ShowDialog.
                 return;
             }
 
-            string strRegPath;
-            for (int i = 0; i < _comboBoxOctaves.Items.Count; i++)
-            {
-                for (int j = 0; j < _comboBoxDevices.Items.Count; j++)
-                {
-                    strRegPath = @"Software\Cyberel\" + _mediaPluginKey + @"\Octave" + i + @"\Device" + j;
-                    RegistryKey regKey = Registry.CurrentUser.OpenSubKey(strRegPath);
-                    if (regKey != null)
-                    {
-                        for (int k = 0; k < _listBoxZones.Items.Count; k++)
-                        {
-                            // The DWORD comes back as int. The cast through int keeps the bits, so
-                            // 0xFF8500A7 survives. A missing value reads as 0, which means the
-                            // zone is not selected.
-                            _selectionArray[i, j, k] = (uint)((int)regKey.GetValue(@"Zone0" + k, 0x00000000));
-                        }
-                        regKey.Close();
-                    }
-                }
-            }
+            ZoneColorSettings.Read(_mediaPluginKey, _selectionArray, _zoneStrings);
             
             #endregion
 
@@ -169,24 +145,8 @@ namespace CalbeTo
             {
                 #region config - store in registry
 
-                string strRegPath;
-                for (int i = 0; i < _comboBoxOctaves.Items.Count; i++)
-                {
-                    for (int j = 0; j < _comboBoxDevices.Items.Count; j++)
-                    {
-                        strRegPath = @"Software\Cyberel\" + _mediaPluginKey + @"\Octave" + i + @"\Device" + j;
-                        // Keys that don't exist are skipped, not created.
-                        RegistryKey regKey = Registry.CurrentUser.OpenSubKey(strRegPath, true);
-                        if (regKey != null)
-                        {
-                            for (int k = 0; k < _listBoxZones.Items.Count; k++)
-                            {
-                                regKey.SetValue(@"Zone0" + k, (int)_selectionArray[i, j, k], RegistryValueKind.DWord);
-                            }
-                            regKey.Close();
-                        }
-                    }
-                }
+                // Keys that don't exist are skipped, not created.
+                ZoneColorSettings.Write(_mediaPluginKey, _selectionArray, _zoneStrings);
             
                 #endregion
             }
@@ -210,6 +170,11 @@ namespace CalbeTo
 
         private void _mainForm_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_mediaPluginKey == null)
+            {
+                DialogResult = false;
+                return;
+            }
             ShowMainWindow(_rootCanvas);
         }
 
@@ -298,7 +263,7 @@ namespace CalbeTo
             {
                 for (int i = 0; i < _comboBoxDevices.Items.Count; i++)
                 {
-                    for (int j = 0; j < _listBoxZones.Items.Count; j++)
+                    for (int j = 0; j < _zoneStrings[i].Length; j++)
                     {
                         _selectionArray[k, i, j] = _defaultColorArray[k];
                     }
