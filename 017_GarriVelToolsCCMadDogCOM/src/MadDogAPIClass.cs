@@ -15,6 +15,8 @@ namespace GarriVel.Tools.CCMadDog.COM
         int GetStealthMode();
     }
 
+    [Guid(GarriVel.Tools.CCMadDog.COM.Settings.CLASSIDCCMadDog), ClassInterface(ClassInterfaceType.None)]
+    [ComVisible(true)]
     public class MadDogAPIClass : MadDogAPI
     {
         #region public interface functions
