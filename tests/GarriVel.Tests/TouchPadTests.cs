@@ -208,6 +208,7 @@ namespace GarriVel.Tests {
             public int HorizontalScrollSize { get; set; }
             public bool ScrollItemUnderPointer { get; set; }
             public bool ScrollSelectedItem { get; set; }
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace GarriVel.TouchPad.App.Views
 {
@@ -48,7 +49,8 @@ namespace GarriVel.TouchPad.App.Views
         int FingerPressure { get; set; }
     }
 
-    public interface VirtualScrollingView : ContentView
+    /// <summary>The page's frames bind to its derived flags, so it tells of their changes.</summary>
+    public interface VirtualScrollingView : ContentView, INotifyPropertyChanged
     {
         bool IsEnabledVerticalScrolling { get; set; }
         bool IsEnabledHorizontalScrolling { get; set; }
