@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using GarriVel.MasterIOBoard.Communication;
+using GarriVel.MasterIOBoard.Communication.Core;
+using Xunit;
+
+namespace GarriVel.Tests {
+    /// <summary>
+    /// The board API of 007 as the programs build it (APIRepository.Instance), against the board
+    /// stand-in of stubs/native, whose log shows every report the board received.
+    /// </summary>
+    public class BoardTests {
+        static readonly API Board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
+
+        /// <summary>Runs the action and returns the reports the board stand-in logged meanwhile.</summary>
+        static string[] ReportsDuring(Action action) {
+            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
+            if (string.IsNullOrEmpty(path)) path = "/tmp/garrivel-board.log";
+            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
+            action();
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+                stream.Seek(start, SeekOrigin.Begin);
+                return new StreamReader(stream).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+
+        [Fact]
+        public void OpensTheBoardAndReadsItsStatus() {
+            var reports = ReportsDuring(() => {
+                Assert.Equal(DeviceStatus.Ready, Board.OpenDevice());
+                Assert.True(new ObjectFactory().NewConnectionController(Board).ConnectIfNeeded());
+            });
+            Assert.Contains("0513 out 02 06 00 00 00 00 00 00 00", reports);
+        }
+
+        [Fact]
+        public void SendsATwelveByteLightingCommandAsTheNineByteReport() {
+            Board.OpenDevice();
+            // Report ID, command, block, zone mask, then two colours: FF 80 10 and 20 30 40.
+            var command = new byte[] { 0, 0x83, 0x01, 0x00, 0x00, 0x07, 0xFF, 0x80, 0x10, 0x20, 0x30, 0x40 };
+            var reports = ReportsDuring(() => Assert.True(Board.SendCommand(command)));
+            Assert.Contains("0513 out 02 83 01 00 00 07 F8 12 34", reports);
+        }
+
+        [Fact]
+        public void SetsAFixedFanSpeedAndReadsItBack() {
+            Board.OpenDevice();
+            var reports = ReportsDuring(() => Board.SetFixedFanSpeed(FanID.CPU_FAN, 60));
+            Assert.Equal(3, reports.Count(r => r == "0513 out 02 13 11 3C 00 00 00 00 00"));
+            var fan = (FanElement)Board.ReadRPMFan(FanID.CPU_FAN);
+            Assert.True(fan.IsValid);
+            Assert.Equal(60, fan.GetPercentage());
+            Assert.Equal(1800, fan.GetValue());
+        }
+
+        [Fact]
+        public void OpensTheDoorOfTheChassisThatHasOne() {
+            Board.OpenDevice();
+            // The stand-in's chassis is XPS_SFF9010 unless GARRIVEL_BOARD_CHASSIS says otherwise.
+            var reports = ReportsDuring(() => Assert.True(Board.OpenDoor()));
+            Assert.Contains("0513 out 02 0D 01 00 00 00 00 00 00", reports);
+        }
+
+        [Fact]
+        public void ResetWaitsUntilTheBoardIsReady() {
+            Board.OpenDevice();
+            // The stand-in answers NotResponding to three status requests after a reset.
+            var reports = ReportsDuring(() => Assert.Equal(DeviceStatus.Ready, Board.SendResetCommand(ResetModifiers.NormalReset)));
+            var afterReset = reports.SkipWhile(r => r != "0513 out 02 03 01 00 00 00 00 00 00").Skip(1);
+            Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
+        }
+
+        [DllImport("libgarrivel-board.so")]
+        static extern void GarriVelBoardPlug(int pid, int plugged);
+
+        /// <summary>
+        /// Hid keeps one board per process, so the 0x519 board is opened in its own AppDomain,
+        /// plugged in, then out.
+        /// </summary>
+        [Fact]
+        public void AnswersDisconnectedOnceTheBoardIsPluggedOut() {
+            var domain = AppDomain.CreateDomain("PID0x519", null, AppDomain.CurrentDomain.SetupInformation);
+            try {
+                domain.DoCallBack(PlugThe0x519BoardInAndOut);
+                Assert.Equal("Ready, Disconnected Disconnected False", domain.GetData("answers"));
+            }
+            finally {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void PlugThe0x519BoardInAndOut() {
+            var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
+            try {
+                GarriVelBoardPlug(0x519, 1);
+                string answers = api.OpenDevice() + ", ";
+                GarriVelBoardPlug(0x519, 0);
+                answers += api.ForceConnection() + " " + api.Status + " " + api.SendCommand(new byte[9]);
+                AppDomain.CurrentDomain.SetData("answers", answers);
+            }
+            finally {
+                GarriVelBoardPlug(0x519, 0);
+                ((IDisposable)api).Dispose();
+            }
+        }
+    }
+}
