@@ -263,7 +263,10 @@ void GarriVelBoardPlug(int pid, int plugged)
 {
     pthread_mutex_lock(&lock);
     read_plugged_boards();
-    find_board((uint16_t)pid, 1)->plugged = plugged;
+    board *b = find_board((uint16_t)pid, 1);
+    b->plugged = plugged;
+    /* Plugging in powers the board up: out of the bootloader, with no reset or transfer going on. */
+    if (plugged) b->bootloader = b->boot_armed = b->busy = b->unlocked = b->block_id = 0;
     pthread_mutex_unlock(&lock);
 }
 

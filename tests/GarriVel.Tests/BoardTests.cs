@@ -91,6 +91,43 @@ namespace GarriVel.Tests {
             }
         }
 
+        /// <summary>
+        /// The board goes into its bootloader (PID 0x8519), takes the hex file page by page,
+        /// validates it, comes back and is reset; the 0x519 board in its own AppDomain as above.
+        /// </summary>
+        [Fact]
+        public void WritesFirmwareThroughTheBootloader() {
+            string hex = Path.Combine(Path.GetTempPath(), "garrivel-firmware-test.hex");
+            // Intel HEX: 16 bytes 00..0F at 0x1200 (the first application page), then end of file.
+            File.WriteAllText(hex, ":10120000000102030405060708090A0B0C0D0E0F66\r\n:00000001FF\r\n");
+            var domain = AppDomain.CreateDomain("PID0x519", null, AppDomain.CurrentDomain.SetupInformation);
+            try {
+                string[] reports = ReportsDuring(() => domain.DoCallBack(WriteFirmwareToThe0x519Board));
+                Assert.Equal("True Ready", domain.GetData("answers"));
+                Assert.Contains(reports, r => r.StartsWith("0519 out 02 09 "));
+                Assert.Contains(reports, r => r.StartsWith("8519 write 02 35 F2 00 12 00 01 02 03 04 05 06 07 08 09 0A 0B 0C 0D 0E 0F FF"));
+                Assert.Contains(reports, r => r.StartsWith("8519 write 02 03 F4 C2 3D "));
+                Assert.Contains("0519 out 02 03 01 00 00 00 00 00 00", reports);
+            }
+            finally {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void WriteFirmwareToThe0x519Board() {
+            var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
+            try {
+                GarriVelBoardPlug(0x519, 1);
+                api.OpenDevice();
+                bool written = api.WriteFirmware(Path.Combine(Path.GetTempPath(), "garrivel-firmware-test.hex"), false);
+                AppDomain.CurrentDomain.SetData("answers", written + " " + api.Status);
+            }
+            finally {
+                GarriVelBoardPlug(0x519, 0);
+                ((IDisposable)api).Dispose();
+            }
+        }
+
         static void PlugThe0x519BoardInAndOut() {
             var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
             try {
