@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+
+namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
+{
+    /// <summary>
+    /// Polls the process list once a second and raises ApplicationLaunched with the executable path
+    /// of each process that was not there on the previous pass. Start and Stop are reference counted,
+    /// so each subscriber starts and stops it once.
+    /// </summary>
+    public class ApplicationLaunchWatcherClass : MarshalByRefObject, ApplicationLaunchWatcher
+    {
+        private readonly object sync = new object();
+        private HashSet<int> known;
+        private Timer timer;
+        private int starts;
+
+        public event ApplicationLaunchedEventHandler ApplicationLaunched;
+
+        public bool IsActive
+        {
+            get { return timer != null; }
+        }
+
+        public void Start()
+        {
+            lock (sync)
+            {
+                if (starts++ > 0) return;
+                known = processIds();
+                timer = new Timer(poll, null, 1000, 1000);
+            }
+        }
+
+        public void Stop()
+        {
+            lock (sync)
+            {
+                if (starts == 0 || --starts > 0) return;
+                timer.Dispose();
+                timer = null;
+            }
+        }
+
+        private static HashSet<int> processIds()
+        {
+            var ids = new HashSet<int>();
+            foreach (Process process in Process.GetProcesses()) ids.Add(process.Id);
+            return ids;
+        }
+
+        private void poll(object state)
+        {
+            if (!Monitor.TryEnter(sync)) return;
+            try
+            {
+                if (timer == null) return;
+                var current = new HashSet<int>();
+                foreach (Process process in Process.GetProcesses())
+                {
+                    current.Add(process.Id);
+                    if (known.Contains(process.Id)) continue;
+                    string path = pathOf(process);
+                    var handler = ApplicationLaunched;
+                    if (path != null && handler != null)
+                    {
+                        handler(this, new ApplicationLaunchedEventArgs { Application = path });
+                    }
+                }
+                known = current;
+            }
+            finally
+            {
+                Monitor.Exit(sync);
+            }
+        }
+
+        private static string pathOf(Process process)
+        {
+            try
+            {
+                return process.MainModule.FileName;
+            }
+            catch
+            {
+                // Processes that ended or that this user may not inspect are skipped.
+                return null;
+            }
+        }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+    }
+}
