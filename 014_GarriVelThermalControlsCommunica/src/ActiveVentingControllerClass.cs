@@ -19,13 +19,13 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
 
                 switch (activeVentingFixedPosition.Position)
                 {
-                    case ActiveVentingFixedPosition.CloseVents:
+                    case (int)ActiveVentingFixedPosition.Positions.Closed:
                         API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsClose);
                         break;
-                    case ActiveVentingFixedPosition.OpenVentsHalfWay:
+                    case (int)ActiveVentingFixedPosition.Positions.Half:
                         API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsMedium);
                         break;
-                    case ActiveVentingFixedPosition.OpenVentsFullWay:
+                    case (int)ActiveVentingFixedPosition.Positions.Open:
                         API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsOpen);
                         break;
 

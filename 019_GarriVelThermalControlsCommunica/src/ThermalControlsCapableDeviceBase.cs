@@ -26,6 +26,14 @@ namespace GarriVel.ThermalControls.Communication.Core
             return this.ConnectIfNeeded() && this.Reset(modifier);
         }
 
+        /// <summary>
+        /// Ready for a setting: connected, and reset in safe mode as the settings need.
+        /// </summary>
+        public bool IsDeviceReady()
+        {
+            return IsDeviceReady(ResetModifiers.SafeMode);
+        }
+
         public DeviceStatus Status
         {
             get

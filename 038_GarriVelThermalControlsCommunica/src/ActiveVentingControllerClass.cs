@@ -79,5 +79,16 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 			catch {
 			}
 		}
+
+		public void FlareUpVents() {
+			try {
+				if ((API as LightsAPI).IsWritingFirmware) {
+					return;
+				}
+				(API as VentingAPI).MoveVentsOnDemand();
+			}
+			catch {
+			}
+		}
 	}
 }

@@ -79,5 +79,11 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 			}
 			return false;
 		}
+
+		public int GetFanCurveVersion() {
+			int version = -1;
+			(API as FanCurveAPI).GetFanCurveDataVersion(out version);
+			return version >= byte.MaxValue ? -1 : version;
+		}
 	}
 }

@@ -11,6 +11,22 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 	public class ThermalControlsCapableDeviceClass : ThermalControlsCapableDeviceBase, ThermalControlsCapableDevice
 	{
 	    private string model;
+
+		public DeviceType DeviceType {
+			get { return DeviceType.PID0x513; }
+		}
+
+		public string ProductId {
+			get { return string.Format("{0:X4}", (ushort)DeviceID.PID0x513); }
+		}
+
+		public string Description {
+			get { return string.Format("{0} {1}", Model, DeviceType); }
+		}
+
+		public bool IsPresent { get; set; }
+		public bool IsInstalled { get; set; }
+
         private ThermalConfiguration? thermalConfiguration;
 
 	    public string Model {
@@ -140,6 +156,17 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 		}
         public void CloseVents() {
             ActiveVentingController.CloseVents();
+        }
+
+        public void FlareUpVents() {
+            if (ConnectIfNeeded()) {
+                ActiveVentingController.FlareUpVents();
+            }
+        }
+
+        public int GetFanCurveVersion() {
+            ConnectIfNeeded();
+            return FanCurveUpgrader.GetFanCurveVersion();
         }
 
 	}

@@ -10,6 +10,11 @@ namespace GarriVel.ThermalControls.Communication.ActiveVenting
 {
     public interface ActiveVentingFixedPosition
     {
+        /// <summary>
+        /// The vent positions of the venting page's slider, from 1 (closed) to 3 (open).
+        /// </summary>
+        public enum Positions { Closed = 1, Half = 2, Open = 3 }
+
         bool ShouldBeFixed { get; set; }
         int Position { get; set; }
     }

@@ -85,16 +85,6 @@ namespace GarriVel.ThermalControls.Domain.Profiles
         bool Verified(Profile profile);
     }
 
-    public interface ThermalProfileProcessor
-    {
-        void ExecuteOnThermalData(Profile profile);   
-    }
-
-    public interface VentingProfileProcessor
-    {
-        void ExecuteOnVentingData(Profile profile);
-    }
-
     public interface FlareUpEventsProfileProcessor
     {
         void ExecuteOnFlareUpEventsData(Profile profile);

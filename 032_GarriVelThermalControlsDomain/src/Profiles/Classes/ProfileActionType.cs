@@ -12,7 +12,15 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
         EnableApply, 
         DisableApply, 
         EnableDelete, 
-        DisableDelete
+        DisableDelete,
+        View,
+        Refresh,
+        NewProfile,
+        CurrentProfile,
+        ProfileActive,
+        ProfileNotActive,
+        SelectedProfile,
+        NotSelectedProfile
 
     }
 }

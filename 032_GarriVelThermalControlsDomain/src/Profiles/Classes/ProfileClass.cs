@@ -67,7 +67,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
             foreach (FanData fan in Fans)
             {
                 // A fan counts as read-only only when it is readable and has no Writable flag.
-                if ((fan.FanAttributes & FanAttributes.Readable) > 0 && (fan.FanAttributes & FanAttributes.Writable) <= 0)
+                if ((fan.FanAttributes & FanAttribute.Read) > 0 && (fan.FanAttributes & FanAttribute.Write) <= 0)
                 {
                     fans.Add(fan);
                 }
@@ -80,7 +80,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
             List<FanData> fans = new List<FanData>();
             foreach (FanData fan in Fans)
             {
-                if ((fan.FanAttributes & FanAttributes.Writable) > 0)
+                if ((fan.FanAttributes & FanAttribute.Write) > 0)
                 {
                     fans.Add(fan);
                 }
@@ -96,7 +96,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
             FanData triggerFan = null;
             foreach (FanData fan in Fans)
             {
-                if ((fan.FanAttributes & FanAttributes.AttachedToActiveVenting) > 0)
+                if ((fan.FanAttributes & FanAttribute.VentsTrigger) > 0)
                 {
                     triggerFan = fan;
                     break;

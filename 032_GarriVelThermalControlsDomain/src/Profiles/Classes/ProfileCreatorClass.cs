@@ -72,7 +72,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
         {
             FanData fan = thermalTemplate.Fans.Find((templateFan) => 
             {
-                return (templateFan.FanAttributes & FanAttributes.AttachedToActiveVenting) > 0;
+                return (templateFan.FanAttributes & FanAttribute.VentsTrigger) > 0;
             }) ?? thermalTemplate.Fans.FirstOrDefault();
             int triggerPerc = 50;
             ActiveVentingUseFanSpeed activeVentingUseFanSpeed = new ActiveVentingUseFanSpeedClass()

@@ -106,7 +106,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
             }
 
             VentingApplications = profile.ActiveVentingFlareOnEvents.Events
-                .Where(e => e.Selected && e.EventType == EventVentSettingType.OnForeground).Select(e=>e.AppName).ToList();
+                .Where(e => e.Selected && e.EventType == EventVentSettingType.AppLaunch).Select(e=>e.AppName).ToList();
 
             if (VentingApplications.Count > 0 && profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents)
             {
@@ -133,9 +133,9 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
             CleanFanList();
             foreach (FanData fan in profile.Fans)
             {
-                if ((fan.FanAttributes & FanAttributes.Writable) != 0)
+                if ((fan.FanAttributes & FanAttribute.Write) != 0)
                 {
-                    if (fan.FanSpeedSettings.FanSpeedMode == FanSpeedMode.FixedRPM)
+                    if (fan.FanSpeedSettings.FanSpeedMode == FanSpeedMode.Fixed)
                     {
                         CommunicationService.SetFixedFanSpeed(fan.FanID, fan.FanSpeedSettings.DefaultFixedRPMPerc);
                     }

@@ -8,7 +8,6 @@ using GarriVel.ThermalControls.Communication.Classes;
 using GarriVel.ThermalControls.Communication.Enums;
 using GarriVel.MasterIOBoard.Communication;
 using GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
-using GarriVel.ThermalControls.Domain.Configuration.Enums;
 
 namespace GarriVel.ThermalControls.Domain.Profiles.Classes
 {

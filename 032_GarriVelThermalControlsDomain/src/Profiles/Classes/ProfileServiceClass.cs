@@ -11,7 +11,6 @@ using GarriVel.ThermalControls.Communication.Classes;
 using GarriVel.ThermalControls.Communication.Core;
 using GarriVel.ThermalControls.Communication.Enums;
 using GarriVel.ThermalControls.Tools.Classes;
-using GarriVel.ThermalControls.Domain.Configuration.Enums;
 
 namespace GarriVel.ThermalControls.Domain.Profiles.Classes
 {
@@ -82,6 +81,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
         {
             ThermalMonitorHolder = ObjectFactory.NewThermalMonitorHolder();
             CommunicationService = ObjectFactory.NewCommunicationService();
+            ProfileProcessor = ObjectFactory.NewProfileProcessor();
             this.ProfileRepository = ProfileRepositoryFactory.ProfileRepositoryforAPP;
             HookupExecuteEvent();
             Profile = ProfileRepositoryFactory.ProfileRepositoryforAPP.CurrentProfile;

@@ -175,10 +175,17 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
           dataSet.WriteXml(stream);          
         }
 
-        SecurityIdentifier Everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-        FileSecurity fsec = File.GetAccessControl(path);        
-        fsec.AddAccessRule(new FileSystemAccessRule(Everyone, FileSystemRights.FullControl, AccessControlType.Allow));
-        File.SetAccessControl(path, fsec); 
+        try
+        {
+          SecurityIdentifier Everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+          FileSecurity fsec = File.GetAccessControl(path);        
+          fsec.AddAccessRule(new FileSystemAccessRule(Everyone, FileSystemRights.FullControl, AccessControlType.Allow));
+          File.SetAccessControl(path, fsec); 
+        }
+        catch (PlatformNotSupportedException)
+        {
+          // Without Windows access lists (Mono on Linux) the file keeps its folder's permissions.
+        }
       }
 
       private void createProfileRow(ProfileData dataSet, Profile profile)

@@ -1,0 +1,62 @@
+extern alias Discovery;
+
+using System.Collections.Generic;
+using GarriVel.MasterIOBoard.Communication;
+using GarriVel.ThermalControls.Communication;
+using ThermalControlsDeviceDiscovery = Discovery::GarriVel.ThermalControls.DeviceDiscovery.ThermalControlsDeviceDiscovery;
+
+namespace GarriVel.ThermalControls.Tools.Classes
+{
+    /// <summary>
+    /// The thermal devices of the discovery service: the first present one is the chassis (and
+    /// main) device. The discovery's events are handed on once RegisterForDevicesChangedEvent ran.
+    /// </summary>
+    public class ThermalControlsDeviceRepositoryClass : ThermalControlsDeviceRepository
+    {
+        public ThermalControlsDeviceDiscovery DiscoveryService { get; set; }
+
+        public event DevicesChangedEventHandler DevicesAddedRemoved;
+        public event DevicesChangedEventHandler DevicesChanged;
+
+        public List<ThermalControlsCapableDevice> AllDevices
+        {
+            get { return DiscoveryService.AllDevices; }
+        }
+
+        public ThermalControlsCapableDevice MainDevice
+        {
+            get { return ChassisDevice; }
+        }
+
+        public ThermalControlsCapableDevice ChassisDevice
+        {
+            get
+            {
+                List<ThermalControlsCapableDevice> devices = AllDevices;
+                return devices.Find(device => device.IsPresent) ?? (devices.Count > 0 ? devices[0] : null);
+            }
+        }
+
+        public void RegisterForDevicesChangedEvent()
+        {
+            DiscoveryService.DevicesAddedRemoved += onDevicesAddedRemoved;
+            DiscoveryService.DevicesChanged += onDevicesChanged;
+        }
+
+        private void onDevicesAddedRemoved()
+        {
+            if (DevicesAddedRemoved != null) DevicesAddedRemoved();
+        }
+
+        private void onDevicesChanged()
+        {
+            if (DevicesChanged != null) DevicesChanged();
+        }
+
+        public void Dispose()
+        {
+            DiscoveryService.DevicesAddedRemoved -= onDevicesAddedRemoved;
+            DiscoveryService.DevicesChanged -= onDevicesChanged;
+        }
+    }
+}
