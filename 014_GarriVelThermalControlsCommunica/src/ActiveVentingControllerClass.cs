@@ -20,13 +20,13 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                 switch (activeVentingFixedPosition.Position)
                 {
                     case (int)ActiveVentingFixedPosition.Positions.Closed:
-                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsClose);
+                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.CLOSED);
                         break;
                     case (int)ActiveVentingFixedPosition.Positions.Half:
-                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsMedium);
+                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.HALF);
                         break;
                     case (int)ActiveVentingFixedPosition.Positions.Open:
-                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.VentsOpen);
+                        API.SetActiveVentingFixedPositionPersistent(VentsPosition.OPEN_AND_FANS_ON);
                         break;
 
                 }
@@ -47,11 +47,11 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
 
                 if (activeVentingPowerOnBehavior.ShouldFlareUpVentsAndFans)
                 {
-                    API.SetActiveVentingPowerOnBehavior(VentsPosition.VentsVentingOnBoot);
+                    API.SetActiveVentingPowerOnBehavior(VentsPosition.DERIVED_FROM_POLICY);
                 }
                 else
                 {
-                    API.SetActiveVentingPowerOnBehavior(VentsPosition.VentsCool);
+                    API.SetActiveVentingPowerOnBehavior(VentsPosition.LAST_SETTING);
                 }
 
             }
@@ -71,7 +71,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
 
                 if (!activeVentingUseFanSpeed.ShouldMonitorFanSpeed)
                 {
-                    API.SetActiveVentsTrigger(VentsReference.VentsDontMonitor, Convert.ToUInt16(UInt16.MaxValue));
+                    API.SetActiveVentsTrigger(VentsReference.NoRef, Convert.ToUInt16(UInt16.MaxValue));
                 }
                 else
                 {
@@ -91,7 +91,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                         return;
                     }
 
-                    API.SetActiveVentingFixedPosition(VentsPosition.VentsClose);
+                    API.SetActiveVentingFixedPosition(VentsPosition.CLOSED);
                 }
             catch { }              
         }

@@ -46,7 +46,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
 
                             for (int i = 0, j = 0; i < fanCurveDataLine.Length && isValid != false; )
                             {
-                                isValid = API.WriteStart(DataID.FanCurveData);
+                                isValid = API.WriteStart(DataID.THERMAL);
                                 
                                 byte[] command = new byte[9];
 
@@ -79,7 +79,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                     return false;
                 }
 
-                result=API.SendResetCommand(ResetModifiers.PersistentData)==DeviceStatus.Initialized;
+                result=API.SendResetCommand(ResetModifiers.PersistentData)==DeviceStatus.Ready;
 
                 if (!result) {
                     return false;

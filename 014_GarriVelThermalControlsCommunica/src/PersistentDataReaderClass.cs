@@ -36,7 +36,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
             }
             catch { }
 
-            return ThermalConfiguration.NotSupported;
+            return ThermalConfiguration.ERROR;
         }
 
         #endregion

@@ -56,7 +56,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                     initThermalConfiguration();
                 }
                 if (!thermalConfiguration.HasValue) {
-                    return ThermalConfiguration.NotSupported;
+                    return ThermalConfiguration.ERROR;
                 }
                 return thermalConfiguration.Value; } 
         }        
@@ -64,10 +64,10 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
         private void initThermalConfiguration() {
             thermalConfiguration = PersistentDataReader.ReadThermalConfigurationFromBoard();
 
-            if (thermalConfiguration == ThermalConfiguration.NotSupported &&
+            if (thermalConfiguration == ThermalConfiguration.ERROR &&
                 thermalConfiguration != null)
             {
-                thermalConfiguration = ThermalConfiguration.NotSupported_NoPersistentSettings;
+                thermalConfiguration = ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED;
             }
         }
         
@@ -79,8 +79,8 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
             get
             {
                 var supportedModels = new List<string>(new string[] {
-                    ChassisType.Desktop.ToString().ToLower(),
-                    ChassisType.Laptop.ToString().ToLower(),
+                    ChassisType.DESKTOP.ToString().ToLower(),
+                    ChassisType.LAPTOP.ToString().ToLower(),
                     ChassisType.AIO.ToString().ToLower()
                 });
 

@@ -65,7 +65,7 @@ namespace GarriVel.ThermalControls.Communication.Core
         {
             response = "";
 
-            if (!this.IsDeviceReady(ResetModifiers.RESET_CONNECTION))
+            if (!this.IsDeviceReady(ResetModifiers.NormalReset))
                 return false;
             
             return this.PersistentDataReader.ReadModelFromBoard(out response);

@@ -59,7 +59,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 					return;
 				}
 				if (!activeVentingUseFanSpeed.ShouldMonitorFanSpeed) {
-					(API as VentingAPI).SetActiveVentsTrigger (VentsReference.DISABLE, ushort.MaxValue);
+					(API as VentingAPI).SetActiveVentsTrigger (VentsReference.NoRef, ushort.MaxValue);
 				}
 				else {
 					(API as VentingAPI).SetActiveVentsTrigger ((VentsReference)Enum.Parse(typeof(VentsReference), activeVentingUseFanSpeed.Fan), activeVentingUseFanSpeed.RPMTriggerPoint);

@@ -72,7 +72,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 				if (!commandOK) {
 					return false;
 				}
-				commandOK = (API as LightsAPI).SendResetCommand(ResetModifiers.RESET_CONFIG_DATA) == DeviceStatus.DEVICE_READY;
+				commandOK = (API as LightsAPI).SendResetCommand(ResetModifiers.PersistentData) == DeviceStatus.Ready;
 				return commandOK;
 			}
 			catch {

@@ -13,11 +13,11 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 	    private string model;
 
 		public DeviceType DeviceType {
-			get { return DeviceType.PID0x513; }
+			get { return DeviceType.Mainboard; }
 		}
 
 		public string ProductId {
-			get { return string.Format("{0:X4}", (ushort)DeviceID.PID0x513); }
+			get { return string.Format("{0:X4}", 0x513); }
 		}
 
 		public string Description {
