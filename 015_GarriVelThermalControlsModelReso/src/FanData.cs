@@ -16,7 +16,7 @@ namespace GarriVel.ThermalControls.ModelResources
 		public ushort			MaximumRPM		{get;set;}
 
 		public bool				IsFixedRPMSetting  { get { return FanSpeedSettings.FanSpeedMode == FanSpeedMode.Fixed; } }
-		public bool				IsUseCurveSetting  { get { return FanSpeedSettings.FanSpeedMode == FanSpeedMode.UseCurve; } }
+		public bool				IsUseCurveSetting  { get { return FanSpeedSettings.FanSpeedMode == FanSpeedMode.Curve; } }
 
 		public int              RPMvalue           {get{return FanSpeedSettings.DefaultFixedRPMPerc;}}
 
@@ -171,7 +171,7 @@ namespace GarriVel.ThermalControls.ModelResources
 				{ 
 					returnVal = this.DefaultFixedRPMPerc == FanSettings.DefaultFixedRPMPerc;
 				}
-				else if (this.FanSpeedMode == FanSpeedMode.UseCurve)
+				else if (this.FanSpeedMode == FanSpeedMode.Curve)
 				{
 					returnVal = this.InitialRPMPerc == FanSettings.InitialRPMPerc &&
 								this.InitialTemp    == FanSettings.InitialTemp	  &&

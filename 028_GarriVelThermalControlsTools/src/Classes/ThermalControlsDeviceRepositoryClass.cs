@@ -53,6 +53,16 @@ namespace GarriVel.ThermalControls.Tools.Classes
             if (DevicesChanged != null) DevicesChanged();
         }
 
+        public void Pause()
+        {
+            DiscoveryService.Pause();
+        }
+
+        public void Resume()
+        {
+            DiscoveryService.Resume();
+        }
+
         public void Dispose()
         {
             DiscoveryService.DevicesAddedRemoved -= onDevicesAddedRemoved;

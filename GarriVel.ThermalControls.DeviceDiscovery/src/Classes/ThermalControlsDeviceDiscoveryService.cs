@@ -131,6 +131,26 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
             }
         }
 
+        public void Pause()
+        {
+            foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
+            {
+                if (watcher != null) watcher.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Starts the watchers again and makes up for the events missed meanwhile by one rescan.
+        /// </summary>
+        public void Resume()
+        {
+            foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
+            {
+                if (watcher != null) watcher.Start();
+            }
+            Rescan();
+        }
+
         public void Dispose()
         {
             foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
