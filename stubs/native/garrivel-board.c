@@ -15,7 +15,7 @@
  * XPS_SFF9010); GARRIVEL_BOARD_THERMAL, the thermal configuration nibble (default 1);
  * GARRIVEL_BOARD_FIRMWARE, the firmware version (default 102). GarriVelBoardPlug(pid, plugged)
  * plugs a board in or out while running; GarriVelBoardList gives the plugged ones to the WMI
- * stand-in.
+ * stand-in. GarriVelBoardSet(pid, chassis, thermal) changes what a board reports.
  */
 #define _GNU_SOURCE
 #include <pthread.h>
@@ -207,7 +207,8 @@ static void output_report(board *b, const uint8_t *r)
     case FAN_MODE: b->fan_mode = r[3]; break;
     case FAN_SPEED: b->duty[id] = r[3] > 100 ? 100 : r[3]; break;
     case CONFIG: {
-        uint16_t crc = crc16(b->fan_curve, b->fan_curve_len, 0);
+        /* The last three bytes of fan-curve data hold its own CRC record; the CRC covers the rest. */
+        uint16_t crc = crc16(b->fan_curve, b->fan_curve_len > 3 ? b->fan_curve_len - 3 : 0, 0);
         if (r[2] == 0x08) { b->reply[1] = (uint8_t)(crc >> 8); b->reply[2] = (uint8_t)crc; }
         if (r[2] == 0x07) b->reply[1] = b->fan_curve_len ? b->fan_curve[0] : 0;
         break;
@@ -264,6 +265,17 @@ void GarriVelBoardPlug(int pid, int plugged)
     pthread_mutex_lock(&lock);
     read_plugged_boards();
     find_board((uint16_t)pid, 1)->plugged = plugged;
+    pthread_mutex_unlock(&lock);
+}
+
+/* What a board reports from now on as its chassis type and thermal configuration nibbles. */
+void GarriVelBoardSet(int pid, int chassis, int thermal)
+{
+    pthread_mutex_lock(&lock);
+    read_plugged_boards();
+    board *b = find_board((uint16_t)pid, 1);
+    b->chassis = (uint8_t)chassis;
+    b->thermal = (uint8_t)thermal;
     pthread_mutex_unlock(&lock);
 }
 

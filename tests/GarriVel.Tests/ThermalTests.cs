@@ -1,0 +1,422 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
+using GarriVel.MasterIOBoard.Communication;
+using GarriVel.ThermalControls.Communication.Classes;
+using GarriVel.ThermalControls.Communication.Enums;
+using GarriVel.ThermalControls.Domain;
+using GarriVel.ThermalControls.Domain.Classes;
+using GarriVel.ThermalControls.Domain.Profiles;
+using GarriVel.ThermalControls.Domain.Profiles.Classes;
+using GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
+using GarriVel.ThermalControls.ModelResources;
+using Xunit;
+
+namespace GarriVel.Tests
+{
+    /// <summary>
+    /// The thermal domain (032) as the plug-in and the controller join it, against the 0x513 board
+    /// stand-in set up as a desktop chassis (vents) with the thermal configuration SystemPerformance
+    /// + CoolOrQuiet. 007's Hid keeps one board per AppDomain and the discovery watches the boards
+    /// in the background, so the scenarios run in an AppDomain of their own, unloaded at the end.
+    /// </summary>
+    public class ThermalTests : IClassFixture<ThermalDomain>
+    {
+        readonly ThermalDomain domain;
+
+        public ThermalTests(ThermalDomain domain)
+        {
+            this.domain = domain;
+        }
+
+        [Fact] public void A_new_profile_is_built_from_the_boards_model_and_configuration() { domain.Run(nameof(ThermalScenarios.NewProfile)); }
+        [Fact] public void Profiles_are_switched_saved_made_active_and_deleted() { domain.Run(nameof(ThermalScenarios.SwitchSaveDelete)); }
+        [Fact] public void A_profile_exported_to_atp_is_imported_back_and_one_of_another_machine_is_refused() { domain.Run(nameof(ThermalScenarios.ExportImport)); }
+        [Fact] public void Manual_mode_and_a_fixed_fan_speed_reach_the_board() { domain.Run(nameof(ThermalScenarios.FixedFanSpeed)); }
+        [Fact] public void The_fan_curve_loop_sets_the_speed_the_curve_gives_for_the_sensor_temperature() { domain.Run(nameof(ThermalScenarios.FanCurveLoop)); }
+        [Fact] public void The_active_venting_settings_reach_the_board() { domain.Run(nameof(ThermalScenarios.Venting)); }
+        [Fact] public void The_monitor_reports_sensor_and_fan_values() { domain.Run(nameof(ThermalScenarios.Monitor)); }
+        [Fact] public void The_vents_flare_when_a_chosen_application_starts() { domain.Run(nameof(ThermalScenarios.FlareOnLaunch)); }
+        [Fact] public void The_command_container_drops_a_change_back_to_the_profiles_value() { domain.Run(nameof(ThermalScenarios.CommandContainer)); }
+        [Fact] public void Only_profiles_of_the_boards_configuration_are_verified() { domain.Run(nameof(ThermalScenarios.Verified)); }
+
+        /// <summary>
+        /// 014's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own.
+        /// </summary>
+        public void FanCurveUpgrade()
+        {
+            ThermalDomain.Isolated(nameof(ThermalScenarios.FanCurveUpgrade), () => ThermalBoards.Plug(0x519, 1), () => ThermalBoards.Plug(0x519, 0));
+        }
+    }
+
+    /// <summary>
+    /// The AppDomain the scenarios run in; the 0x513 board reports a desktop chassis meanwhile.
+    /// </summary>
+    public class ThermalDomain : IDisposable
+    {
+        readonly AppDomain domain;
+        readonly ThermalScenarios scenarios;
+
+        public ThermalDomain()
+        {
+            ThermalBoards.Set(0x513, 2, 5);
+            domain = AppDomain.CreateDomain("Thermal", null, AppDomain.CurrentDomain.SetupInformation);
+            scenarios = (ThermalScenarios)domain.CreateInstanceAndUnwrap(typeof(ThermalScenarios).Assembly.FullName, typeof(ThermalScenarios).FullName);
+        }
+
+        public void Run(string scenario)
+        {
+            string failure = scenarios.Run(scenario);
+            if (failure != null) throw new Xunit.Sdk.XunitException(failure);
+        }
+
+        public static void Isolated(string scenario, Action before, Action after)
+        {
+            before();
+            try
+            {
+                using (var isolated = new ThermalDomain()) isolated.Run(scenario);
+            }
+            finally
+            {
+                after();
+            }
+        }
+
+        public void Dispose()
+        {
+            AppDomain.Unload(domain);
+            ThermalBoards.Set(0x513, 4, 1);
+        }
+    }
+
+    /// <summary>
+    /// The scenarios, run inside the thermal AppDomain. The profiles file is kept in a folder of its
+    /// own.
+    /// </summary>
+    public class ThermalScenarios : MarshalByRefObject
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-thermal-tests");
+
+        /// <summary>Runs one scenario; gives its failure as text (assertions do not cross AppDomains), or null.</summary>
+        public string Run(string scenario)
+        {
+            try
+            {
+                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+                Directory.CreateDirectory(Folder);
+                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
+                GetType().GetMethod(scenario).Invoke(this, null);
+                return null;
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                return e.InnerException.ToString();
+            }
+            catch (Exception e)
+            {
+                return e.ToString();
+            }
+        }
+
+        static ProfileRepository Repository
+        {
+            get { return ProfileRepositoryFactory.ProfileRepositoryforAPP; }
+        }
+
+        /// <summary>Starts from an empty profiles file: Default is created from the board and made active.</summary>
+        static void FreshProfiles()
+        {
+            string file = Repository.GetProfileReaderFilePath();
+            if (File.Exists(file)) File.Delete(file);
+            Repository.RefreshProfiles();
+        }
+
+        public void NewProfile()
+        {
+            FreshProfiles();
+            Repository.NewProfile("Gaming");
+
+            Profile profile = Repository.CurrentProfile;
+            Assert.Equal("Gaming", profile.Name);
+            Assert.Equal("DESKTOP", profile.Model);
+            Assert.Equal("SystemPerformance CoolOrQuiet", profile.Configuration);
+            Assert.Equal("CPU_FAN GFX_FAN SYS_FAN", string.Join(" ", profile.Fans.Select(fan => fan.FanID)));
+            Assert.Equal("AMBIENT_SENSOR5 BOARD_SENSOR1 BOARD_SENSOR2", string.Join(" ", profile.Sensors));
+            Assert.Equal(FanMode.Automatic, profile.FanControlMode);
+            Assert.Equal("CPU_FAN", profile.ActiveVentingUseFanSpeed.Fan);
+            Assert.True(profile.ActiveVentingPowerOnBehavior.ShouldFlareUpVentsAndFans);
+            Assert.Single(Repository.Profiles, p => p.Name == "Default");
+        }
+
+        public void SwitchSaveDelete()
+        {
+            FreshProfiles();
+            Repository.NewProfile("Quiet");
+            Repository.CurrentProfile.FanControlMode = FanMode.Manual;
+            Repository.MakeCurrentAsActive();
+            Repository.SaveProfile();
+
+            Repository.RefreshProfiles();
+            Assert.Equal(new[] { "Default", "Quiet" }, Repository.Profiles.Select(p => p.Name));
+            Assert.Equal("Quiet", Repository.ActiveProfile.Name);
+            Assert.Equal(FanMode.Manual, Repository.ActiveProfile.FanControlMode);
+            Assert.True(Repository.IsManualFanSetting);
+
+            Repository.CurrentProfile = Repository.GetActiveProfile("default");
+            Assert.False(Repository.IsManualFanSetting);
+            Repository.CurrentProfile = Repository.GetActiveProfile("Quiet");
+            Repository.DeleteCurrentProfile();
+            Assert.Equal("Default", Repository.ActiveProfile.Name);
+            Assert.Equal("Default", Repository.CurrentProfile.Name);
+            Repository.SaveProfile();
+
+            Repository.RefreshProfiles();
+            Assert.Equal(new[] { "Default" }, Repository.Profiles.Select(p => p.Name));
+            Assert.Equal("Default", Repository.ActiveProfile.Name);
+            Assert.False(Repository.ValidateNewProfileName("DEFAULT"));
+        }
+
+        public void ExportImport()
+        {
+            FreshProfiles();
+            Repository.NewProfile("Travel");
+            Profile travel = Repository.CurrentProfile;
+            travel.ActiveVentingFixedPosition.ShouldBeFixed = true;
+            travel.ActiveVentingFixedPosition.Position = 3;
+            travel.ActiveVentingFlareOnEvents.InsertFlareOnEvent(new EventDataClass { EventType = EventVentSettingType.AppLaunch, AppName = "/usr/bin/game", DisplayName = "game", Selected = true });
+            string atp = Path.Combine(Folder, "travel.atp");
+
+            ProfileExporter exporter = ProfileExporterFactory.NewProfileExporter(Repository);
+            Assert.False(exporter.ValidateProfilePath(Repository.GetProfileReaderFilePath()));
+            Assert.True(exporter.ValidateProfilePath(atp));
+            Assert.True(exporter.ExportProfile(atp));
+
+            ProfileImporter importer = ProfileImporterFactory.NewProfileImporter(Repository);
+            Assert.True(importer.ImportProfile(atp));
+            Profile imported = Repository.CurrentProfile;
+            Assert.Equal("Travel_1", imported.Name);
+            Assert.NotEqual(travel.Id, imported.Id);
+            Assert.True(imported.ActiveVentingFixedPosition.ShouldBeFixed);
+            Assert.Equal(3, imported.ActiveVentingFixedPosition.Position);
+            Assert.Equal("/usr/bin/game", imported.ActiveVentingFlareOnEvents.Events.Single().AppName);
+            Assert.Equal(travel.Fans.Select(f => f.FanSpeedSettings.InitialTemp), imported.Fans.Select(f => f.FanSpeedSettings.InitialTemp));
+
+            string other = Path.Combine(Folder, "other.atp");
+            File.WriteAllText(other, File.ReadAllText(atp).Replace(">DESKTOP<", ">LAPTOP<").Replace(">SystemPerformance CoolOrQuiet<", ">LowPower<"));
+            int count = Repository.Profiles.Count;
+            Assert.False(importer.ImportProfile(other));
+            Assert.Equal(count, Repository.Profiles.Count);
+        }
+
+        public void FixedFanSpeed()
+        {
+            FreshProfiles();
+            Profile profile = Repository.ActiveProfile;
+            profile.FanControlMode = FanMode.Manual;
+            profile.Fans.ForEach(fan => fan.FanSpeedSettings.FanSpeedMode = FanSpeedMode.Fixed);
+            profile.GetFan("GFX_FAN").FanSpeedSettings.DefaultFixedRPMPerc = 35;
+            long mark = ThermalBoards.Mark();
+
+            Repository.ThermalExecute();
+
+            List<string> sent = ThermalBoards.Sent(mark, "0513");
+            Assert.Contains(sent, r => r.StartsWith("02 12 ") && r.Split(' ')[3] == "02");
+            Assert.Contains("02 13 14 23", sent.Select(r => r.Substring(0, 11)));
+            // Read-only fans are left alone.
+            Assert.DoesNotContain("02 13 12", sent.Select(r => r.Substring(0, 8)));
+            Assert.Equal(35, ((GarriVel.MasterIOBoard.Communication.Core.FanElement)ObjectFactory.NewCommunicationService().GetRPMFan(FanID.GFX_FAN)).GetPercentage());
+        }
+
+        public void FanCurveLoop()
+        {
+            FreshProfiles();
+            Profile profile = Repository.ActiveProfile;
+            profile.FanControlMode = FanMode.Manual;
+            FanSpeedSettings curve = profile.GetFan("CPU_FAN").FanSpeedSettings;
+            curve.FanSpeedMode = FanSpeedMode.Curve;
+            curve.InitialTemp = 20; curve.InitialRPMPerc = 10;
+            curve.MiddleTemp = 40; curve.MiddleRPMPerc = 50;
+            curve.FinalTemp = 60; curve.FinalRPMPerc = 70;
+            Repository.Init();
+            long mark = ThermalBoards.Mark();
+
+            Repository.ThermalExecute();
+
+            string report = ThermalBoards.WaitFor(mark, "0513", "02 13 11 ");
+            double temperature = ObjectFactory.NewThermalMonitorHolder().GetSensorTemperature(SensorID.AMBIENT_SENSOR5).GetValue();
+            // The parabola through (20,10), (40,50), (60,70): 10 + 2.5(t-20) - 0.025(t-20)^2.
+            double expected = 10 + 2.5 * (temperature - 20) - 0.025 * (temperature - 20) * (temperature - 20);
+            Assert.True(Math.Abs(Convert.ToInt32(report.Split(' ')[3], 16) - expected) <= 2, report + " at " + temperature);
+
+            profile.FanControlMode = FanMode.Automatic;
+            Repository.ThermalExecute();
+        }
+
+        public void Venting()
+        {
+            FreshProfiles();
+            Profile profile = Repository.ActiveProfile;
+            profile.ActiveVentingFixedPosition.Position = 2;
+            profile.ActiveVentingUseFanSpeed.PercentageTriggerPoint = 60;
+            long mark = ThermalBoards.Mark();
+
+            Repository.VentingExecute();
+
+            List<string> sent = ThermalBoards.Sent(mark, "0513");
+            ushort rpm = profile.ActiveVentingUseFanSpeed.RPMTriggerPoint;
+            Assert.Contains(sent, r => r.StartsWith("02 04 03"));
+            Assert.Contains(sent, r => r.StartsWith("02 0B 02 01"));
+            Assert.Contains(sent, r => r.StartsWith(string.Format("02 11 {0:X2} {1:X2}", rpm >> 8, rpm & 0xFF)));
+            Assert.Contains(sent, r => r.StartsWith("02 04 04"));
+            Assert.Contains(sent, r => r.StartsWith("02 04 05"));
+        }
+
+        public void Monitor()
+        {
+            ThermalMonitorHolder monitor = ObjectFactory.NewThermalMonitorHolder();
+            var updated = new AutoResetEvent(false);
+            monitor.InitMonitor(1);
+            monitor.MonitorUpdated += (sender, e) => updated.Set();
+            monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
+            monitor.GetFanRPM(FanID.SYS_FAN);
+
+            ThermalElement temperature = null;
+            GarriVel.MasterIOBoard.Communication.Core.FanElement fan = null;
+            for (int update = 0; update < 5 && !(temperature != null && temperature.IsValid && fan.IsValid); update++)
+            {
+                Assert.True(updated.WaitOne(5000));
+                temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
+                fan = (GarriVel.MasterIOBoard.Communication.Core.FanElement)monitor.GetFanRPM(FanID.SYS_FAN);
+            }
+            Assert.True(temperature.IsValid);
+            Assert.InRange(temperature.GetValue(), 20, 90);
+            Assert.True(fan.IsValid);
+            Assert.InRange(fan.GetValue(), 30 * fan.GetPercentage() - 30, 30 * fan.GetPercentage() + 30);
+        }
+
+        public void FlareOnLaunch()
+        {
+            FreshProfiles();
+            Profile profile = Repository.ActiveProfile;
+            profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents = true;
+            profile.ActiveVentingFlareOnEvents.InsertFlareOnEvent(new EventDataClass { EventType = EventVentSettingType.AppLaunch, AppName = "/usr/bin/sleep", DisplayName = "sleep", Selected = true });
+            Repository.Init();
+            Repository.ApplicationEventsToFlareUpExecute();
+            long mark = ThermalBoards.Mark();
+            try
+            {
+                using (Process.Start("/usr/bin/sleep", "3"))
+                {
+                    ThermalBoards.WaitFor(mark, "0513", "02 0B 01");
+                }
+            }
+            finally
+            {
+                profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents = false;
+                Repository.ApplicationEventsToFlareUpExecute();
+            }
+        }
+
+        public void FanCurveUpgrade()
+        {
+            var device = GarriVel.ThermalControls.Communication.PID0x519.Classes.ThermalControlsCapableDeviceRepository.Instance;
+            string data = Path.Combine(Folder, "fancurve.dat");
+            File.WriteAllText(data, "070A141E28323C46505A646E78323C46\r\n");
+            device.FanCurveDataFile = data;
+            long mark = ThermalBoards.Mark();
+
+            Assert.True(device.WriteFanCurve());
+            Assert.Contains(ThermalBoards.Sent(mark, "0519"), r => r.StartsWith("02 0A 14 1E 28 32 3C 46 50"));
+            Assert.Equal(7, device.GetFanCurveVersion());
+        }
+
+        public void CommandContainer()
+        {
+            FreshProfiles();
+            ProfileServiceFactory.ProfileService.RefrehCurrentProfile();
+            FanMode current = ProfileServiceFactory.ProfileService.FanControlMode;
+            FanMode other = current == FanMode.Manual ? FanMode.Automatic : FanMode.Manual;
+            CommandContainer container = new CommandContainerClass();
+
+            container.Add(CommandFactory.NewFanControlModeCommand(other));
+            container.Add(CommandFactory.NewActiveVentingFixedPosition(true, 3));
+            Assert.Equal(2, container.Count);
+            container.Add(CommandFactory.NewFanControlModeCommand(current));
+            Assert.Equal(1, container.Count);
+            Assert.IsType<ActiveVentingFixedPositionCommand>(container.Commands.Single());
+        }
+
+        public void Verified()
+        {
+            FreshProfiles();
+            ProfileProcessor processor = ObjectFactory.NewProfileProcessor();
+            Profile profile = Repository.ActiveProfile;
+            Assert.True(processor.Verified(profile));
+
+            foreach (string configuration in new[] { "SystemPerformance", "LowPower CoolOrQuiet", "Unknown" })
+            {
+                profile.Configuration = configuration;
+                Assert.False(processor.Verified(profile));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The board stand-ins as these tests use them: what a board reports, which boards are plugged
+    /// in, and what the suite sent them, read from the boards' log.
+    /// </summary>
+    static class ThermalBoards
+    {
+        [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardPlug")]
+        public static extern void Plug(int pid, int plugged);
+
+        [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardSet")]
+        public static extern void Set(int pid, int chassis, int thermal);
+
+        static string Log
+        {
+            get { return Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG") ?? "/tmp/garrivel-board.log"; }
+        }
+
+        public static long Mark()
+        {
+            return File.Exists(Log) ? new FileInfo(Log).Length : 0;
+        }
+
+        /// <summary>The reports the board of that product ID received since the mark, as hex bytes.</summary>
+        public static List<string> Sent(long mark, string pid)
+        {
+            var reports = new List<string>();
+            if (!File.Exists(Log)) return reports;
+            using (var stream = new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                stream.Seek(mark, SeekOrigin.Begin);
+                string line;
+                var reader = new StreamReader(stream);
+                while ((line = reader.ReadLine()) != null)
+                {
+                    string prefix = pid + " out ";
+                    if (line.StartsWith(prefix)) reports.Add(line.Substring(prefix.Length));
+                }
+            }
+            return reports;
+        }
+
+        public static string WaitFor(long mark, string pid, string start)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                string report = Sent(mark, pid).LastOrDefault(r => r.StartsWith(start));
+                if (report != null) return report;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("the board " + pid + " received no " + start);
+        }
+    }
+}
