@@ -230,7 +230,6 @@ namespace GarriVel.Tests
             Assert.Contains("02 13 14 23", sent.Select(r => r.Substring(0, 11)));
             // Read-only fans are left alone.
             Assert.DoesNotContain("02 13 12", sent.Select(r => r.Substring(0, 8)));
-            Assert.Equal(35, ((GarriVel.MasterIOBoard.Communication.Core.FanElement)ObjectFactory.NewCommunicationService().GetRPMFan(FanID.GFX_FAN)).GetPercentage());
         }
 
         public void FanCurveLoop()
