@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace GarriVel.TouchPad.Domain
@@ -13,16 +12,19 @@ namespace GarriVel.TouchPad.Domain
         void execute();
     }
 
-    /// <summary>Equal commands change the same setting; a redundant one changes nothing.</summary>
-    public interface EquatableCommand : Command, IEquatable<EquatableCommand>
+    /// <summary>
+    /// The thermal domain's queued command, run through execute: equal commands change the same
+    /// setting, and a redundant one changes nothing.
+    /// </summary>
+    public interface EquatableCommand : Command, ThermalControls.Domain.EquatableCommand
     {
-        bool IsRedundant { get; }
     }
 
+    /// <summary>The thermal domain's command container, as the touch pad calls it.</summary>
     public interface CommandContainer
     {
         bool IsEmpty { get; }
-        IEnumerable<EquatableCommand> Commands { get; }
+        IEnumerable<ThermalControls.Domain.EquatableCommand> Commands { get; }
 
         void add(EquatableCommand equatableCommand);
         void clear();

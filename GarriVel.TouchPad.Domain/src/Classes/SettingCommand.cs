@@ -17,12 +17,17 @@ namespace GarriVel.TouchPad.Domain.Classes
             Device.SetValue(Setting, Value);
         }
 
+        public void Execute()
+        {
+            execute();
+        }
+
         public bool IsRedundant
         {
             get { return Device.GetValue(Setting) == Value; }
         }
 
-        public bool Equals(EquatableCommand other)
+        public bool Equals(ThermalControls.Domain.EquatableCommand other)
         {
             SettingCommand command = other as SettingCommand;
             return command != null && command.Setting == Setting;
