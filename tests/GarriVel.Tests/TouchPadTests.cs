@@ -19,7 +19,6 @@ namespace GarriVel.Tests {
     /// does not run here, so plain views stand in for the pages, and the trigger hands commands
     /// and page changes to the plug-in's presenter as its routed events do.
     /// </summary>
-    [Collection("TouchPad driver")]
     public class TouchPadTests {
         readonly TouchPadDevice device = ObjectFactory.Device;
         readonly PadView pad = new PadView();
