@@ -12,7 +12,7 @@ namespace InstallServiceAndCOMforAlienFusion
 			try
 			{
 
-				// e.g. InstallServiceAndCOMforAlienFusion '#SupportDir=C:\ReplicationDirectory1\\#TargetDir=C:\ReplicationDirectory1\'
+				// e.g. InstallServiceAndCOMforAlienFusion '#SC:\ReplicationDirectory1\#TC:\ReplicationDirectory1\'
 
 				string platform = "";
 				// An 8-byte pointer means a 64-bit process, which selects the Framework64 tools
@@ -30,8 +30,8 @@ namespace InstallServiceAndCOMforAlienFusion
 				// args by the shell is restored before splitting on '#'.
 				string [] splitSelf = self.Split('#');
 				// Index 0 is whatever precedes the first '#', so the support dir is the second
-				// piece; Substring(1) drops the leading '=' left by "SupportDir=". Fewer than two
-				// '#' throws and is caught in Main.
+				// piece; Substring(1) drops the one character after the '#' (the S of "#S"). Fewer
+				// than two '#' throws and is caught in Main.
 				string supportDir = splitSelf [1].Substring (1);
 				string targetDir  = splitSelf [2].Substring (1);
 
