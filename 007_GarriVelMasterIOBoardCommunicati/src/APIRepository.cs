@@ -48,7 +48,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
         private Hid newHIDDevice()
         {
-            return new Hid();
+            return new Hid { ApplicationPID = productId };
         }
 
         private HIDDeviceWatcher newHIDDeviceWatcher()

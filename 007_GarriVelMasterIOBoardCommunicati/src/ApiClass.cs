@@ -44,14 +44,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         private bool continueRunning = true;
         private bool s3ModeInProgress = false;
 
-        /// <summary>
-        /// Hid keeps one board per process, so the product ID is set there too.
-        /// </summary>
         public APIClass(ushort productId)
         {
             APPLICATION_PID = productId;
             BOOTLOADER_PID = (ushort)(0x8000 | productId);
-            Hid.ApplicationPID = productId;
         }
 
         public HIDDeviceWatcher Watcher { private get; set; }
@@ -61,9 +57,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         {
             get
             {
-                // This reads static state on Hid rather than the HIDevice field, so it reflects
-                // every Hid instance in the process.
-                return Hid.isConnected;
+                return HIDevice.isConnected;
             }
         }
 
@@ -116,7 +110,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             if (HIDevice.IsOpen)
             {
-                var productId = Hid.GetPID();
+                var productId = HIDevice.GetPID();
 
                 // The device is open, but if the product ID is not 0x513 it is reported as not
                 // responding, for example while it is still running the bootloader (0x8513).
@@ -143,7 +137,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             // The device is opened only when it enumerates with the application PID, which keeps a
             // device sitting in the bootloader from being opened here.
-            var connected = HIDevice.IsConnected && Hid.GetPID() == APPLICATION_PID;
+            var connected = HIDevice.IsConnected && HIDevice.GetPID() == APPLICATION_PID;
 
             if (connected)
             {
@@ -179,7 +173,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // there, so payload data begins at index 1.
             command[0] = 2;
 
-            return Hid.SetReport(command, REPORT_LENGTH, timeout);
+            return HIDevice.SetReport(command, REPORT_LENGTH, timeout);
         }
 
         public DeviceStatus SendResetCommand(ResetModifiers resetModifier)
@@ -306,7 +300,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             byte[] readPayload = new byte[REPORT_LENGTH];
             readPayload[0] = 0x01;
 
-            ret = Hid.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
+            ret = HIDevice.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
 
             if (ret == true)
             {
@@ -458,7 +452,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             System.Threading.Thread.Sleep(400);
 
             //Entering Bootloader
-            BootloaderCommunication blc = new BootloaderCommunication();
+            BootloaderCommunication blc = new BootloaderCommunication(HIDevice);
             blc.CallBootloader();
 
             // After CallBootloader the board enumerates again with PID 0x8513; this waits up to
@@ -541,7 +535,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             //Search for 1299 device
             #region USB device 1299 !isConnected
-            HIDevice.CloseElcDevice(Hid.GetDeviceHandle());
+            HIDevice.CloseElcDevice(HIDevice.GetDeviceHandle());
 
             int tryConnectionRequestTime = 0;
             const int MAX_RETRY_TIMEOUT = 6;
@@ -791,7 +785,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             payload[0] = 0x01;
 
-            response = Hid.GetReport(APPLICATION_PID, payload, REPORT_LENGTH);
+            response = HIDevice.GetReport(APPLICATION_PID, payload, REPORT_LENGTH);
 
             // Only a whole number of degrees from 0 to 255 is possible, taken from byte 0 of the
             // reply.
@@ -826,7 +820,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             payload[0] = 0x01;
 
-            response = Hid.GetReport(APPLICATION_PID, payload, REPORT_LENGTH);
+            response = HIDevice.GetReport(APPLICATION_PID, payload, REPORT_LENGTH);
 
             if (response)
             {
@@ -942,7 +936,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             byte[] readPayload = new byte[REPORT_LENGTH];
             readPayload[0] = 0x01;
 
-            ret = Hid.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
+            ret = HIDevice.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
 
             // The CRC is read big-endian from bytes 1 and 2.
             if (ret == true)
@@ -969,7 +963,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             byte[] readPayload = new byte[REPORT_LENGTH];
             readPayload[0] = 0x01;
 
-            ret = Hid.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
+            ret = HIDevice.GetReport(APPLICATION_PID, readPayload, REPORT_LENGTH);
 
             if (ret == true)
                 version = readPayload[1];

@@ -64,7 +64,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// A board shows up under its product ID in normal mode and under that ID with bit 15 set
         /// in bootloader mode (0x513 and 0x8513, 0x522 and 0x8522).
         /// </summary>
-        static ushort PID_Bootloader { get { return Hid.BootloaderPID; } }       // ELC bootload mode
+        ushort PID_Bootloader { get { return hid.BootloaderPID; } }       // ELC bootload mode
         const byte COMMAND_SUCCESS = 0x00;
         const byte COMMAND_FAIL = 0x01;
         const byte COMMAND_CRC_PASSED = 0xC0;       // Bootloader protocol CRC result
@@ -91,6 +91,16 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
         uint BLversion = 0;
 
+        /// <summary>
+        /// The board's Hid, opened on the bootloader before the bootloader commands are sent.
+        /// </summary>
+        private readonly Hid hid;
+
+        public BootloaderCommunication(Hid hid)
+        {
+            this.hid = hid;
+        }
+
         #region Public Functions
         /// <summary>
         /// Send Bootloader command.
@@ -101,7 +111,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
             // The device is looked up by its normal-mode ID; 0x187C is the same vendor as
             // VID_Bootloader.
-            if (local.FindDevice(0x187C, Hid.ApplicationPID))
+            if (local.FindDevice(0x187C, hid.ApplicationPID))
             {
                 local.OpenDevice();
                 byte[] array = new byte[9];
@@ -110,10 +120,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 // ForceBootMode, both on the same handle before closing.
                 array[0] = 2;
                 array[1] = (byte)OutputCommand.BootMode;
-                IntPtr deviceHandle = Hid.GetDeviceHandle();
-                Hid.SetReport(array, 9, 0);
+                IntPtr deviceHandle = local.GetDeviceHandle();
+                local.SetReport(array, 9, 0);
                 array[1] = (byte)OutputCommand.ForceBootMode;
-                Hid.SetReport(array, 9, 0);
+                local.SetReport(array, 9, 0);
                 local.CloseElcDevice(deviceHandle);
             }
         }
@@ -146,7 +156,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             }
             // Always sends the full report size plus the report ID byte, whatever PacketLength
             // says. Any unused tail of the buffer stays zero.
-            bool flag = Hid.SendReport(hHandle, Buffer, (REPORT_BL_SIZE + 1));        // Send the message to device
+            bool flag = hid.SendReport(hHandle, Buffer, (REPORT_BL_SIZE + 1));        // Send the message to device
 
             if (!flag)      // If fail, early quit.
             {
@@ -171,7 +181,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             }
 
             nRead = 0;      // Read the new bytes in, if there are any.            
-            flag = Hid.ReceiveReport(hHandle, Buffer, REPORT_BLR_SIZE + 1, nRead);
+            flag = hid.ReceiveReport(hHandle, Buffer, REPORT_BLR_SIZE + 1, nRead);
             if (!flag)      // If fail, early quit.
             {
                 BLR_CommandStatus = COMMAND_FAIL;
@@ -595,7 +605,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             BytesRead[0] = (byte)EraseAddress;    // Low byte
             BytesRead[1] = (byte)(EraseAddress >> 8);    // High byte
 
-            hHandle = Hid.GetDeviceHandle();
+            hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_ErasePage, BL_ErasePage_Size, BytesRead);
             WriteProtectFlashMemory();
@@ -626,7 +636,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             BytesRead[0] = 0xc2;
             BytesRead[1] = 0x3D;
 
-            hHandle = Hid.GetDeviceHandle();
+            hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteValidation, BL_WriteValidation_Size, BytesRead);
             WriteProtectFlashMemory();
@@ -665,7 +675,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 BytesRead[i + 2] = MemoryImage[i + WriteAddress];
             }
 
-            hHandle = Hid.GetDeviceHandle();
+            hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteBytes, (byte)(BL_WriteBytes_Size + BytesToWrite), BytesRead);
             WriteProtectFlashMemory();
@@ -700,9 +710,9 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             Hid hidTemp = new Hid();
 
             byte[] Parameters = new byte[BL_ExitBootload_Size];
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
             SendBootloadCommand(hHandle, BL_ExitBootload, BL_ExitBootload_Size, Parameters);
-            hHandle = Hid.GetDeviceHandle();
+            hHandle = hid.GetDeviceHandle();
             // -1 is the invalid-handle value, so close is skipped when there is no open device.
             if (hHandle.ToInt32() != -1)
                 hidTemp.CloseElcDevice(hHandle);
@@ -799,7 +809,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // The flag is preset to the opposite state and switched only after the key-code
             // command is sent. A failed send therefore leaves it showing as not protected.
             FlashWriteProtected = false;
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
             bool bResult = SendBootloadCommand(hHandle, BL_SetFlashKeyCodes, BL_SetFlashKeyCodes_Size, BytesRead);
             if (bResult == true)
                 FlashWriteProtected = true;
@@ -816,7 +826,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // COMMAND_FLASH_PROTECTED.
             FlashWriteProtected = true;
 
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
             bool bResult = SendBootloadCommand(hHandle, BL_SetFlashKeyCodes, BL_SetFlashKeyCodes_Size, BytesRead);
             if (bResult == true)
                 FlashWriteProtected = false;
@@ -831,7 +841,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             BytesRead[0] = (byte)PageAddress;     // Low byte      // Set Address arrays              
             BytesRead[1] = (byte)(PageAddress >> 8);     // High byte
 
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_CRCPage, BL_CRCPage_Size, BytesRead);
 
@@ -883,7 +893,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             Parameters[0] = 0x00;
             Parameters[1] = 0x00;
 
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
             for (byte i = 9; i < myPageUsed; i++)                       // Pages start from 0x0009 (4608_DEC)
             {
                  if (PageFlags[i] != 0)                              // If reached some page with data, then..
@@ -918,7 +928,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         {
             byte[] Parameters = new byte[BL_BootloaderVersion_Size];
 
-            IntPtr hHandle = Hid.GetDeviceHandle();
+            IntPtr hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_BootloaderVersion, BL_BootloaderVersion_Size, Parameters);
 

@@ -6,8 +6,9 @@ using System.Threading;
 namespace GarriVel.MasterIOBoard.Communication.PID0x513
 {
     /// <summary>
-    /// All instances share the static handle, IDs and flags below, so they all talk to the same
-    /// board. While s3ModeInProgress is set, every operation returns its neutral value without
+    /// Each instance keeps the handle, IDs and flags of its own board (ApplicationPID), so the
+    /// boards of several APIClass instances can be open at once. While s3ModeInProgress, which the
+    /// system's sleep sets for all, is set, every operation returns its neutral value without
     /// touching the device.
     /// </summary>
     public class Hid
@@ -38,36 +39,36 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// Serializes report exchanges on hDevice. Callers wait at most 500 ms, or a caller-given
         /// timeout, then return a neutral result instead of blocking.
         /// </summary>
-        private static readonly object criticalSection = new object();
+        private readonly object criticalSection = new object();
 
-        public static bool isConnected;
-        public static bool isOpen;
-        public static bool isELC;
+        public bool isConnected;
+        public bool isOpen;
+        public bool isELC;
 
         /// <summary>
         /// Both stay 0 until ConnectDevice finds the board. Afterwards productId is 0x513 or
         /// 0x8513, and the queries check it for 0x8513.
         /// </summary>
-        static ushort vendorId;
+        ushort vendorId;
         /// <summary>
-        /// The board looked for: 0x513 unless an APIClass of another board sets its own. In the
-        /// bootloader the board shows the same ID with bit 15 set.
+        /// The board looked for: 0x513 unless the repository of another board sets its own. In
+        /// the bootloader the board shows the same ID with bit 15 set.
         /// </summary>
-        public static ushort ApplicationPID = 0x513;
-        public static ushort BootloaderPID { get { return (ushort)(0x8000 | ApplicationPID); } }
+        public ushort ApplicationPID = 0x513;
+        public ushort BootloaderPID { get { return (ushort)(0x8000 | ApplicationPID); } }
 
-        static ushort productId;
+        ushort productId;
 
         /// <summary>
-        /// Unlike the handle, this belongs to the instance. FindDevice leaves here the path of the
+        /// FindDevice leaves here the path of the
         /// last interface it examined, which is the match when it returns true. OpenDevice opens
         /// this path, so it must run on the same instance after a successful search.
         /// </summary>
         String deviceName;
         /// <summary>
-        /// Shared handle for all report calls; IntPtr.Zero after a failed open.
+        /// Handle for all report calls; IntPtr.Zero after a failed open.
         /// </summary>
-        static IntPtr hDevice;
+        IntPtr hDevice;
 
         /// <summary>
         /// True between EnteringIntoS3 and ResumingFromS3.
@@ -216,7 +217,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             {
                 // Reports false while suspended without clearing isConnected, so the earlier state
                 // shows again after resume without a new search.
-                return Hid.isConnected && !Hid.s3ModeInProgress;
+                return isConnected && !Hid.s3ModeInProgress;
             }
         }
 
@@ -224,23 +225,23 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         {
             get
             {
-                return Hid.isOpen;
+                return isOpen;
             }
         }
 
-        public static ushort GetVID()
+        public ushort GetVID()
         {
-            return Hid.vendorId;
+            return vendorId;
         }
 
-        public static ushort GetPID()
+        public ushort GetPID()
         {
-            return Hid.productId;
+            return productId;
         }
 
-        public static IntPtr GetDeviceHandle()
+        public IntPtr GetDeviceHandle()
         {
-            return Hid.hDevice;
+            return hDevice;
         }
 
         /// <summary>
@@ -264,10 +265,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             {
                 var default_PID = ApplicationPID;
                 var connectedPID = default_PID;
-                Hid.vendorId = 0;
-                Hid.productId = 0;
-                Hid.isConnected = false;
-                Hid.isELC = false;
+                vendorId = 0;
+                productId = 0;
+                isConnected = false;
+                isELC = false;
 
                 // Check for the default PID first
                 var deviceFound = FindDevice(0x187c, default_PID);
@@ -282,10 +283,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
                 if (deviceFound)
                 {
-                    Hid.vendorId = 0x187c;
-                    Hid.productId = connectedPID;
-                    Hid.isConnected = true;
-                    Hid.isELC = true;
+                    vendorId = 0x187c;
+                    productId = connectedPID;
+                    isConnected = true;
+                    isELC = true;
                 }
             }
             catch
@@ -398,7 +399,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// <summary>
         /// Opens the path FindDevice left in deviceName. FILE_FLAG_OVERLAPPED is not set, so
         /// ReadFile and WriteFile with a null OVERLAPPED run synchronously on this handle. The
-        /// handle goes into the shared static; on failure it is reset to IntPtr.Zero and isOpen
+        /// handle goes into hDevice; on failure it is reset to IntPtr.Zero and isOpen
         /// ends false.
         /// </summary>
         public void OpenDevice()
@@ -411,14 +412,14 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // Open read/write sharing
             hDevice = CreateFile(deviceName, (uint)(GENERIC_READ | GENERIC_WRITE), (uint)(FILE_SHARE_READ | FILE_SHARE_WRITE), IntPtr.Zero, OPEN_EXISTING, (uint)(0), IntPtr.Zero);
 
-            Hid.isOpen = true;
+            isOpen = true;
 
             if (hDevice.ToInt32() != INVALID_HANDLE_VALUE)
             {
                 return;
             }
             hDevice = IntPtr.Zero;
-            Hid.isOpen = false;
+            isOpen = false;
         }
 
         /// <summary>
@@ -447,7 +448,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return DeviceStatus.Unknown;
             }
 
-            if (!Hid.isOpen)
+            if (!isOpen)
             {
                 return DeviceStatus.Unknown;
             }
@@ -504,12 +505,12 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// <summary>
         /// Takes the lock itself; a timeout of 0 means the 500 ms default.
         /// </summary>
-        public static bool SetReport(byte[] abReport, uint reportLength, int timeout)
+        public bool SetReport(byte[] abReport, uint reportLength, int timeout)
         {
             return setReport(abReport, reportLength, true, timeout);
         }
 
-        private static bool setReport(byte[] abReport, uint reportLength, bool externalCall, int timeout)
+        private bool setReport(byte[] abReport, uint reportLength, bool externalCall, int timeout)
         {
             if (Hid.s3ModeInProgress)
             {
@@ -534,7 +535,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
                 // reportLength is passed through unchecked and must not exceed abReport.Length,
                 // since the native call reads that many bytes from the buffer.
-                bRet = HidD_SetOutputReport(Hid.hDevice, bufferPtr, (int)reportLength);
+                bRet = HidD_SetOutputReport(hDevice, bufferPtr, (int)reportLength);
                 hndl.Free();
             }
             catch
@@ -549,12 +550,12 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             return bRet;
         }
 
-        public static bool GetReport(int ProductID, byte[] abData, UInt32 ReportLength)
+        public bool GetReport(int ProductID, byte[] abData, UInt32 ReportLength)
         {
             return getReport(abData, ReportLength, true);
         }
 
-        private static bool getReport(byte[] abData, UInt32 ReportLength, bool externalCall)
+        private bool getReport(byte[] abData, UInt32 ReportLength, bool externalCall)
         {
             if (Hid.s3ModeInProgress)
             {
@@ -579,7 +580,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
                 // ReportLength must not exceed abData.Length; the reply is written over abData in
                 // place.
-                bRet = HidD_GetInputReport(Hid.hDevice, bufferPtr, (int)ReportLength);
+                bRet = HidD_GetInputReport(hDevice, bufferPtr, (int)ReportLength);
                 hndl.Free();
             }
             catch
@@ -597,7 +598,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// Writes to the handle passed in, not hDevice, and takes no lock. A null OVERLAPPED needs
         /// a handle opened without FILE_FLAG_OVERLAPPED, such as the one from OpenDevice.
         /// </summary>
-        public static bool SendReport(IntPtr hDevice, Byte[] abReport, UInt32 nReportLength)
+        public bool SendReport(IntPtr hDevice, Byte[] abReport, UInt32 nReportLength)
         {
             if (Hid.s3ModeInProgress)
             {
@@ -623,11 +624,11 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         /// sends an input report, and it holds the lock the whole time, so other exchanges give up
         /// after their 500 ms wait.
         /// </summary>
-        public static bool ReceiveReport(IntPtr handle, Byte[] abData, uint nReportLength, uint BytesReturned)
+        public bool ReceiveReport(IntPtr handle, Byte[] abData, uint nReportLength, uint BytesReturned)
         {
             return ReceiveReport(abData, nReportLength, true);
         }
-        private static bool ReceiveReport(Byte[] abData, uint nReportLength, bool externalCall)
+        private bool ReceiveReport(Byte[] abData, uint nReportLength, bool externalCall)
         {
             if (Hid.s3ModeInProgress)
             {
@@ -686,7 +687,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             }
 
             bool bFound = false;
-            // This local hides the static field, which this method leaves unchanged.
+            // This local hides the field, which this static method cannot see.
             ushort productId = 0;
 
             Guid g;
@@ -764,7 +765,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return ChassisType.Unknown;
             }
 
-            if (!Hid.isOpen)
+            if (!isOpen)
             {
                 return ChassisType.Unknown;
             }
@@ -820,7 +821,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return FanMode.Unknown;
             }
 
-            if (!Hid.isOpen)
+            if (!isOpen)
             {
                 return FanMode.Unknown;
             }
@@ -887,7 +888,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return ThermalConfiguration.Unknown;
             }
 
-            if (!Hid.isOpen)
+            if (!isOpen)
             {
                 return ThermalConfiguration.Unknown;
             }
@@ -943,7 +944,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 return true;
             }
 
-            if (!Hid.isOpen)
+            if (!isOpen)
             {
                 return true;
             }

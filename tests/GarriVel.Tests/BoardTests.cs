@@ -72,75 +72,70 @@ namespace GarriVel.Tests {
             Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
         }
 
-        [DllImport("libgarrivel-board.so")]
-        static extern void GarriVelBoardPlug(int pid, int plugged);
+        [DllImport("libdl.so.2")]
+        static extern IntPtr dlopen(string file, int mode);
+
+        [DllImport("libdl.so.2")]
+        static extern IntPtr dlsym(IntPtr library, string name);
+
+        delegate void PlugFunction(int pid, int plugged);
 
         /// <summary>
-        /// Hid keeps one board per process, so the 0x519 board is opened in its own AppDomain,
-        /// plugged in, then out.
+        /// Plugs a board of the stand-in in or out: the stand-in library beside the board API's
+        /// assembly, the one it loaded (the tests' bin/, or the suite's when a test loaded the
+        /// suite's assemblies first).
         /// </summary>
-        [Fact]
-        public void AnswersDisconnectedOnceTheBoardIsPluggedOut() {
-            var domain = AppDomain.CreateDomain("PID0x519", null, AppDomain.CurrentDomain.SetupInformation);
+        static void GarriVelBoardPlug(int pid, int plugged) {
+            string library = Path.Combine(Path.GetDirectoryName(typeof(MasterIOBoard.Communication.PID0x513.Hid).Assembly.Location), "libgarrivel-board.so");
+            var plug = (PlugFunction)Marshal.GetDelegateForFunctionPointer(dlsym(dlopen(library, 2), "GarriVelBoardPlug"), typeof(PlugFunction));
+            plug(pid, plugged);
+        }
+
+        /// <summary>Runs the action on the API of the 0x519 board, plugged in for the while.</summary>
+        static void With0x519Board(Action<API> action) {
+            var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
             try {
-                domain.DoCallBack(PlugThe0x519BoardInAndOut);
-                Assert.Equal("Ready, Disconnected Disconnected False", domain.GetData("answers"));
+                GarriVelBoardPlug(0x519, 1);
+                action(api);
             }
             finally {
-                AppDomain.Unload(domain);
+                GarriVelBoardPlug(0x519, 0);
+                ((IDisposable)api).Dispose();
             }
+        }
+
+        [Fact]
+        public void AnswersDisconnectedOnceTheBoardIsPluggedOut() {
+            With0x519Board(api => {
+                Assert.Equal(DeviceStatus.Ready, api.OpenDevice());
+                GarriVelBoardPlug(0x519, 0);
+                Assert.Equal(DeviceStatus.Disconnected, api.ForceConnection());
+                Assert.Equal(DeviceStatus.Disconnected, api.Status);
+                Assert.False(api.SendCommand(new byte[9]));
+            });
+            // The 0x513 board, open beside it, goes on answering.
+            Assert.Equal(DeviceStatus.Ready, Board.OpenDevice());
         }
 
         /// <summary>
         /// The board goes into its bootloader (PID 0x8519), takes the hex file page by page,
-        /// validates it, comes back and is reset; the 0x519 board in its own AppDomain as above.
+        /// validates it, comes back and is reset.
         /// </summary>
         [Fact]
         public void WritesFirmwareThroughTheBootloader() {
             string hex = Path.Combine(Path.GetTempPath(), "garrivel-firmware-test.hex");
             // Intel HEX: 16 bytes 00..0F at 0x1200 (the first application page), then end of file.
             File.WriteAllText(hex, ":10120000000102030405060708090A0B0C0D0E0F66\r\n:00000001FF\r\n");
-            var domain = AppDomain.CreateDomain("PID0x519", null, AppDomain.CurrentDomain.SetupInformation);
-            try {
-                string[] reports = ReportsDuring(() => domain.DoCallBack(WriteFirmwareToThe0x519Board));
-                Assert.Equal("True Ready", domain.GetData("answers"));
-                Assert.Contains(reports, r => r.StartsWith("0519 out 02 09 "));
-                Assert.Contains(reports, r => r.StartsWith("8519 write 02 35 F2 00 12 00 01 02 03 04 05 06 07 08 09 0A 0B 0C 0D 0E 0F FF"));
-                Assert.Contains(reports, r => r.StartsWith("8519 write 02 03 F4 C2 3D "));
-                Assert.Contains("0519 out 02 03 01 00 00 00 00 00 00", reports);
-            }
-            finally {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        static void WriteFirmwareToThe0x519Board() {
-            var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
-            try {
-                GarriVelBoardPlug(0x519, 1);
+            string[] reports = null;
+            With0x519Board(api => {
                 api.OpenDevice();
-                bool written = api.WriteFirmware(Path.Combine(Path.GetTempPath(), "garrivel-firmware-test.hex"), false);
-                AppDomain.CurrentDomain.SetData("answers", written + " " + api.Status);
-            }
-            finally {
-                GarriVelBoardPlug(0x519, 0);
-                ((IDisposable)api).Dispose();
-            }
-        }
-
-        static void PlugThe0x519BoardInAndOut() {
-            var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
-            try {
-                GarriVelBoardPlug(0x519, 1);
-                string answers = api.OpenDevice() + ", ";
-                GarriVelBoardPlug(0x519, 0);
-                answers += api.ForceConnection() + " " + api.Status + " " + api.SendCommand(new byte[9]);
-                AppDomain.CurrentDomain.SetData("answers", answers);
-            }
-            finally {
-                GarriVelBoardPlug(0x519, 0);
-                ((IDisposable)api).Dispose();
-            }
+                reports = ReportsDuring(() => Assert.True(api.WriteFirmware(hex, false)));
+                Assert.Equal(DeviceStatus.Ready, api.Status);
+            });
+            Assert.Contains(reports, r => r.StartsWith("0519 out 02 09 "));
+            Assert.Contains(reports, r => r.StartsWith("8519 write 02 35 F2 00 12 00 01 02 03 04 05 06 07 08 09 0A 0B 0C 0D 0E 0F FF"));
+            Assert.Contains(reports, r => r.StartsWith("8519 write 02 03 F4 C2 3D "));
+            Assert.Contains("0519 out 02 03 01 00 00 00 00 00 00", reports);
         }
     }
 }
