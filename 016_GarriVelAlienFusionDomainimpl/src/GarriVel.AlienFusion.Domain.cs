@@ -1,27 +1,12 @@
 using System;
 using System.Linq;
-using GarriVel.AlienFusion.Domain.Data;
-using GarriVel.AlienFusion.Domain.DataExceptions;
 using GarriVel.AlienFusion.Domain.impl;
 using GarriVel.AlienFusion.Domain.impl.Data;
-using GarriVel.AlienFusion.Domain.impl.DataExceptions;
-using GarriVel.AlienFusion.Domain.impl.Exceptions;
-using GarriVel.Windows.xml;
 using System.Xml.Serialization;
 using System.ServiceProcess;
 using System.Runtime.InteropServices;
 using System.Management;
-using GarriVel.AlienFusion.Data.Settings;
-using GarriVel.Common;
-using GarriVel.Instrumentation.Events;
-using GarriVel.Instrumentation.Events.AttributeImpl;
-using GarriVel.Instrumentation.Events.EventsInterface;
-using GarriVel.Win32.Shell;
-using GarriVel.Windows;
-using GarriVel.Windows.constants;
-using GarriVel.Windows.power;
 using System.Security.Principal;
-using GarriVel.AlienFusion.SERVICE;
 
 namespace GarriVel.AlienFusion.Domain.impl {
     /// <summary>
