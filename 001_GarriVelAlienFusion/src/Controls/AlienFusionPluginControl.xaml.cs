@@ -134,7 +134,7 @@ namespace GarriVel.AlienFusion.Controls
 			}
 			else
 			{
-				GarriVel.Tools.MsgBox.Show(Resources.Error, Resources.InvalidSetting + " " + setting.Name);
+				GarriVel.Tools.MsgBox.Show(Properties.Resources.Error, Properties.Resources.InvalidSetting + " " + setting.Name);
 				afusionPresenter.RestoreSetting(setting);
 				System.Windows.Controls.TextBox tb = e.OriginalSource as System.Windows.Controls.TextBox;
 				if (tb != null)

@@ -15,7 +15,6 @@ using GarriVel.AlienFusion.Helpers;
 using GarriVel.AlienFusion.Primitives;
 using GarriVel.AlienFusion.Properties;
 using GarriVel.AlienFusion.Resources;
-using GarriVel.AlienFusion.Services;
 using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 

@@ -1,4 +1,3 @@
-using GarriVel.AlienFusion.Classes.Programmatic;
 using GarriVel.AlienFusion.Controls;
 using GarriVel.AlienFusion.Domain;
 using GarriVel.AlienFusion.Classes.Helpers;

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GarriVel.AlienFusion.Domain;
+
+namespace GarriVel.AlienFusion.Classes.Helpers
+{
+    /// <summary>
+    /// The power-plan model as the screen uses it: the plans split into default and custom, the
+    /// rules for deleting, naming and showing the battery.
+    /// </summary>
+    public class PowerPlanManagerWrapper
+    {
+        public PowerPlanManagerWrapper(IPowerPlanManager model)
+        {
+            Model = model;
+            split();
+        }
+
+        public IPowerPlanManager Model { get; private set; }
+        public IList<IPowerPlan> DefaultPowerPlans { get; private set; }
+        public IList<IPowerPlan> CustomPowerPlans { get; private set; }
+
+        public void Refresh()
+        {
+            Model.refresh();
+            split();
+        }
+
+        private void split()
+        {
+            DefaultPowerPlans = Model.Plans.Where(IsDefaultPowerPlan).ToList();
+            CustomPowerPlans = Model.Plans.Where(p => !IsDefaultPowerPlan(p)).ToList();
+        }
+
+        public void SelectPowerPlan(IPowerPlan powerPlan)
+        {
+            Model.SelectedPlan = powerPlan;
+        }
+
+        /// <summary>Drops the edits not yet saved.</summary>
+        public void Cancel()
+        {
+            Model.cancel();
+        }
+
+        public IPowerPlan CreatePowerPlan(Guid personalityId, string powerPlanName)
+        {
+            IPowerPlan powerPlan = Model.create(personalityId, powerPlanName);
+            split();
+            return powerPlan;
+        }
+
+        /// <summary>A default plan and the active plan are never deleted; false tells so.</summary>
+        public bool DeletePowerPlan(IPowerPlan powerPlan)
+        {
+            if (powerPlan == null || IsDefaultPowerPlan(powerPlan) || powerPlan == Model.ActivePlan)
+                return false;
+            Model.delete(powerPlan);
+            split();
+            return true;
+        }
+
+        public bool IsDefaultPowerPlan(IPowerPlan powerPlan)
+        {
+            return powerPlan != null && powerPlan.IsDefault;
+        }
+
+        public bool ExistsPowerPlanName(string powerPlanName)
+        {
+            return Model.Plans.Any(p => string.Equals(p.Name, powerPlanName, StringComparison.CurrentCultureIgnoreCase));
+        }
+
+        public bool ShouldShowBatteryRemaining()
+        {
+            return Model.IsMobile;
+        }
+
+        public bool ShouldShowBatteryChargingDisabled()
+        {
+            return Model.IsMobile && Model.IsBatteryChargingDisabled;
+        }
+    }
+}
