@@ -192,9 +192,11 @@ namespace GarriVel.Tests {
             Assert.False(model.IsDirty);
 
             processorMax.DcValue = 150;
+            model.updateSetting(processorMax);
             Assert.False(processorMax.isValid);
             model.restoreSetting(processorMax);
             Assert.True(processorMax.isValid);
+            Assert.False(model.IsDirty);
             Assert.Equal(100u, processorMax.DcValue);
 
             // Save writes the edit to the plan.
