@@ -2,7 +2,8 @@
    GarriVel.AlienFusion.Domain.impl calls. It holds three default schemes (Balanced, High
    performance, Power saver) with a small set of subgroups and settings, lets them be copied,
    renamed, deleted, edited and activated, and keeps them while the process runs. The battery
-   state is read from Linux's /sys/class/power_supply (or the folder $POWRPROF_POWER_SUPPLY). */
+   state is read from Linux's /sys/class/power_supply (or the folder $POWRPROF_POWER_SUPPLY). It also
+   answers user32.dll's power-setting registrations for 016's settings watcher. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -366,5 +367,29 @@ int32_t CallNtPowerInformation(int level, void *input, DWORD inputLength, void *
     state.AcOnLine = (uint8_t)(mains ? mainsOnline : !state.Discharging);
     state.EstimatedTime = 0xFFFFFFFF;
     memcpy(output, &state, sizeof state);
+    return 0;
+}
+
+/* user32.dll's power-setting registrations, which 016's settings watcher makes for its window: a
+   handle for each, until it is unregistered. No notification is broadcast here. */
+#define MAX_REGISTRATIONS 64
+static struct { void *window; GUID setting; int used; } registrations[MAX_REGISTRATIONS];
+
+void *RegisterPowerSettingNotification(void *recipient, const GUID *setting, DWORD flags) {
+    (void)flags;
+    if (!recipient || !setting) return NULL;
+    for (int i = 0; i < MAX_REGISTRATIONS; i++)
+        if (!registrations[i].used) {
+            registrations[i].window = recipient;
+            registrations[i].setting = *setting;
+            registrations[i].used = 1;
+            return &registrations[i];
+        }
+    return NULL;
+}
+
+int UnregisterPowerSettingNotification(void *handle) {
+    for (int i = 0; i < MAX_REGISTRATIONS; i++)
+        if (handle == &registrations[i] && registrations[i].used) { registrations[i].used = 0; return 1; }
     return 0;
 }

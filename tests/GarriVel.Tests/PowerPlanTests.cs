@@ -7,6 +7,8 @@ using GarriVel.AlienFusion.Classes.Factories;
 using GarriVel.AlienFusion.Classes.Helpers;
 using GarriVel.AlienFusion.Domain;
 using GarriVel.AlienFusion.Domain.impl;
+using Garrivel.CommandCenter.Tools;
+using System.Runtime.InteropServices;
 using Xunit;
 
 namespace GarriVel.Tests {
@@ -276,6 +278,49 @@ namespace GarriVel.Tests {
             Assert.False(desktop.IsMobile);
             Assert.False(desktop.IsBatteryPercentVisible);
             Assert.True(desktop.IsPlugged);
+        }
+
+        class WindowFake : IWindow {
+            public IntPtr CoreHandle => new IntPtr(0x1234);
+            public WindowEventHandler Hook;
+            public void RegisterEventHandler(IntPtr handle, WindowEventHandler function) { Hook = function; }
+        }
+
+        /// <summary>Sends WM_POWERBROADCAST to the window's hook: a power-setting change when a setting is given.</summary>
+        static void Broadcast(WindowFake window, Guid? setting, int value = 0) {
+            IntPtr data = Marshal.AllocHGlobal(24);
+            try {
+                if (setting.HasValue) {
+                    Marshal.StructureToPtr(setting.Value, data, false);
+                    Marshal.WriteInt32(data, 16, 4);
+                    Marshal.WriteInt32(data, 20, value);
+                }
+                bool handled = false;
+                window.Hook(window.CoreHandle, 0x218, new IntPtr(setting.HasValue ? 0x8013 : 0xA), data, ref handled);
+            } finally {
+                Marshal.FreeHGlobal(data);
+            }
+        }
+
+        [Fact]
+        public void WatchesThePowerSourceBatteryAndPowerStatusWhileStarted() {
+            var window = new WindowFake();
+            var watcher = ClassFactory.newSettingsWatcher(window);
+            var seen = new List<string>();
+            watcher.add(Settings.PowerSource, s => seen.Add("source " + s.CurrentIndex));
+            watcher.add(Settings.BatteryRemaining, s => seen.Add("battery " + s.CurrentIndex));
+            watcher.add(Settings.PowerStatusChange, s => seen.Add("status"));
+            watcher.start();
+
+            Broadcast(window, new Guid("5d3e9a59-e9d5-4b00-a6bd-ff34ff516548"), 1);
+            Broadcast(window, new Guid("a7ad8041-b45a-4cae-87a3-eecbb468a9e1"), 42);
+            Broadcast(window, new Guid("245d8541-3943-4422-b025-13a784f679b7"));
+            Broadcast(window, null);
+            Assert.Equal(new[] { "source 1", "battery 42", "status" }, seen);
+
+            watcher.stop();
+            Broadcast(window, null);
+            Assert.Equal(3, seen.Count);
         }
     }
 }
