@@ -59,7 +59,6 @@ typedef struct {
 
 static board boards[MAX_BOARDS];
 static int board_count;
-static int snapshot[MAX_BOARDS], snapshot_count;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
 static int env_int(const char *name, int fallback, int base)
@@ -321,16 +320,13 @@ int HidD_GetInputReport(void *handle, uint8_t *report, int length)
 int HidD_GetManufacturerString(int handle, uint8_t *buffer, int length) { (void)handle; (void)buffer; (void)length; return 0; }
 uint32_t HidD_GetProductString(void **text) { (void)text; return 0; }
 
-/* ---- setupapi.dll: one interface per plugged board ---- */
+/* ---- setupapi.dll: one interface per plugged board, the index-th plugged one at each call ---- */
 
 void *SetupDiGetClassDevsA(GUID *guid, void *enumerator, void *parent, uint32_t flags)
 {
     (void)guid; (void)enumerator; (void)parent; (void)flags;
     pthread_mutex_lock(&lock);
     read_plugged_boards();
-    snapshot_count = 0;
-    for (int i = 0; i < board_count; i++)
-        if (boards[i].plugged) snapshot[snapshot_count++] = i;
     pthread_mutex_unlock(&lock);
     return DEVINFO_HANDLE;
 }
@@ -340,10 +336,15 @@ typedef struct { uint32_t size; GUID guid; uint32_t flags; intptr_t reserved; } 
 int SetupDiEnumDeviceInterfaces(void *set, void *info, GUID *guid, uint32_t index, SP_DEVICE_INTERFACE_DATA *data)
 {
     (void)set; (void)info;
-    if (index >= (uint32_t)snapshot_count) return 0;
+    int found = -1;
+    pthread_mutex_lock(&lock);
+    for (int i = 0, n = 0; i < board_count && found < 0; i++)
+        if (boards[i].plugged && n++ == (int)index) found = i;
+    pthread_mutex_unlock(&lock);
+    if (found < 0) return 0;
     data->guid = *guid;
     data->flags = 1;
-    data->reserved = snapshot[index] + 1;
+    data->reserved = found + 1;
     return 1;
 }
 
