@@ -17,15 +17,20 @@ namespace GarriVel.Tests {
     /// powrprof stand-in. The stand-in keeps its schemes for the whole test process, so each test
     /// makes its own plans and leaves Balanced active.
     /// </summary>
-    public class PowerPlanTests {
+    public class PowerPlanTests : IDisposable {
         static readonly Guid DisplayOff = new Guid("3c0bc021-c8a8-4e07-a973-6b14cbcb2b7e");
         static readonly Guid SleepAfter = new Guid("29f6c1db-86da-48c5-9fdb-f2b67b1f44da");
         static readonly Guid ProcessorMax = new Guid("bc5038f7-23e0-4960-96da-33abaf5935ec");
 
-        static PowerPlanTests() {
-            // The data store of the user's plans goes to a fresh folder of this run.
-            string data = Path.Combine(Path.GetTempPath(), "powerplans-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+        // The data store of the user's plans goes to a fresh folder of this run.
+        static readonly string Data = Path.Combine(Path.GetTempPath(), "powerplans-" + Guid.NewGuid().ToString("N"));
+        readonly string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+
+        public PowerPlanTests() { Environment.SetEnvironmentVariable("XDG_DATA_HOME", Data); }
+
+        public void Dispose() {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+            Environment.SetEnvironmentVariable("POWRPROF_POWER_SUPPLY", null);
         }
 
         class NavigationViewFake : NavigationView {
