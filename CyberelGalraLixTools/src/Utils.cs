@@ -1,0 +1,25 @@
+using System.Globalization;
+
+namespace GarriVel.GalraLix.Tools
+{
+    public static class Utils
+    {
+        /// <summary>
+        /// Splits a colour written "#AARRGGBB" or "#RRGGBB" (alpha 255) into its bytes; anything
+        /// else gives opaque black.
+        /// </summary>
+        public static void GetColorComponents(string color, out byte a, out byte r, out byte g, out byte b)
+        {
+            uint argb;
+            string hex = (color ?? "").TrimStart('#');
+            if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out argb))
+            {
+                argb = 0;
+            }
+            a = hex.Length == 8 ? (byte)(argb >> 24) : (byte)255;
+            r = (byte)(argb >> 16);
+            g = (byte)(argb >> 8);
+            b = (byte)argb;
+        }
+    }
+}
