@@ -28,9 +28,9 @@ namespace GarriVel.Keypad.Domain.Classes
 		{
 			return !mode.SpecialKeys.Exists(delegate(SpecialKeysData key)
 			{
-				// The action being renamed and NoAction slots are skipped so they never block
-				// their own name.
-				return key.Action != null && key.Action.Type != ActionType.NoAction && key.Action.ID != currentAction && name == key.Action.Name.Trim().ToLower();
+				// The action being renamed and keys without an action are skipped so they never
+				// block their own name.
+				return key.Action != null && key.Action.ID != currentAction && name == key.Action.Name.Trim().ToLower();
 			});
 		}
     }

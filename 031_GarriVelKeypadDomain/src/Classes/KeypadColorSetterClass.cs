@@ -16,7 +16,7 @@ namespace GarriVel.Keypad.Domain.Classes
 		public void SetColor(string color, bool isFirstBank, bool showColorInKeypad)
 		{
 			GalraLixCapableDevice keypad = GalraLixCapableDeviceRepository.Instance;
-			VisualizationData input = ObjectFactory.NewVisualizationData(ResetModifiers.LEDON, 0, false, createCommandList(color));
+			VisualizationData input = GalraLix.Communication.Core.ObjectFactory.NewVisualizationData(ResetModifiers.LEDON, 0, false, createCommandList(color));
 			KeypadColorController keypadColorController = keypad as KeypadColorController;
 			// Devices that are not a keypad colour controller are silently skipped.
 			if (keypadColorController == null)

@@ -16,7 +16,7 @@ namespace GarriVel.Keypad.Domain.Classes
 			
 			string startupPath = ApplicationSettings.StartupPath + "\\";
 			
-			requiredApps.Add(new RequiredAppArgsClass(startupPath + "AWCCServiceController.exe", "", 2000));
+			requiredApps.Add(new RequiredAppArgsClass(startupPath + "SOLRATRAServiceController.exe", "", 2000));
       requiredApps.Add(new RequiredAppArgsClass(startupPath + "CyberelTactXMacroController.exe", "", 0));
 			
 			return requiredApps;

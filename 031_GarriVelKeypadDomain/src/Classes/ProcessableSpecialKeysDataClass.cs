@@ -1,4 +1,4 @@
-using Win32InputAPI;
+using static GarriVel.Keypad.Domain.Classes.Win32InputAPI;
 
 namespace GarriVel.Keypad.Domain.Classes
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GarriVel.Keypad.Domain.Classes.Factories;
 using GarriVel.Keypad.Domain.Datasets;
 using System;
-using Win32InputAPI;
+using static GarriVel.Keypad.Domain.Classes.Win32InputAPI;
 
 namespace GarriVel.Keypad.Domain.Classes
 {

@@ -223,10 +223,9 @@ namespace GarriVel.Keypad.Domain.Classes
 
         private List<SpecialKeysAction> readUnusedMacros()
         {
-            // Takes every macro action row, whether or not a key references it. Each one is read
-            // into a new instance, separate from the instances cached for keys.
+            // Takes the macro rows no key references, written with the UnusedMacro type.
             var unused = from x in this.profileDataset.Actions
-                         where x.ActionType == (byte)ActionType.Macro
+                         where x.ActionType == (byte)ActionType.UnusedMacro
                          select x;
 
             return

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Win32InputAPI;
+using static GarriVel.Keypad.Domain.Classes.Win32InputAPI;
 
 namespace GarriVel.Keypad.Domain.Classes
 {
