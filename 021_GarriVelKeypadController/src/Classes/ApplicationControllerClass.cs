@@ -133,7 +133,7 @@ namespace GarriVel.Keypad.Controller.Classes
         {
             Win32InputAPI.RAWINPUTKEYBOARD rawInput = default( Win32InputAPI.RAWINPUTKEYBOARD );
             
-            if( ! rawInputExtractor.ReadKeyboardRawInput( rawInputHandle, ref rawInput ) )
+            if( ! rawInputExtractor.ReadKeyboardRawInput( rawInputHandle, out rawInput ) )
             {
                 return;
             }
