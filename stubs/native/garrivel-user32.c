@@ -1,11 +1,12 @@
 /* Stand-in for user32.dll: the raw-input, keyboard-layout and SendInput functions the keypad
-   controller calls (Win32InputAPI), for machines without Windows. Mono maps user32.dll to this
-   library through Win32InputAPI.dll.config.
+   controller calls (Win32InputAPI), for machines without Windows. Built into
+   libgarrivel-user32.so (stubs/Stubs.csproj) and mapped in place of user32.dll by the dllmap of
+   Win32InputAPI.dll.config.
    - RegisterRawInputDevices succeeds and remembers the window that asked for keyboard input.
    - StubKeyboardInput takes a keyboard report, as the keypad would send it, and returns the handle
      that GetRawInputData then reads it back from.
    - VkKeyScanExW answers for the US layout; SendInput writes each played key to the log
-     (USER32_STUB_LOG, default /tmp/user32-stub.log). */
+     (GARRIVEL_USER32_LOG, default /tmp/garrivel-user32.log). */
 #include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -24,8 +25,8 @@ static void *keyboard_target;
 
 static void log_line(const char *format, ...)
 {
-    const char *path = getenv("USER32_STUB_LOG");
-    FILE *log = fopen(path && *path ? path : "/tmp/user32-stub.log", "a");
+    const char *path = getenv("GARRIVEL_USER32_LOG");
+    FILE *log = fopen(path && *path ? path : "/tmp/garrivel-user32.log", "a");
     if (!log) return;
     va_list args;
     va_start(args, format);
