@@ -44,6 +44,9 @@ namespace GarriVel.Tests {
             SpecialKeysManager = DomainFactory.NewSpecialKeysManagerClass()
         });
 
+        public static IntPtr Input(short scanCode, ushort flags, ushort virtualKey) =>
+            StubKeyboardInput((ushort)scanCode, flags, virtualKey, (flags & 1) == 0 ? 0x100u : 0x101u);
+
         /// <summary>A press and a release of a keypad key (scan code 0x11 to 0x16, E0) as WM_INPUT brings them.</summary>
         public static void Press(short scanCode, ushort virtualKey = 0xFF) {
             Controller.ProcessRawInput(StubKeyboardInput((ushort)scanCode, (ushort)Flags.KeyE0, virtualKey, 0x100));
@@ -58,7 +61,30 @@ namespace GarriVel.Tests {
             return lines;
         }
 
+        /// <summary>The keypad colours the board stand-in received while the action ran (report 0x83, as 4-bit RGB pairs).</summary>
+        public static string[] ColoursSentDuring(Action action) {
+            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
+            if (string.IsNullOrEmpty(path)) path = "/tmp/garrivel-board.log";
+            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
+            action();
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+                stream.Seek(start, SeekOrigin.Begin);
+                return new StreamReader(stream).ReadToEnd().Split('\n').Where(l => l.StartsWith("0518 out 02 83 01")).Select(l => l.Substring(27)).ToArray();
+            }
+        }
+
+        /// <summary>Runs the test with the controller loaded as its window's Load does, and closes it after as Exit does.</summary>
+        public static void WithLoadedController(Action test) {
+            // A new one each time: a controller closed stays out of use (its tray icon is released).
+            controller = null;
+            Controller.Load();
+            try { test(); } finally { Controller.Close(); controller = null; }
+        }
+
+        /// <summary>Mode 1 current, mode 2 green in its bank colour (set while no controller watches the banks).</summary>
         public static void SelectMode(int index) {
+            new CommandCenter.Tools.Classes.BankColorDataWriterClass().Write("Mode 2", "#FF00FF00");
+            Profile.LoadColorForBanks();
             Profile.SelectMode(Profile.Modes[index], false);
         }
     }
@@ -80,6 +106,78 @@ namespace GarriVel.Tests {
             KeypadRig.Controller.ProcessRawInput(IntPtr.Zero);
             Assert.Empty(KeypadRig.Played());
         }
+
+        [Fact]
+        public void TheModeKeyMovesToTheNextModeAndTheKeypadColourFollows() {
+            KeypadRig.SelectMode(0);
+            KeypadRig.Played();
+            // Green (00 FF 00) goes to the board as the nibbles 0F 00 00.
+            Assert.Equal(new[] { "0F 00 00" }, KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)));
+            Assert.Equal("2", KeypadRig.Profile.CurrentMode.Name);
+            Assert.Empty(KeypadRig.Played());
+            // Mode 2's keys hold nothing yet; the third mode key press comes back to mode 1.
+            KeypadRig.Press(0x12);
+            Assert.Empty(KeypadRig.Played());
+            KeypadRig.Press(0x11);
+            KeypadRig.Press(0x11);
+            Assert.Equal("1", KeypadRig.Profile.CurrentMode.Name);
+        }
+
+        [Fact]
+        public void GoDarkHoldsTheColourBackAndItsEndRestoresIt() {
+            KeypadRig.SelectMode(0);
+            KeypadRig.WithLoadedController(() => {
+                var enter = new Tools.Classes.NamedEvent("KEYPAD_ENTER_GODARK", false, true);
+                var exit = new Tools.Classes.NamedEvent("KEYPAD_EXIT_GODARK", false, true);
+                enter.Set();
+                System.Threading.Thread.Sleep(300);
+                Assert.Empty(KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)));
+                // Mode 2's colour (green) comes back when the lights return.
+                Assert.Equal(new[] { "0F 00 00" }, KeypadRig.ColoursSentDuring(() => {
+                    exit.Set();
+                    System.Threading.Thread.Sleep(300);
+                }));
+            });
+        }
+
+        [Fact]
+        public void WhileTheMacroManagerRecordsTheKeysGoToItsRecorderInsteadOfRunning() {
+            KeypadRig.SelectMode(0);
+            var recorded = new List<MacroEvent>();
+            var consumer = new Consumer(events => { lock (recorded) { recorded.Clear(); recorded.AddRange(events); } });
+            var recorder = new MacroRecordingProcessorClass { InputConsumer = consumer };
+            KeypadRig.WithLoadedController(() => {
+                // The Macro Manager's side, as its presenter joins the synchronizer.
+                MacroRecordingSynchronizerClient client = MacroRecordingSynchronizerRepositoryClass.Client;
+                client.AddKeyboardData += recorder.AddKeyboardEvent;
+                recorder.Start(false);
+                client.StopSpecialKeysProcessing();
+                client.StartRecording();
+                KeypadRig.Press(0x12);
+                KeypadRig.Controller.ProcessRawInput(StubKey(0x1E, 0, 0x41));
+                KeypadRig.Controller.ProcessRawInput(StubKey(0x1E, 1, 0x41));
+                KeypadRig.Controller.ProcessRawInput(StubKey(0x2A, 0, 0xFF));
+                System.Threading.Thread.Sleep(300);
+                client.StopRecording();
+                client.RestartSpecialKeysProcessing();
+                recorder.Stop();
+                client.AddKeyboardData -= recorder.AddKeyboardEvent;
+                // The keypad key is neither played nor recorded; VK 255 is left out.
+                Assert.Empty(KeypadRig.Played());
+                lock (recorded)
+                    Assert.Equal(new[] { "41 down", "41 up" }, recorded.Cast<KeyboardEventClass>().Select(e => e.VirtualKey.ToString("X2") + (e.Flags == 0 ? " down" : " up")).ToArray());
+                KeypadRig.Press(0x12);
+                Assert.Equal(2, KeypadRig.Played().Length);
+            });
+        }
+
+        class Consumer : KeyboardInputConsumer {
+            readonly Action<List<MacroEvent>> process;
+            public Consumer(Action<List<MacroEvent>> process) { this.process = process; }
+            public void ProcessInput(List<MacroEvent> eventList) { process(eventList); }
+        }
+
+        static IntPtr StubKey(short scanCode, ushort flags, ushort virtualKey) => KeypadRig.Input(scanCode, flags, virtualKey);
 
         [Fact]
         public void MacrosTextBlocksAndFunctionsPlayTheirKeys() {
