@@ -59,7 +59,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 					return;
 				}
 				if (!activeVentingUseFanSpeed.ShouldMonitorFanSpeed) {
-					(API as VentingAPI).SetActiveVentsTrigger (VentsReference.DISABLE, ushort.MaxValue);
+					(API as VentingAPI).SetActiveVentsTrigger (VentsReference.NoRef, ushort.MaxValue);
 				}
 				else {
 					(API as VentingAPI).SetActiveVentsTrigger ((VentsReference)Enum.Parse(typeof(VentsReference), activeVentingUseFanSpeed.Fan), activeVentingUseFanSpeed.RPMTriggerPoint);
@@ -75,6 +75,17 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 					return;
 				}
 			    ((VentingAPI) API).SetActiveVentingFixedPosition(VentsPosition.CLOSED);
+			}
+			catch {
+			}
+		}
+
+		public void FlareUpVents() {
+			try {
+				if ((API as LightsAPI).IsWritingFirmware) {
+					return;
+				}
+				(API as VentingAPI).MoveVentsOnDemand();
 			}
 			catch {
 			}
