@@ -15,7 +15,7 @@
  * XPS_SFF9010); GARRIVEL_BOARD_THERMAL, the thermal configuration nibble (default 1);
  * GARRIVEL_BOARD_FIRMWARE, the firmware version (default 102). GarriVelBoardPlug(pid, plugged)
  * plugs a board in or out while running; GarriVelBoardList gives the plugged ones to the WMI
- * stand-in.
+ * stand-in. GarriVelBoardSet(pid, chassis, thermal) changes what a board reports.
  */
 #define _GNU_SOURCE
 #include <pthread.h>
@@ -59,7 +59,6 @@ typedef struct {
 
 static board boards[MAX_BOARDS];
 static int board_count;
-static int snapshot[MAX_BOARDS], snapshot_count;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
 static int env_int(const char *name, int fallback, int base)
@@ -207,7 +206,8 @@ static void output_report(board *b, const uint8_t *r)
     case FAN_MODE: b->fan_mode = r[3]; break;
     case FAN_SPEED: b->duty[id] = r[3] > 100 ? 100 : r[3]; break;
     case CONFIG: {
-        uint16_t crc = crc16(b->fan_curve, b->fan_curve_len, 0);
+        /* The last three bytes of fan-curve data hold its own CRC record; the CRC covers the rest. */
+        uint16_t crc = crc16(b->fan_curve, b->fan_curve_len > 3 ? b->fan_curve_len - 3 : 0, 0);
         if (r[2] == 0x08) { b->reply[1] = (uint8_t)(crc >> 8); b->reply[2] = (uint8_t)crc; }
         if (r[2] == 0x07) b->reply[1] = b->fan_curve_len ? b->fan_curve[0] : 0;
         break;
@@ -270,6 +270,17 @@ void GarriVelBoardPlug(int pid, int plugged)
     pthread_mutex_unlock(&lock);
 }
 
+/* What a board reports from now on as its chassis type and thermal configuration nibbles. */
+void GarriVelBoardSet(int pid, int chassis, int thermal)
+{
+    pthread_mutex_lock(&lock);
+    read_plugged_boards();
+    board *b = find_board((uint16_t)pid, 1);
+    b->chassis = (uint8_t)chassis;
+    b->thermal = (uint8_t)thermal;
+    pthread_mutex_unlock(&lock);
+}
+
 /* The product IDs of the plugged boards as they show; the WMI stand-in lists them as devices. */
 int GarriVelBoardList(uint16_t *pids, int max)
 {
@@ -321,16 +332,13 @@ int HidD_GetInputReport(void *handle, uint8_t *report, int length)
 int HidD_GetManufacturerString(int handle, uint8_t *buffer, int length) { (void)handle; (void)buffer; (void)length; return 0; }
 uint32_t HidD_GetProductString(void **text) { (void)text; return 0; }
 
-/* ---- setupapi.dll: one interface per plugged board ---- */
+/* ---- setupapi.dll: one interface per plugged board, the index-th plugged one at each call ---- */
 
 void *SetupDiGetClassDevsA(GUID *guid, void *enumerator, void *parent, uint32_t flags)
 {
     (void)guid; (void)enumerator; (void)parent; (void)flags;
     pthread_mutex_lock(&lock);
     read_plugged_boards();
-    snapshot_count = 0;
-    for (int i = 0; i < board_count; i++)
-        if (boards[i].plugged) snapshot[snapshot_count++] = i;
     pthread_mutex_unlock(&lock);
     return DEVINFO_HANDLE;
 }
@@ -340,10 +348,15 @@ typedef struct { uint32_t size; GUID guid; uint32_t flags; intptr_t reserved; } 
 int SetupDiEnumDeviceInterfaces(void *set, void *info, GUID *guid, uint32_t index, SP_DEVICE_INTERFACE_DATA *data)
 {
     (void)set; (void)info;
-    if (index >= (uint32_t)snapshot_count) return 0;
+    int found = -1;
+    pthread_mutex_lock(&lock);
+    for (int i = 0, n = 0; i < board_count && found < 0; i++)
+        if (boards[i].plugged && n++ == (int)index) found = i;
+    pthread_mutex_unlock(&lock);
+    if (found < 0) return 0;
     data->guid = *guid;
     data->flags = 1;
-    data->reserved = snapshot[index] + 1;
+    data->reserved = found + 1;
     return 1;
 }
 
