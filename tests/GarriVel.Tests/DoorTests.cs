@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace GarriVel.Tests {
+    /// <summary>
+    /// DoorController.exe as the launchers start it, against the optical filter driver stand-in
+    /// and the 0x513 board stand-in, which share one log.
+    /// </summary>
+    public class DoorTests {
+        static bool WaitForLine(string log, string line, int afterLines = 0) {
+            for (int i = 0; i < 200; i++, Thread.Sleep(100))
+                if (File.Exists(log) && Array.IndexOf(File.ReadAllLines(log), line, afterLines) >= 0) return true;
+            return false;
+        }
+
+        [Fact]
+        public void OpensTheDoorWhenTheDriveAsksToEject() {
+            string log = Path.GetTempFileName(), eject = log + ".eject";
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = log;
+            info.EnvironmentVariables["GARRIVEL_OPTICAL_EJECT"] = eject;
+            using (var process = Process.Start(info)) {
+                try {
+                    Assert.True(WaitForLine(log, "optical attach eject"));
+                    Assert.DoesNotContain("0513 out 02 0D 01 00 00 00 00 00 00", File.ReadAllLines(log));
+                    File.WriteAllText(eject, "");
+                    Assert.True(WaitForLine(log, "0513 out 02 0D 01 00 00 00 00 00 00"));
+                    int doorAt = Array.IndexOf(File.ReadAllLines(log), "0513 out 02 0D 01 00 00 00 00 00 00");
+                    Assert.True(WaitForLine(log, "optical go eject", doorAt));
+                } finally {
+                    process.Kill();
+                    File.Delete(log);
+                }
+            }
+        }
+    }
+}
