@@ -108,7 +108,7 @@ namespace GarriVel.ThermalControls.App.Presenters
                                              {
                                                  AppName = applicationTreeNode.FullPath,
                                                  DisplayName = applicationTreeNode.Name,
-                                                 EventType = EventVentSettingType.EventVentSettingApplicationLaunch,
+                                                 EventType = EventVentSettingType.AppLaunch,
                                                  Selected = true
                                              };
 

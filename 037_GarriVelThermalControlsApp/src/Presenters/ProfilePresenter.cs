@@ -1,7 +1,6 @@
 using GarriVel.ThermalControls.App.Models;
 using GarriVel.ThermalControls.App.Properties;
 using Microsoft.Win32;
-using Tools = GarriVel.Tools;
 using GarriVel.ThermalControls.Domain.Profiles;
 using Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
 using DomainProfilesFactory = GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
@@ -9,6 +8,9 @@ using GarriVel.ThermalControls.App.Views;
 
 namespace GarriVel.ThermalControls.App.Presenters
 {
+    using Tools = GarriVel.Tools;
+    using Resources = GarriVel.ThermalControls.App.Properties.Resources;
+
     /// <summary>
     /// Connects the profile view to the profile repository. Save, refresh, cancel and selection
     /// changes are fired through EventTrigger; create, delete and activate call the repository

@@ -6,6 +6,7 @@ using GarriVel.MasterIOBoard.Communication;
 using GarriVel.ThermalControls.Domain.Classes;
 using GarriVel.ThermalControls.Domain.Profiles;
 using GarriVel.ThermalControls.Tools.Classes;
+using GarriVel.Tools.Classes;
 using GarriVel.ThermalControls.Domain.Profiles.Classes;
 
 namespace GarriVel.ThermalControls.App.Presenters

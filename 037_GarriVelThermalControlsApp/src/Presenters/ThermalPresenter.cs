@@ -102,7 +102,7 @@ namespace GarriVel.ThermalControls.App.Presenters
     /// </summary>
     void setThermalControlListEnabledState()
     {
-      if (View.FanControlMode == FanMode.Fixed)
+      if (View.FanControlMode == FanMode.Automatic)
       {
         View.DisableThermalControlsList();
       }

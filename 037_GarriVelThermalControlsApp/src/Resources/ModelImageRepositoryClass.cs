@@ -72,16 +72,16 @@ namespace GarriVel.ThermalControls.App.Resources
     }
 
     /// <summary>
-    /// Tries the swatch name, then the swatch with the black chassis, then the plain SystemImage
+    /// Tries the model-system name in the chassis colour, then in black, then the plain SystemImage
     /// name. May return null.
     /// </summary>
     public virtual string GetModelSystemImagePathFor(ModelSystemImage modelSystemImage)
     {
-      string imageName = ImageNameFormatter.ToString(ImageType.Swatch, modelSystemImage.SystemImage);
+      string imageName = ImageNameFormatter.ToString(ImageType.ModelSystem, modelSystemImage.SystemImage, "{1}{0}{2}");
 
       if (String.IsNullOrEmpty(imageName))
-        imageName = ImageNameFormatter.ToString(ImageType.Swatch, modelSystemImage.SystemImage,
-                                                defaultChassisColor);
+        imageName = ImageNameFormatter.ToString(ImageType.ModelSystem, modelSystemImage.SystemImage,
+                                                defaultChassisColor, "{1}{0}{2}");
       string imagePath = GetPath(imageName);
       if (imagePath != null)
         return imagePath;

@@ -28,6 +28,8 @@ namespace GarriVel.ThermalControls.App.Views.Classes
                     return NewActiveOpenView();
                 case ViewType.ProfileCreateView:
                     return NewProfileCreateView();
+                case ViewType.Profile:
+                    return NewProfileView();
                 default: return null;
             }
         }
@@ -100,6 +102,23 @@ namespace GarriVel.ThermalControls.App.Views.Classes
           view.Presenter = presenter;
           view.Refresh();
           return view;
+        }
+    
+        public virtual ProfileView NewProfileView()
+        {
+            var view = new ProfileControl();
+            var presenter = new ProfilePresenter
+            {
+                View = view,
+                EventTrigger = new EventTriggerClass(view),
+                ProfileRepository = ProfileRepositoryFactory.ProfileRepositoryforAPP,
+                ProfileProcessor = ObjectFactory.NewProfileProcessor(),
+                ProfileImporter = Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories.ProfileImporterFactory.NewProfileImporter(ProfileRepositoryFactory.ProfileRepositoryforAPP),
+                ProfileExporter = Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories.ProfileExporterFactory.NewProfileExporter(ProfileRepositoryFactory.ProfileRepositoryforAPP)
+            };
+            view.Presenter = presenter;
+            view.Refresh();
+            return view;
         }
     }
 }

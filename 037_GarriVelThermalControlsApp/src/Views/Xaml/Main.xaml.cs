@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using GarriVel.TDK.Uninstall;
 using System.ComponentModel;
 using GarriVel.Tools;
 using GarriVel.CC_PlugIn;

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using GarriVel.ThermalControls.Domain.Profiles;
-using GarriVel.ThermalControls.Domain.Settings;
 using GarriVel.ThermalControls.App.Views.Classes.Navigation;
 using System.Windows.Controls;
-using GarriVel.ThermalControls.Domain.Profiles.Layouts.Base;
 using System.ComponentModel;
-using GarriVel.TDK.Uninstall;
-using Domain.Profiles.Layouts.Thermal;
-using GarriVel.ThermalControls.Domain.Profiles.Layouts.Thermal;
 using GarriVel.Tools;
 using System.Windows;
 using GarriVel.ThermalControls.App.Views.Classes;
@@ -19,8 +14,6 @@ using GarriVel.Tools.Classes;
 using GarriVel.ThermalControls.App.Properties;
 using GarriVel.ThermalControls.App.Views;
 using System.Collections.ObjectModel;
-using GarriVel.ThermalControls.Domain.Presets;
-using ThermalControls.ModelResources.SettingResources;
 
 
 namespace GarriVel.ThermalControls.App.Views.Xaml

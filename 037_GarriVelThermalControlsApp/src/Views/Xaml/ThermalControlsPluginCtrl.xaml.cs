@@ -20,9 +20,8 @@ using GarriVel.Tools;
 using GarriVel.ThermalControls.App.Helpers;
 using GarriVel.ThermalControls.App.Dialogs;
 using GarriVel.ThermalControls.Tools.Classes;
-using GarriVel.ThermalControls.App.Models.Classes.CustomRoutedEvents;
 using GarriVel.ThermalControls.App.Models.Classes;
-using GarriVel.AWCCTools.Classes.RequiredApplications;
+using static GarriVel.ThermalControls.App.Models.Classes.CustomRoutedEvents;
 using GarriVel.ThermalControls.Tools;
 using GarriVel.CommandCenter.Tools;
 using GarriVel.CommandCenter.Tools.Classes;
@@ -448,7 +447,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
                 return;
             }
 
-            var result = MsgBox.Show(Resources.ChangeProfileText, string.Format(Resources.Doyouwanttosavethechangesto, Presenter.NavigationView.Presenter.GetCurrentProfileName()), MsgBoxIcon.Question, MsgBoxButtons.YesNo);
+            var result = MsgBox.Show(Properties.Resources.ChangeProfileText, string.Format(Properties.Resources.Doyouwanttosavethechangesto, Presenter.NavigationView.Presenter.GetCurrentProfileName()), MsgBoxIcon.Question, MsgBoxButtons.YesNo);
             // On No, nothing is reloaded and IsDirty stays true, so the unsaved edits remain on
             // screen.
             if(result == MsgBoxResult.Yes)
@@ -461,7 +460,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
                     ProfileReader = new ProfileReaderClass(),
                     ProfileCreator = new ProfileCreatorClass(),
                     ProfileWriter = new ProfileWriterClass(),
-                    ProfileProcessor = ObjectFactory.NewProfileProcessor()
+                    ProfileProcessor = Domain.ObjectFactory.NewProfileProcessor()
                 };
                 profileRepository.ReadProfilesFromDisk();
                 Guid activeProfileGuid = profileRepository.ActiveProfile.Id;
@@ -503,7 +502,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
         
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            MsgBoxResult result = MsgBox.Show(Resources.DeleteProfile, string.Format(Resources.Areyousureyouwanttodelete, Presenter.GetCurrentProfileName()), MsgBoxIcon.Question, MsgBoxButtons.YesNo);
+            MsgBoxResult result = MsgBox.Show(Properties.Resources.DeleteProfile, string.Format(Properties.Resources.Areyousureyouwanttodelete, Presenter.GetCurrentProfileName()), MsgBoxIcon.Question, MsgBoxButtons.YesNo);
             if (result == MsgBoxResult.Yes)
             {
                 // Cleared before deleting so that the deleted profile's edits are not treated as
