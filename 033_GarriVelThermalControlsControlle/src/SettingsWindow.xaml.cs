@@ -119,6 +119,7 @@ namespace GarriVel.ThermalControls.Controller
 
         private void buttonOk_Click(object sender, RoutedEventArgs e)
         {
+            PollingInterval = (int)slideBoxInterval.Value;
             DialogResult = true;
             Close();
         }
@@ -126,6 +127,7 @@ namespace GarriVel.ThermalControls.Controller
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             setInvisibleToTaskManager();
+            slideBoxInterval.Value = PollingInterval;
         }
 
         #endregion

@@ -16,14 +16,25 @@ namespace GarriVel.Tests
     /// </summary>
     public class FanCurveToolsTests
     {
-        static void InDomain(string scenario)
+        [Fact] public void A_workbook_becomes_a_dat_file_that_validates_and_is_written_to_the_board() { DesktopBoardDomain.Run<FanCurveScenarios>(nameof(FanCurveScenarios.WorkbookToBoard)); }
+        [Fact] public void A_dat_file_of_another_model_configuration_or_an_older_version_is_refused() { DesktopBoardDomain.Run<FanCurveScenarios>(nameof(FanCurveScenarios.Refused)); }
+    }
+
+    /// <summary>
+    /// Runs a scenario of a MarshalByRefObject class in an AppDomain of its own (007's Hid keeps one
+    /// board per AppDomain), while the 0x513 board reports a desktop chassis with the thermal
+    /// configuration SystemPerformance + CoolOrQuiet; the scenario gives its failure as text.
+    /// </summary>
+    static class DesktopBoardDomain
+    {
+        public static void Run<T>(string scenario) where T : MarshalByRefObject
         {
             ThermalBoards.Set(0x513, 2, 5);
-            AppDomain domain = AppDomain.CreateDomain("FanCurve", null, AppDomain.CurrentDomain.SetupInformation);
+            AppDomain domain = AppDomain.CreateDomain(typeof(T).Name, null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                var scenarios = (FanCurveScenarios)domain.CreateInstanceAndUnwrap(typeof(FanCurveScenarios).Assembly.FullName, typeof(FanCurveScenarios).FullName);
-                string failure = scenarios.Run(scenario);
+                object scenarios = domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+                string failure = (string)typeof(T).GetMethod("Run").Invoke(scenarios, new object[] { scenario });
                 if (failure != null) throw new Xunit.Sdk.XunitException(failure);
             }
             finally
@@ -32,9 +43,6 @@ namespace GarriVel.Tests
                 ThermalBoards.Set(0x513, 4, 1);
             }
         }
-
-        [Fact] public void A_workbook_becomes_a_dat_file_that_validates_and_is_written_to_the_board() { InDomain(nameof(FanCurveScenarios.WorkbookToBoard)); }
-        [Fact] public void A_dat_file_of_another_model_configuration_or_an_older_version_is_refused() { InDomain(nameof(FanCurveScenarios.Refused)); }
     }
 
     public class FanCurveScenarios : MarshalByRefObject

@@ -44,6 +44,15 @@ namespace GarriVel.ThermalControls.Tools.Classes
             new SettingsRegistryHelper().write(PollingInterval, seconds);
         }
 
+        /// <summary>Stores the settings window's values.</summary>
+        public static void Write(SettingsRegistryData data)
+        {
+            var helper = new SettingsRegistryHelper();
+            helper.write(PollingInterval, data.PollingInterval);
+            helper.write(TemperatureInCelsius, data.TemperatureInCelsius ? 1 : 0);
+            helper.write(ManualStartup, data.ManualStartup ? 1 : 0);
+        }
+
         private void write(string name, object data)
         {
             using (RegistryKey key = root.CreateSubKey(SettingsPath))

@@ -5,6 +5,7 @@ namespace GarriVel.ThermalControls.Controller.Classes
     using System;
     using System.Threading;
     using GarriVel.ThermalControls.Tools.Classes;
+    using GarriVel.Tools.Classes;
 
     #endregion
 

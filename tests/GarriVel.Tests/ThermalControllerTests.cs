@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using GarriVel.MasterIOBoard.Communication;
+using GarriVel.ThermalControls.Controller.Classes;
+using GarriVel.ThermalControls.Domain.Profiles;
+using GarriVel.ThermalControls.Domain.Profiles.Classes;
+using GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
+using GarriVel.Tools.Classes;
+using Xunit;
+
+namespace GarriVel.Tests
+{
+    /// <summary>
+    /// The thermal controller's start (033) without its windows, against the 0x513 board stand-in:
+    /// the active profile reaches the board at start and again when the plug-in asks for it.
+    /// </summary>
+    public class ThermalControllerTests
+    {
+        [Fact] public void The_start_applies_the_active_profile_and_a_refresh_event_applies_it_again() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.StartAndRefresh)); }
+    }
+
+    public class ThermalControllerScenarios : MarshalByRefObject
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-controller-tests");
+
+        public string Run(string scenario)
+        {
+            try
+            {
+                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+                Directory.CreateDirectory(Folder);
+                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
+                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforController).ProfileReader).CommonApplicationData = Folder;
+                GetType().GetMethod(scenario).Invoke(this, null);
+                return null;
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                return e.InnerException.ToString();
+            }
+        }
+
+        /// <summary>The plug-in's side: the active profile with GFX_FAN fixed at a speed, saved.</summary>
+        static void SaveFixedSpeed(int percent)
+        {
+            ProfileRepository plugIn = ProfileRepositoryFactory.ProfileRepositoryforAPP;
+            plugIn.RefreshProfiles();
+            Profile profile = plugIn.ActiveProfile;
+            profile.FanControlMode = FanMode.Manual;
+            profile.Fans.ForEach(fan => fan.FanSpeedSettings.FanSpeedMode = FanSpeedMode.Fixed);
+            profile.GetFan("GFX_FAN").FanSpeedSettings.DefaultFixedRPMPerc = percent;
+            plugIn.SaveProfile();
+        }
+
+        public void StartAndRefresh()
+        {
+            SaveFixedSpeed(35);
+            var controller = new ThermalControllerClass();
+            long mark = ThermalBoards.Mark();
+            controller.Start();
+            try
+            {
+                Assert.Contains("02 13 14 23", ThermalBoards.Sent(mark, "0513").Select(r => r.Substring(0, 11)));
+                Assert.Equal(35, controller.ProfileManager.GetFan("GFX_FAN").FanSpeedSettings.DefaultFixedRPMPerc);
+
+                SaveFixedSpeed(60);
+                mark = ThermalBoards.Mark();
+                // As the plug-in's Apply does when thermal settings changed.
+                new NamedEvent("REFRESH_PROFILE_CONTROLLER", true, false).Set();
+                ThermalBoards.WaitFor(mark, "0513", "02 13 14 3C");
+            }
+            finally
+            {
+                controller.Stop();
+            }
+        }
+    }
+}
