@@ -22,8 +22,9 @@ namespace GarriVel.Tests
     /// <summary>
     /// The thermal domain (032) as the plug-in and the controller join it, against the 0x513 board
     /// stand-in set up as a desktop chassis (vents) with the thermal configuration SystemPerformance
-    /// + CoolOrQuiet. 007's Hid keeps one board per AppDomain and the discovery watches the boards
-    /// in the background, so the scenarios run in an AppDomain of their own, unloaded at the end.
+    /// + CoolOrQuiet. 007's Hid keeps one board per AppDomain, so the scenarios run in an AppDomain
+    /// of their own, started as the controller starts and stopped at the end (not unloaded: Mono
+    /// then fails to bind the board API in the test's own domain).
     /// </summary>
     public class ThermalTests : IClassFixture<ThermalDomain>
     {
@@ -46,7 +47,8 @@ namespace GarriVel.Tests
         [Fact] public void Only_profiles_of_the_boards_configuration_are_verified() { domain.Run(nameof(ThermalScenarios.Verified)); }
 
         /// <summary>
-        /// 014's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own.
+        /// 014's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own
+        /// where nothing else opens a board.
         /// </summary>
         public void FanCurveUpgrade()
         {
@@ -62,16 +64,21 @@ namespace GarriVel.Tests
         readonly AppDomain domain;
         readonly ThermalScenarios scenarios;
 
-        public ThermalDomain()
+        readonly bool controllerStart;
+
+        public ThermalDomain() : this(true) { }
+
+        ThermalDomain(bool controllerStart)
         {
+            this.controllerStart = controllerStart;
             ThermalBoards.Set(0x513, 2, 5);
-            domain = AppDomain.CreateDomain("Thermal", null, AppDomain.CurrentDomain.SetupInformation);
+            domain = AppDomain.CreateDomain("Thermal", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(ThermalScenarios).Assembly.Location) });
             scenarios = (ThermalScenarios)domain.CreateInstanceAndUnwrap(typeof(ThermalScenarios).Assembly.FullName, typeof(ThermalScenarios).FullName);
         }
 
         public void Run(string scenario)
         {
-            string failure = scenarios.Run(scenario);
+            string failure = scenarios.Run(scenario, controllerStart);
             if (failure != null) throw new Xunit.Sdk.XunitException(failure);
         }
 
@@ -80,7 +87,7 @@ namespace GarriVel.Tests
             before();
             try
             {
-                using (var isolated = new ThermalDomain()) isolated.Run(scenario);
+                new ThermalDomain(false).Run(scenario);
             }
             finally
             {
@@ -90,7 +97,7 @@ namespace GarriVel.Tests
 
         public void Dispose()
         {
-            AppDomain.Unload(domain);
+            scenarios.Release();
             ThermalBoards.Set(0x513, 4, 1);
         }
     }
@@ -101,16 +108,35 @@ namespace GarriVel.Tests
     /// </summary>
     public class ThermalScenarios : MarshalByRefObject
     {
-        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-thermal-tests");
+        bool started;
+
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-thermal-tests-" + Process.GetCurrentProcess().Id);
+
+        /// <summary>
+        /// Stops what the scenarios started: the monitor, the application watcher and the device
+        /// discovery's plug watchers, and removes the profiles folder.
+        /// </summary>
+        public void Release()
+        {
+            Repository.Release();
+            ObjectFactory.DiscoveryService.Dispose();
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
 
         /// <summary>Runs one scenario; gives its failure as text (assertions do not cross AppDomains), or null.</summary>
-        public string Run(string scenario)
+        public string Run(string scenario, bool controllerStart)
         {
             try
             {
                 if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
                 Directory.CreateDirectory(Folder);
-                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
+                if (controllerStart && !started)
+                {
+                    // As the controller does once at its start: the monitor and the application watcher.
+                    ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
+                    Repository.Init();
+                    started = true;
+                }
                 GetType().GetMethod(scenario).Invoke(this, null);
                 return null;
             }
@@ -242,7 +268,6 @@ namespace GarriVel.Tests
             curve.InitialTemp = 20; curve.InitialRPMPerc = 10;
             curve.MiddleTemp = 40; curve.MiddleRPMPerc = 50;
             curve.FinalTemp = 60; curve.FinalRPMPerc = 70;
-            Repository.Init();
             long mark = ThermalBoards.Mark();
 
             Repository.ThermalExecute();
@@ -297,6 +322,7 @@ namespace GarriVel.Tests
             Assert.InRange(temperature.GetValue(), 20, 90);
             Assert.True(fan.IsValid);
             Assert.InRange(fan.GetValue(), 30 * fan.GetPercentage() - 30, 30 * fan.GetPercentage() + 30);
+            monitor.StopMonitor();
         }
 
         public void FlareOnLaunch()
@@ -305,7 +331,6 @@ namespace GarriVel.Tests
             Profile profile = Repository.ActiveProfile;
             profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents = true;
             profile.ActiveVentingFlareOnEvents.InsertFlareOnEvent(new EventDataClass { EventType = EventVentSettingType.AppLaunch, AppName = "/usr/bin/sleep", DisplayName = "sleep", Selected = true });
-            Repository.Init();
             Repository.ApplicationEventsToFlareUpExecute();
             long mark = ThermalBoards.Mark();
             try
@@ -376,7 +401,18 @@ namespace GarriVel.Tests
         public static extern void Plug(int pid, int plugged);
 
         [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardSet")]
-        public static extern void Set(int pid, int chassis, int thermal);
+        static extern void GarriVelBoardSet(int pid, int chassis, int thermal);
+
+        /// <summary>
+        /// What the boards report as chassis and thermal configuration: the board already seen is
+        /// told, and the environment gives it to a board first seen later.
+        /// </summary>
+        public static void Set(int pid, int chassis, int thermal)
+        {
+            GarriVelBoardSet(pid, chassis, thermal);
+            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_CHASSIS", chassis == 4 ? null : chassis.ToString());
+            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_THERMAL", thermal == 1 ? null : thermal.ToString());
+        }
 
         static string Log
         {
