@@ -21,33 +21,42 @@ namespace GarriVel.Tests
     }
 
     /// <summary>
-    /// Runs a scenario of a MarshalByRefObject class in an AppDomain of its own (007's Hid keeps one
+    /// Runs a scenario of a BoardScenarios class in an AppDomain of its own (007's Hid keeps one
     /// board per AppDomain), while the 0x513 board reports a desktop chassis with the thermal
-    /// configuration SystemPerformance + CoolOrQuiet; the scenario gives its failure as text.
+    /// configuration SystemPerformance + CoolOrQuiet. The domain is released, not unloaded, as in
+    /// ThermalTests; the scenario gives its failure as text.
     /// </summary>
     static class DesktopBoardDomain
     {
-        public static void Run<T>(string scenario) where T : MarshalByRefObject
+        public static void Run<T>(string scenario) where T : BoardScenarios
         {
             ThermalBoards.Set(0x513, 2, 5);
-            AppDomain domain = AppDomain.CreateDomain(typeof(T).Name, null, AppDomain.CurrentDomain.SetupInformation);
+            AppDomain domain = AppDomain.CreateDomain(typeof(T).Name, null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(T).Assembly.Location) });
+            var scenarios = (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
             try
             {
-                object scenarios = domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
-                string failure = (string)typeof(T).GetMethod("Run").Invoke(scenarios, new object[] { scenario });
+                string failure = scenarios.Run(scenario);
                 if (failure != null) throw new Xunit.Sdk.XunitException(failure);
             }
             finally
             {
-                AppDomain.Unload(domain);
+                scenarios.Release();
                 ThermalBoards.Set(0x513, 4, 1);
             }
         }
     }
 
-    public class FanCurveScenarios : MarshalByRefObject
+    /// <summary>Scenarios run in a folder of their own, current while they run.</summary>
+    public abstract class BoardScenarios : MarshalByRefObject
     {
-        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-fancurve-tests");
+        protected readonly string Folder;
+
+        protected BoardScenarios(string name)
+        {
+            Folder = Path.Combine(Path.GetTempPath(), name + "-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+        }
+
+        protected virtual void Prepare() { }
 
         public string Run(string scenario)
         {
@@ -56,6 +65,7 @@ namespace GarriVel.Tests
                 if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
                 Directory.CreateDirectory(Folder);
                 Directory.SetCurrentDirectory(Folder);
+                Prepare();
                 GetType().GetMethod(scenario).Invoke(this, null);
                 return null;
             }
@@ -64,6 +74,19 @@ namespace GarriVel.Tests
                 return e.InnerException.ToString();
             }
         }
+
+        /// <summary>Stops the device discovery's plug watchers and removes the folder.</summary>
+        public virtual void Release()
+        {
+            GarriVel.ThermalControls.Domain.ObjectFactory.DiscoveryService.Dispose();
+            Directory.SetCurrentDirectory(Path.GetTempPath());
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+    }
+
+    public class FanCurveScenarios : BoardScenarios
+    {
+        public FanCurveScenarios() : base("garrivel-fancurve-tests") { }
 
         public void WorkbookToBoard()
         {

@@ -20,25 +20,14 @@ namespace GarriVel.Tests
         [Fact] public void The_start_applies_the_active_profile_and_a_refresh_event_applies_it_again() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.StartAndRefresh)); }
     }
 
-    public class ThermalControllerScenarios : MarshalByRefObject
+    public class ThermalControllerScenarios : BoardScenarios
     {
-        static readonly string Folder = Path.Combine(Path.GetTempPath(), "garrivel-controller-tests");
+        public ThermalControllerScenarios() : base("garrivel-controller-tests") { }
 
-        public string Run(string scenario)
+        protected override void Prepare()
         {
-            try
-            {
-                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-                Directory.CreateDirectory(Folder);
-                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
-                ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforController).ProfileReader).CommonApplicationData = Folder;
-                GetType().GetMethod(scenario).Invoke(this, null);
-                return null;
-            }
-            catch (System.Reflection.TargetInvocationException e)
-            {
-                return e.InnerException.ToString();
-            }
+            ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforAPP).ProfileReader).CommonApplicationData = Folder;
+            ((ProfileReaderClass)((ProfileRepositoryClass)ProfileRepositoryFactory.ProfileRepositoryforController).ProfileReader).CommonApplicationData = Folder;
         }
 
         /// <summary>The plug-in's side: the active profile with GFX_FAN fixed at a speed, saved.</summary>
