@@ -17,6 +17,20 @@ namespace GarriVel.Tests {
         }
 
         [Fact]
+        public void ExitsWhereTheChassisHasNoDoor() {
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = Path.GetTempFileName();
+            info.EnvironmentVariables["GARRIVEL_BOARD_CHASSIS"] = "2"; // a desktop: no automatic door
+            using (var process = Process.Start(info)) {
+                bool exited = process.WaitForExit(20000);
+                if (!exited) process.Kill();
+                Assert.True(exited);
+                Assert.DoesNotContain("optical attach eject", File.ReadAllLines(info.EnvironmentVariables["GARRIVEL_BOARD_LOG"]));
+            }
+        }
+
+        [Fact]
         public void OpensTheDoorWhenTheDriveAsksToEject() {
             string log = Path.GetTempFileName(), eject = log + ".eject";
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
