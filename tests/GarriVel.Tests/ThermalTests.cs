@@ -50,7 +50,8 @@ namespace GarriVel.Tests
         /// 014's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own
         /// where nothing else opens a board.
         /// </summary>
-        public void FanCurveUpgrade()
+        [Fact]
+        public void Fan_curve_data_is_written_to_the_0x519_board_and_checked_by_its_crc()
         {
             ThermalDomain.Isolated(nameof(ThermalScenarios.FanCurveUpgrade), () => ThermalBoards.Plug(0x519, 1), () => ThermalBoards.Plug(0x519, 0));
         }
@@ -356,7 +357,7 @@ namespace GarriVel.Tests
             long mark = ThermalBoards.Mark();
 
             Assert.True(device.WriteFanCurve());
-            Assert.Contains(ThermalBoards.Sent(mark, "0519"), r => r.StartsWith("02 0A 14 1E 28 32 3C 46 50"));
+            Assert.Contains(ThermalBoards.Sent(mark, "0519"), r => r == "02 07 0A 14 1E 28 32 3C 46");
             Assert.Equal(7, device.GetFanCurveVersion());
         }
 
