@@ -40,10 +40,22 @@ namespace GarriVel.Tests {
 
         [Fact]
         public void PlugInReaderFindsThePlugInClassesBuiltBesideTheProgram() {
-            // The Command Center reads its own folder, where the suite builds every plug-in.
-            var names = new PlugInReaderClass(Suite.Bin).FindPlugInTypes().Select(type => type.FullName).ToList();
-            Assert.Contains("GarriVel.TouchPad.App.TouchPadPlugIn", names);
-            Assert.DoesNotContain("GarriVel.CC_PlugIn.CommandCenterPlugIn", names);
+            // The Command Center reads its own folder, where the suite builds every plug-in; here in an
+            // AppDomain of its own, so that bin/'s copies (and their board stand-in) stay out of the tests'.
+            var domain = System.AppDomain.CreateDomain("PlugIns", null, System.AppDomain.CurrentDomain.SetupInformation);
+            try {
+                domain.DoCallBack(ReadPlugIns);
+                var names = (List<string>)domain.GetData("names");
+                Assert.Contains("GarriVel.TouchPad.App.TouchPadPlugIn", names);
+                Assert.DoesNotContain("GarriVel.CC_PlugIn.CommandCenterPlugIn", names);
+            }
+            finally {
+                System.AppDomain.Unload(domain);
+            }
+        }
+
+        static void ReadPlugIns() {
+            System.AppDomain.CurrentDomain.SetData("names", new PlugInReaderClass(Suite.Bin).FindPlugInTypes().Select(type => type.FullName).ToList());
         }
 
         [Fact]

@@ -123,7 +123,7 @@ namespace GarriVel.Tests {
         static void AnswerMessageBox(DialogResult answer, System.Action action) {
             using (var timer = new Timer { Interval = 200 }) {
                 timer.Tick += (sender, e) => {
-                    foreach (Form form in Application.OpenForms) { timer.Stop(); form.DialogResult = answer; return; }
+                    foreach (Form form in Application.OpenForms) { if (!form.Modal) continue; timer.Stop(); form.DialogResult = answer; return; }
                 };
                 timer.Start();
                 action();
