@@ -140,7 +140,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
             string baseDir = Path.GetDirectoryName(GeneralSettings.ControllerFullName) + "\\";
             // All helpers are looked up in the controller's own directory; the controller itself
             // is launched last.
-            requiredApps.Add( new RequiredAppArgsClass( baseDir + @"AWCCServiceController.exe", "", 2000) );
+            requiredApps.Add( new RequiredAppArgsClass( baseDir + @"SOLRATRAServiceController.exe", "", 2000) );
             requiredApps.Add( new RequiredAppArgsClass( baseDir + @"DoorController.exe", "", 0) );
             requiredApps.Add( new RequiredAppArgsClass( GeneralSettings.ControllerFullName, "", 0) );
             return requiredApps;

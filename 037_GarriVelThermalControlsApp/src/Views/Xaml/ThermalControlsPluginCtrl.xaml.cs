@@ -223,7 +223,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
             // The trailing separator is needed because the helper executables are joined to this
             // directory by plain concatenation.
             string dir = System.IO.Path.GetDirectoryName(GeneralSettings.ControllerFullName) + "\\";
-            requiredApps.Add( new RequiredAppArgsClass(dir+"AWCCServiceController.exe", "", 2000) );
+            requiredApps.Add( new RequiredAppArgsClass(dir+"SOLRATRAServiceController.exe", "", 2000) );
             requiredApps.Add(new RequiredAppArgsClass(dir+"DoorController.exe", "", 0));
             requiredApps.Add(new RequiredAppArgsClass(GeneralSettings.ControllerFullName, "", 0)); 
             return requiredApps;

@@ -1,0 +1,166 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
+using System.Threading;
+using GarriVel.GalraLix.Communication;
+using GarriVel.Keypad.Domain;
+using GarriVel.Keypad.Domain.Classes;
+using GarriVel.MasterIOBoard.Communication;
+using GarriVel.ThermalControls.Domain;
+using Xunit;
+using WatcherDomain = GarriVel.CommandCenter.RemotingService.Domain;
+
+namespace GarriVel.Tests {
+    /// <summary>
+    /// bin/SOLRATRAServiceController.exe run for one platform, with a registry, a home (the keypad
+    /// profile's folder) and a board log of its own; this process is its client, as the programs are.
+    /// </summary>
+    sealed class ServiceControllerRun : IDisposable {
+        public const string Url = "tcp://localhost:45520/";
+        public readonly string Home = Path.Combine(Path.GetTempPath(), "garrivel-sc-" + Guid.NewGuid().ToString("N"));
+        public string BoardLog => Path.Combine(Home, "board.log");
+        public string ProfileFile => Path.Combine(Home, "Cyberel Macro Keys", PathProvider.DEFAULT_PROFILE);
+        readonly Process process;
+
+        static ServiceControllerRun() {
+            // One channel both ways: calls to the service, and its events back to this process.
+            var server = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
+            var properties = new Hashtable { { "port", 0 }, { "name", "ServiceControllerTests" }, { "rejectRemoteRequests", true } };
+            ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), server), false);
+        }
+
+        public ServiceControllerRun(string platform, Action<ServiceControllerRun> prepare = null) {
+            string key = Path.Combine(Home, "registry", "LocalMachine", "software", "cyberel", "system");
+            Directory.CreateDirectory(key);
+            File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Platform\"\ntype=\"string\">" + platform + "</value>\n</values>\n");
+            prepare?.Invoke(this);
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "SOLRATRAServiceController.exe") + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Home, "registry");
+            info.EnvironmentVariables["HOME"] = Home;
+            info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = BoardLog;
+            info.EnvironmentVariables["GARRIVEL_BOARD_CHASSIS"] = "2";
+            info.EnvironmentVariables["GARRIVEL_BOARD_THERMAL"] = "5";
+            // The service calls back the tests' handlers, as it calls the programs' beside it in bin/.
+            info.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+            process = Process.Start(info);
+            for (int i = 0; i < 100 && !process.HasExited; i++) {
+                try { using (new TcpClient("127.0.0.1", 45520)) break; } catch (SocketException) { Thread.Sleep(100); }
+            }
+            Assert.False(process.HasExited, "the service controller could not open port 45520");
+            // The port opens before the objects are registered; the watcher is registered on every platform.
+            for (int i = 0; i < 50 && !Serves("ApplicationLaunchWatcher_SERVER"); i++) Thread.Sleep(100);
+            Thread.Sleep(300);
+        }
+
+        public T Get<T>(string uri) => (T)Activator.GetObject(typeof(T), Url + uri);
+
+        /// <summary>Whether the service answers a call on that URI (the singleton is then created).</summary>
+        public bool Serves(string uri) {
+            try { Get<MarshalByRefObject>(uri).GetLifetimeService(); return true; } catch (RemotingException) { return false; }
+        }
+
+        public string[] BoardReports => File.Exists(BoardLog) ? File.ReadAllLines(BoardLog) : new string[0];
+
+        public void Dispose() {
+            if (!process.HasExited) process.Kill();
+            process.WaitForExit();
+            try { Directory.Delete(Home, true); } catch (IOException) { }
+        }
+    }
+
+    public class ServiceControllerTests {
+        static readonly string[] Uris = {
+            "APIRepository_0513_SERVER", "APIRepository_0518_SERVER", "ThermalMonitor_SERVER",
+            "ApplicationLaunchWatcher_SERVER", "KeypadProfileManager_SERVER", "MacroRecordingSynchronizer_SERVER"
+        };
+
+        static string[] Served(string platform) {
+            using (var run = new ServiceControllerRun(platform)) return Uris.Where(run.Serves).ToArray();
+        }
+
+        [Fact]
+        public void ThePlatformDecidesWhichObjectsAreServed() {
+            Assert.Equal(new[] { "APIRepository_0513_SERVER", "ThermalMonitor_SERVER", "ApplicationLaunchWatcher_SERVER" }, Served("ProMED"));
+            Assert.Equal(new[] { "APIRepository_0518_SERVER", "ApplicationLaunchWatcher_SERVER", "KeypadProfileManager_SERVER", "MacroRecordingSynchronizer_SERVER" }, Served("Pad"));
+            Assert.Equal(new[] { "ApplicationLaunchWatcher_SERVER" }, Served("Mobile"));
+        }
+
+        [Fact]
+        public void OnAPadTheKeypadProgramsShareTheProfileTheRecordingAndTheBoardThroughTheService() {
+            Profile written = new ProfileCreatorClass().CreatedDefaultProfileTemplate();
+            written.Modes[1].SpecialKeys[1].Action = new MacroActionClass(Guid.NewGuid(), "served", new List<MacroEvent>());
+            using (var run = new ServiceControllerRun("Pad", r => {
+                Directory.CreateDirectory(Path.GetDirectoryName(r.ProfileFile));
+                Assert.True(new ProfileWriterClass().SaveTo(written, r.ProfileFile));
+            })) {
+                // The profile in the service's home, read there; a mode chosen by one program is the other's.
+                var keypad = run.Get<ProfileManager>("KeypadProfileManager_SERVER");
+                Assert.Null(keypad.Modes);
+                Assert.True(keypad.LoadProfile());
+                Assert.Equal(new[] { "served" }, keypad.GetMacroNames().Values);
+                keypad.SelectMode(keypad.Modes[2], false);
+                Assert.Equal("3", run.Get<ProfileManager>("KeypadProfileManager_SERVER").CurrentMode.Name);
+
+                // A recording started by the Macro Manager reaches the controller's side.
+                var started = new ManualResetEvent(false);
+                var controllerSide = new MacroRecordingSynchronizerServerHolderClass(run.Get<MacroRecordingSynchronizer>("MacroRecordingSynchronizer_SERVER"));
+                controllerSide.StartRecordingRequested += () => started.Set();
+                run.Get<MacroRecordingSynchronizerClient>("MacroRecordingSynchronizer_SERVER").StartRecording();
+                Assert.True(started.WaitOne(5000));
+
+                // The keypad colour, sent as 002 does it, reaches the board from the service's process.
+                var device = (KeypadColorController)new GalraLix.Communication.PID0x518.Classes.ObjectFactory().NewGalraLixCapableDevice();
+                var green = new List<byte[]> { new byte[] { 0, 0x83, 1, 0, 0, 0, 0, 0xFF, 0, 0, 0, 0 } };
+                Assert.True(device.SetRealTimeColor(GalraLix.Communication.Core.ObjectFactory.NewVisualizationData(ResetModifiers.LEDON, 0, false, green)));
+                Assert.Contains("0518 out 02 83 01 00 00 00 0F 00 00", run.BoardReports);
+            }
+        }
+
+        [Fact]
+        public void OnAProTheThermalMonitorReadsTheBoardAndTheWatcherReportsLaunches() {
+            using (var run = new ServiceControllerRun("Pro")) {
+                // The board opened through the service, as 038 does, is the one its monitor reads.
+                API board = run.Get<MasterIOBoard.Communication.PID0x513.APIRepository>("APIRepository_0513_SERVER").Instance;
+                Assert.Equal("Ready", board.OpenDevice().ToString());
+                var monitor = run.Get<ThermalMonitor>("ThermalMonitor_SERVER");
+                monitor.Start();
+                ThermalElement temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
+                for (int i = 0; i < 50 && !temperature.IsValid; i++) {
+                    Thread.Sleep(100);
+                    temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
+                }
+                Assert.True(temperature.IsValid);
+                Assert.InRange(temperature.GetValue(), 20, 90);
+                Assert.Contains(run.BoardReports, r => r.StartsWith("0513 out 02 10 "));
+                monitor.Stop();
+
+                var launched = new Launches();
+                var holder = new WatcherDomain.Classes.ApplicationLaunchWatcherHolder {
+                    ApplicationLaunchWatcher = run.Get<WatcherDomain.ApplicationLaunchWatcher>("ApplicationLaunchWatcher_SERVER")
+                };
+                holder.StartHookService(launched.OnLaunched);
+                using (Process.Start(new ProcessStartInfo("/bin/sleep", "3") { UseShellExecute = false })) {
+                    Assert.True(launched.Sleep.WaitOne(5000));
+                }
+                holder.StopHookService(launched.OnLaunched);
+            }
+        }
+
+        /// <summary>The launches the service's watcher reports to this process.</summary>
+        class Launches : MarshalByRefObject {
+            public readonly ManualResetEvent Sleep = new ManualResetEvent(false);
+            public void OnLaunched(object sender, WatcherDomain.ApplicationLaunchedEventArgs e) {
+                if (Path.GetFileName(e.Application ?? "") == "sleep") Sleep.Set();
+            }
+        }
+    }
+}
