@@ -151,14 +151,19 @@ namespace GarriVel.Tests {
                 using (Process.Start(new ProcessStartInfo("/bin/sleep", "3") { UseShellExecute = false })) {
                     Assert.True(launched.Sleep.WaitOne(5000));
                 }
-                holder.StopHookService(launched.OnLaunched);
+                // A program that ended without leaving: its handler fails, and the service goes on.
+                launched.Gone = true;
+                using (Process.Start(new ProcessStartInfo("/bin/sleep", "3") { UseShellExecute = false })) Thread.Sleep(2500);
+                Assert.True(run.Serves("ApplicationLaunchWatcher_SERVER"));
             }
         }
 
         /// <summary>The launches the service's watcher reports to this process.</summary>
         class Launches : MarshalByRefObject {
             public readonly ManualResetEvent Sleep = new ManualResetEvent(false);
+            public bool Gone;
             public void OnLaunched(object sender, WatcherDomain.ApplicationLaunchedEventArgs e) {
+                if (Gone) throw new RemotingException("gone");
                 if (Path.GetFileName(e.Application ?? "") == "sleep") Sleep.Set();
             }
         }

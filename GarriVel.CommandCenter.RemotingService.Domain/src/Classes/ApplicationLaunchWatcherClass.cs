@@ -64,9 +64,18 @@ namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
                     if (known.Contains(process.Id)) continue;
                     string path = pathOf(process);
                     var handler = ApplicationLaunched;
-                    if (path != null && handler != null)
+                    if (path == null || handler == null) continue;
+                    foreach (ApplicationLaunchedEventHandler subscriber in handler.GetInvocationList())
                     {
-                        handler(this, new ApplicationLaunchedEventArgs { Application = path });
+                        try
+                        {
+                            subscriber(this, new ApplicationLaunchedEventArgs { Application = path });
+                        }
+                        catch
+                        {
+                            // A subscriber whose program ended is dropped, so the host keeps serving.
+                            ApplicationLaunched -= subscriber;
+                        }
                     }
                 }
                 known = current;
