@@ -14,11 +14,6 @@ namespace GarriVel.Tests {
     public class BoardTests {
         static readonly API Board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
 
-        /// <summary>007 keeps one board per process: each test takes it back from the keypad tests' 0x518 board.</summary>
-        public BoardTests() {
-            MasterIOBoard.Communication.PID0x513.Hid.ApplicationPID = 0x513;
-            Board.ForceConnection();
-        }
 
         /// <summary>Runs the action and returns the reports the board stand-in logged meanwhile.</summary>
         static string[] ReportsDuring(Action action) {

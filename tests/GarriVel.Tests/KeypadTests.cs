@@ -92,11 +92,6 @@ namespace GarriVel.Tests {
     public class KeypadTests {
         static readonly MasterIOBoard.Communication.API Board = new MasterIOBoard.Communication.PID0x518.APIRepository().Instance;
 
-        /// <summary>007 keeps one board per process: each test takes it back from the board tests' 0x513 board.</summary>
-        public KeypadTests() {
-            MasterIOBoard.Communication.PID0x513.Hid.ApplicationPID = 0x518;
-            Board.ForceConnection();
-        }
 
         static MacroActionClass macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
         static KeyboardEventClass key(ushort vk, short scan, ushort flags) => new KeyboardEventClass(Guid.NewGuid(), vk, flags == 0 ? 256 : 257, scan, flags, 0);
