@@ -20,36 +20,8 @@ namespace GarriVel.Tests
         [Fact] public void The_start_applies_the_active_profile_and_a_refresh_event_applies_it_again() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.StartAndRefresh)); }
         [Fact] public void The_start_drops_profiles_of_another_configuration_and_falls_back_to_default() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.OtherConfigurationDropped)); }
 
-        [Fact]
-        public void Gadgets_stored_in_the_registry_are_added_and_removed()
-        {
-            var gadgets = new GadgetSentinelClass();
-            var added = new System.Collections.Generic.List<GarriVel.ThermalControls.Tools.Classes.GadgetData>();
-            var removed = new System.Collections.Generic.List<string>();
-            gadgets.GadgetAdded += data => added.Add(data);
-            gadgets.GadgetRemoved += data => removed.Add(data.Id);
-            gadgets.RemoveAll();
-            gadgets.Check();
-            try
-            {
-                gadgets.Add("CPU_FAN");
-                gadgets.Add("BOARD_SENSOR1");
-                gadgets.Check();
-                gadgets.Check();
-                Assert.Equal(new[] { "BOARD_SENSOR1", "CPU_FAN" }, added.Select(d => d.Id).OrderBy(id => id));
-                Assert.Equal(GarriVel.ThermalControls.ThermalType.Fan, added.Single(d => d.Id == "CPU_FAN").ThermalType);
-                Assert.Equal(GarriVel.ThermalControls.ThermalType.Sensor, added.Single(d => d.Id == "BOARD_SENSOR1").ThermalType);
-
-                gadgets.Remove("CPU_FAN");
-                gadgets.Check();
-                Assert.Equal(new[] { "CPU_FAN" }, removed);
-                Assert.False(gadgets.Contains("CPU_FAN"));
-            }
-            finally
-            {
-                gadgets.RemoveAll();
-            }
-        }
+        // Run in a domain of its own too: after the scenarios' domains, Mono may fail to bind 033's members in the test's own.
+        [Fact] public void Gadgets_stored_in_the_registry_are_added_and_removed() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.GadgetsAddedAndRemoved)); }
     }
 
     public class ThermalControllerScenarios : BoardScenarios
@@ -119,6 +91,36 @@ namespace GarriVel.Tests
             finally
             {
                 controller.Stop();
+            }
+        }
+    
+        public void GadgetsAddedAndRemoved()
+        {
+            var gadgets = new GadgetSentinelClass();
+            var added = new System.Collections.Generic.List<GarriVel.ThermalControls.Tools.Classes.GadgetData>();
+            var removed = new System.Collections.Generic.List<string>();
+            gadgets.GadgetAdded += data => added.Add(data);
+            gadgets.GadgetRemoved += data => removed.Add(data.Id);
+            gadgets.RemoveAll();
+            gadgets.Check();
+            try
+            {
+                gadgets.Add("CPU_FAN");
+                gadgets.Add("BOARD_SENSOR1");
+                gadgets.Check();
+                gadgets.Check();
+                Assert.Equal(new[] { "BOARD_SENSOR1", "CPU_FAN" }, added.Select(d => d.Id).OrderBy(id => id));
+                Assert.Equal(GarriVel.ThermalControls.ThermalType.Fan, added.Single(d => d.Id == "CPU_FAN").ThermalType);
+                Assert.Equal(GarriVel.ThermalControls.ThermalType.Sensor, added.Single(d => d.Id == "BOARD_SENSOR1").ThermalType);
+
+                gadgets.Remove("CPU_FAN");
+                gadgets.Check();
+                Assert.Equal(new[] { "CPU_FAN" }, removed);
+                Assert.False(gadgets.Contains("CPU_FAN"));
+            }
+            finally
+            {
+                gadgets.RemoveAll();
             }
         }
     }
