@@ -109,7 +109,9 @@ namespace GarriVel.Tests
 
             byte[] bytes = Enumerable.Range(0, data.Length / 2 - 3).Select(i => Convert.ToByte(data.Substring(2 * i, 2), 16)).ToArray();
             int crc;
-            Assert.True(new MasterIOBoard.Communication.PID0x513.APIRepository().Instance.GetFanCurveDataCRC(out crc));
+            var board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
+            board.OpenDevice();
+            Assert.True(board.GetFanCurveDataCRC(out crc));
             Assert.Equal(FanCurveDataHelper.ComputeCRC(0, bytes), crc);
         }
 
