@@ -54,6 +54,52 @@ namespace GarriVel.GalraLix.Communication.PID0x518.Classes
             return device;
         }
 
+        /// <summary>
+        /// The API of another board: the remoting service's (APIRepository_&lt;PID&gt;_SERVER) when
+        /// it serves that board, else one in this process.
+        /// </summary>
+        public static LightsAPI NewBoardAPI(ushort productId)
+        {
+            try
+            {
+                var channel = new TcpClientChannel(string.Format("GalraLix_0x{0:X4}_tcp_{1}", productId, DateTime.Now.Ticks),
+                                                   new BinaryClientFormatterSinkProvider());
+                ChannelServices.RegisterChannel(channel, false);
+                var proxy = (MasterIOBoard.Communication.PID0x513.APIRepository)Activator.GetObject(
+                    typeof(MasterIOBoard.Communication.PID0x513.APIRepository),
+                    string.Format("tcp://localhost:45520/APIRepository_{0:X4}_SERVER", productId));
+                return proxy.Instance;
+            }
+            catch
+            {
+                return new BoardAPIRepository(productId).Instance;
+            }
+        }
+
+        /// <summary>
+        /// A lighting device on another board, driven by this driver's controllers over that
+        /// board's API.
+        /// </summary>
+        public static Core.Classes.BoardDeviceClass NewBoardDevice(LightsAPI boardApi, ushort productId, DeviceType deviceType)
+        {
+            var factory = new ObjectFactory { api = boardApi };
+            return new Core.Classes.BoardDeviceClass(productId, deviceType)
+                   {
+                       LightColorController = factory.newLightColorControllerClass(),
+                       PersistentDataReader = factory.newPersistentDataReaderClass(),
+                       PersistentDataWriter = factory.newPersistentDataWriterClass(),
+                       ConnectionController = new GarriVel.MasterIOBoard.Communication.Core.ObjectFactory().NewConnectionController(boardApi),
+                       ModelProvider = CommandCenter.Tools.Classes.ObjectFactory.NewModelProvider()
+                   };
+        }
+
+        private class BoardAPIRepository : MasterIOBoard.Communication.PID0x513.APIRepository
+        {
+            public BoardAPIRepository(ushort productId) : base(productId)
+            {
+            }
+        }
+
         private LightColorController newLightColorControllerClass()
         {
             var controller = new LightColorControllerClass();

@@ -9,7 +9,7 @@ namespace GarriVel.GalraLix.DeviceDiscovery
     /// <summary>
     /// Disposable because the implementation owns a background thread and WMI watchers.
     /// </summary>
-    public interface GalraLixDeviceDiscovery : DeviceDiscovery,IDisposable
+    public interface GalraLixDeviceDiscovery : MasterIOBoard.Communication.DeviceDiscovery,IDisposable
     {
         List<GalraLixCapableDevice> AllDevices { get; }
     }

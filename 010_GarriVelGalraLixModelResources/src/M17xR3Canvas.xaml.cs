@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using GarriVel.GalraLix.ModelInterfaces;
 
 
 namespace GarriVel.GalraLix.ModelResources

@@ -17,6 +17,8 @@ using GarriVel.GalraLix.Controller.Properties;
 using GarriVel.Tools;
 using LightFX;
 using GarriVel.MasterIOBoard.Communication;
+using ApplicationSettings = GarriVel.GalraLix.Tools.ApplicationSettings;
+using ObjectFactory = GarriVel.GalraLix.Tools.Classes.ObjectFactory;
 
 namespace GarriVel.GalraLix.Controller
 {

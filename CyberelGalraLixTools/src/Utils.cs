@@ -21,5 +21,15 @@ namespace GarriVel.GalraLix.Tools
             g = (byte)(argb >> 8);
             b = (byte)argb;
         }
+
+        /// <summary>A hexadecimal number, written with or without "0x" or "#"; 0 when it is none.</summary>
+        public static int ConvertHexToInt(string hex)
+        {
+            int value;
+            string digits = (hex ?? "").Trim().TrimStart('#');
+            if (digits.StartsWith("0x") || digits.StartsWith("0X"))
+                digits = digits.Substring(2);
+            return int.TryParse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) ? value : 0;
+        }
     }
 }
