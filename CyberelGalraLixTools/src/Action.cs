@@ -14,11 +14,11 @@ namespace GarriVel.GalraLix.Tools
         }
 
         public int ID { get; set; }
-        public ActionEnum Type { get; private set; }
-        public Color Color1 { get; private set; }
-        public Color Color2 { get; private set; }
+        public ActionEnum Type { get; set; }
+        public Color Color1 { get; set; }
+        public Color Color2 { get; set; }
         public int Tempo { get; private set; }
-        public DurationEnum Duration { get; private set; }
+        public DurationEnum Duration { get; set; }
 
         public void SetData(ActionEnum type, Color color1, Color color2, int tempo, DurationEnum duration)
         {

@@ -12,14 +12,20 @@ namespace GarriVel.GalraLix.Tools
     /// </summary>
     public class ModelSettings
     {
-        private readonly ModelData data;
+        private ModelData data;
 
         public ModelSettings(string model)
         {
-            data = ReadModelDataFor(model);
+            ReadModelDataFor(model);
         }
 
-        public static ModelData ReadModelDataFor(string model)
+        /// <summary>Takes the settings of another model.</summary>
+        public void ReadModelDataFor(string model)
+        {
+            data = Read(model);
+        }
+
+        public static ModelData Read(string model)
         {
             return string.IsNullOrEmpty(model) ? null : ModelDataReader.Instance.ReadModelData(model);
         }
@@ -66,7 +72,7 @@ namespace GarriVel.GalraLix.Tools
         public uint ReadColorListAsBits(string model, IndepedentLedType type)
         {
             uint bits = 0;
-            var data = ModelSettings.ReadModelDataFor(model) as ModelDataClass;
+            var data = ModelSettings.Read(model) as ModelDataClass;
             if (data != null && data.IndependentLeds != null)
                 data.IndependentLeds.FindAll(led => led.Type == type).ForEach(led => bits |= 1u << led.LedID);
             return bits;

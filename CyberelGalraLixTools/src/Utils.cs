@@ -2,7 +2,7 @@ using System.Globalization;
 
 namespace GarriVel.GalraLix.Tools
 {
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Splits a colour written "#AARRGGBB" or "#RRGGBB" (alpha 255) into its bytes; anything

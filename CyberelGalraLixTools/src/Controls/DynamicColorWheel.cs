@@ -23,10 +23,26 @@ namespace GarriVel.GalraLix.Tools.Controls
             Content = canvas;
         }
 
-        public Color PrimaryColor { get; private set; }
-        public Color SecondaryColor { get; private set; }
+        private Color primaryColor, secondaryColor;
+
+        public Color PrimaryColor
+        {
+            get { return primaryColor; }
+            set { primaryColor = value; paint(); }
+        }
+
+        public Color SecondaryColor
+        {
+            get { return secondaryColor; }
+            set { secondaryColor = value; paint(); }
+        }
 
         public event ColorChangedEventHandler SelectedColorChanged;
+
+        public void RefreshLayout(string model)
+        {
+            RefreshLayout(model, null);
+        }
 
         public void RefreshLayout(string model, List<string> colorsToExclude)
         {
@@ -48,8 +64,8 @@ namespace GarriVel.GalraLix.Tools.Controls
         public void SetData(Action action, bool isBlackAllowed)
         {
             allowBlack = isBlackAllowed;
-            PrimaryColor = action.Color1;
-            SecondaryColor = action.Color2;
+            primaryColor = action.Color1;
+            secondaryColor = action.Color2;
             paint();
         }
 
@@ -84,7 +100,6 @@ namespace GarriVel.GalraLix.Tools.Controls
                 SecondaryColor = color;
             else
                 PrimaryColor = color;
-            paint();
             if (SelectedColorChanged != null)
                 SelectedColorChanged(PrimaryColor, SecondaryColor);
         }
