@@ -249,6 +249,7 @@ namespace GarriVel.Tests
         public void QuickChangeMakesTheActiveThemeInThatColourKeepingTheFixedZones()
         {
             writeTheme("blue", Blue);
+            bool existed = File.Exists(Path.Combine(ApplicationSettings.MyDocumentsPath, "Quick Change.ath"));
             var themes = new ControllerThemeManager(null);
             Assert.True(themes.CreateUserQuickChangeActiveThemeWithColor(Red));
 
@@ -258,7 +259,8 @@ namespace GarriVel.Tests
             Assert.Equal(LoadingThemeResult.Success, reloaded.LoadTheme(quickChange));
             Assert.All(reloaded.ThemeData.Actions, action => Assert.Equal(action.ZonesRow.Fixed ? Green : Red, action.Color1));
             Assert.True(File.Exists(Path.Combine(folder, "blue.ath")));
-            File.Delete(quickChange);
+            if (!existed)
+                File.Delete(quickChange);
         }
 
         [Fact]
