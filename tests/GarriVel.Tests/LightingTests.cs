@@ -93,7 +93,7 @@ namespace GarriVel.Tests
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "i6-lighting-" + Guid.NewGuid().ToString("N"));
         readonly string activeTheme = ApplicationSettings.ActiveTheme;
-        readonly bool goDark = ApplicationSettings.GoDarkModeActive, includeFixed = ApplicationSettings.IncludeFixedZonesInGoDark;
+        readonly bool goDark = ApplicationSettings.GoDarkModeActive, includeFixed = ApplicationSettings.IncludeFixedZonesInGoDark, disabled = ApplicationSettings.Disabled;
 
         public LightingTests()
         {
@@ -105,6 +105,7 @@ namespace GarriVel.Tests
             ApplicationSettings.ActiveTheme = activeTheme;
             ApplicationSettings.GoDarkModeActive = goDark;
             ApplicationSettings.IncludeFixedZonesInGoDark = includeFixed;
+            ApplicationSettings.Disabled = disabled;
             Directory.Delete(folder, true);
         }
 
@@ -292,6 +293,63 @@ namespace GarriVel.Tests
                 ApplicationLaunchWatcherControllerClass.ReleaseWatcher();
                 controller.Dispose();
             }
+        }
+
+        /// <summary>The reports the board stand-in logged while the action ran.</summary>
+        static List<string> boardReportsDuring(System.Action action)
+        {
+            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
+            if (string.IsNullOrEmpty(path))
+                path = "/tmp/garrivel-board.log";
+            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
+            action();
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                stream.Seek(start, SeekOrigin.Begin);
+                return new StreamReader(stream).ReadToEnd().Split('\n').ToList();
+            }
+        }
+
+        [Fact]
+        public void TheTrayMenuGoesDarkAndLightOnTheBoardAndExits()
+        {
+            writeTheme("blue", Blue);
+            ApplicationSettings.IncludeFixedZonesInGoDark = false;
+            ApplicationSettings.Disabled = false;
+            ApplicationSettings.GoDarkModeActive = false;
+            const string blue = "0513 out 02 83 01 00 00 01 00 F0 0F", black = "0513 out 02 83 01 00 00 01 00 00 00";
+            const string fixedGreen = "0513 out 02 83 02 00 00 20 0F 00 F0";
+
+            List<string> reports = boardReportsDuring(() =>
+            {
+                ControllerMainForm form = null;
+                var loaded = new ManualResetEvent(false);
+                var ui = new Thread(() =>
+                {
+                    form = new ControllerMainForm();
+                    form.Load += (sender, e) => loaded.Set();
+                    System.Windows.Forms.Application.Run(form);
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(loaded.WaitOne(30000));
+                System.Action<string> click = name => form.Invoke(new System.Action(() =>
+                    typeof(ControllerMainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty })));
+
+                click("trayIcon_GoDarkGoLigthItem");
+                Assert.True(ApplicationSettings.GoDarkModeActive);
+                click("trayIcon_GoDarkGoLigthItem");
+                Assert.False(ApplicationSettings.GoDarkModeActive);
+                click("trayIcon_ExitGalraLix");
+                Assert.True(ui.Join(30000));
+            });
+
+            // Only the lighting commands: other programs may write to the same log meanwhile.
+            reports = reports.FindAll(report => report.StartsWith("0513 out 02 83"));
+            int dark = reports.IndexOf(black);
+            Assert.True(reports.IndexOf(blue) >= 0 && dark > reports.IndexOf(blue) && reports.LastIndexOf(blue) > dark);
+            // The status zone stays green while the rest is dark.
+            Assert.Equal(fixedGreen, reports[dark + 1]);
         }
 
         [Fact]
