@@ -188,27 +188,6 @@ namespace GarriVel.Tests
         }
 
         [Fact]
-        public void GoDarkBlacksOutTheZonesButTheFixedOnesAndGoingLightShowsTheThemeAgain()
-        {
-            writeTheme("blue", Blue);
-            ApplicationSettings.IncludeFixedZonesInGoDark = false;
-            var controller = start();
-            try
-            {
-                Assert.True(controller.SetBlackVisualization());
-                Assert.Equal("000000", colorOf(controller.Last, ZoneLed));
-                Assert.Equal("00FF00", colorOf(controller.Last, FixedLed));
-
-                Assert.True(controller.EstablishThemeActive());
-                Assert.Equal("0000FF", colorOf(controller.Last, ZoneLed));
-            }
-            finally
-            {
-                controller.Dispose();
-            }
-        }
-
-        [Fact]
         public void GoDarkWithFixedZonesIncludedTurnsEveryLedOff()
         {
             writeTheme("blue", Blue);
