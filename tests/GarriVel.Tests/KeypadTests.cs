@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using GarriVel.Keypad.Controller;
 using GarriVel.Keypad.Controller.Classes;
 using GarriVel.Keypad.Domain;
 using GarriVel.Keypad.Domain.Classes;
@@ -31,6 +32,7 @@ namespace GarriVel.Tests {
             Directory.CreateDirectory(Home);
             typeof(PathProvider).GetField("profilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Home);
             Environment.SetEnvironmentVariable("GARRIVEL_USER32_LOG", user32Log);
+            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", Path.Combine(Home, "board.log"));
         }
 
         public static ProfileManagerHolder Profile => ProfileManagerRepositoryClass.Instance;
@@ -64,7 +66,6 @@ namespace GarriVel.Tests {
         /// <summary>The keypad colours the board stand-in received while the action ran (report 0x83, as 4-bit RGB pairs).</summary>
         public static string[] ColoursSentDuring(Action action) {
             string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
-            if (string.IsNullOrEmpty(path)) path = "/tmp/garrivel-board.log";
             long start = File.Exists(path) ? new FileInfo(path).Length : 0;
             action();
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
@@ -178,6 +179,44 @@ namespace GarriVel.Tests {
         }
 
         static IntPtr StubKey(short scanCode, ushort flags, ushort virtualKey) => KeypadRig.Input(scanCode, flags, virtualKey);
+
+        [Fact]
+        public void TheTrayShowsTheModeAndItsExitItemClosesTheController() {
+            KeypadRig.SelectMode(1);
+            var tray = new RecordingTray();
+            ApplicationControllerClass controller = KeypadRig.Controller;
+            KeypadTrayIcon shown = controller.TrayIcon;
+            controller.TrayIcon = tray;
+            bool closing = false;
+            controller.ClosingRequested += () => closing = true;
+            try {
+                controller.LoadTrayIcon();
+                Assert.Equal(("Mode 2", true), (tray.ToolTip, tray.Shown));
+                Assert.Equal(16, tray.Icon.Width);
+                Assert.Equal(new[] { "Cyberel Keypad Configuration", "-", "Exit" }, tray.Menu.MenuItems.Cast<System.Windows.Forms.MenuItem>().Select(i => i.Text).ToArray());
+                Assert.True(tray.Menu.MenuItems[0].DefaultItem);
+                tray.Menu.MenuItems[2].PerformClick();
+                Assert.True(closing);
+            } finally {
+                controller.TrayIcon = shown;
+                KeypadRig.SelectMode(0);
+            }
+        }
+
+        class RecordingTray : KeypadTrayIcon {
+            public string ToolTip;
+            public bool Shown;
+            public System.Drawing.Icon Icon;
+            public System.Windows.Forms.ContextMenu Menu;
+            public event EventHandler DoubleClick { add { } remove { } }
+            public void ChangeIcon(System.Drawing.Icon icon) { Icon = icon; }
+            public void ChangeToolTip(string message) { ToolTip = message; }
+            public void ChangeContextMenu(System.Windows.Forms.ContextMenu menu) { Menu = menu; }
+            public void ShowBalloon(string message, System.Windows.Forms.ToolTipIcon iconType) { }
+            public void ChangeBalloonTipTitle(string title) { }
+            public void Release() { }
+            public void Show() { Shown = true; }
+        }
 
         [Fact]
         public void MacrosTextBlocksAndFunctionsPlayTheirKeys() {

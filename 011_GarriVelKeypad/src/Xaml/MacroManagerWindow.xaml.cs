@@ -63,7 +63,7 @@ namespace GarriVel.Keypad.Xaml
 
         public MacroManagerWindow()
         {
-            initialize(MacroWorkingMode.Manager);
+            initialize(MacroWorkingMode.ListMacros);
         }
         public MacroManagerWindow(MacroWorkingMode workingmode)
         {
@@ -107,14 +107,14 @@ namespace GarriVel.Keypad.Xaml
         {
             switch (mode)
             {
-                case MacroWorkingMode.Create:
+                case MacroWorkingMode.NewMacro:
                     // Strips the trailing " ..." so the menu text can serve as a title.
                     Title = GarriVel.Keypad.Properties.Resources.CreateNewMacroMenu.Replace(" ...", "");
                     break;
-                case MacroWorkingMode.Edit:
+                case MacroWorkingMode.EditMacro:
                     Title = GarriVel.Keypad.Properties.Resources.EditMacroMenu.Replace(" ...", "");
                     break;
-                case MacroWorkingMode.Manager:
+                case MacroWorkingMode.ListMacros:
                     Title = GarriVel.Keypad.Properties.Resources.MacroManagerMenu.Replace(" ...", "");
                     break;
             }
@@ -123,15 +123,15 @@ namespace GarriVel.Keypad.Xaml
         private void selectInitialMacro()
         {
             // Create mode continues with an empty list because it inserts its own macro.
-            if ((macros == null || macros.Count == 0) && mode != MacroWorkingMode.Create)
+            if ((macros == null || macros.Count == 0) && mode != MacroWorkingMode.NewMacro)
                 return;
 
             switch (mode)
             {
-                case MacroWorkingMode.Create:
+                case MacroWorkingMode.NewMacro:
                     processNewMacroClick();
                     break;
-                case MacroWorkingMode.Edit:
+                case MacroWorkingMode.EditMacro:
                     listBoxMacros.SelectedItem = macros.Where(x => x.ID == this.key.Action.ID).FirstOrDefault();
                     break;
                 default:
@@ -206,7 +206,7 @@ namespace GarriVel.Keypad.Xaml
                     {
                         switch (macroEvent.Type)
                         {
-                            case MacroEventType.Delay:
+                            case MacroEventType.TimeSpan:
                                 TimeSpanEventClass timeEvent = macroEvent as TimeSpanEventClass;
                                 events.Add(new TimeSpanEventClass(macroEvent.ID, timeEvent.Seconds));
                                 break;
@@ -233,7 +233,7 @@ namespace GarriVel.Keypad.Xaml
             // With no selection, Create mode falls back to the inserted macro at index 0. Other
             // modes fall back to the key's current action if it is in the list.
             if (listBoxMacros.SelectedIndex == -1)
-                if (mode == MacroWorkingMode.Create)
+                if (mode == MacroWorkingMode.NewMacro)
                     listBoxMacros.SelectedIndex = 0;
                 else
                     if (macros.Contains(key.Action))

@@ -2,6 +2,7 @@ namespace GarriVel.Keypad.Classes.Presenters
 {
     using GarriVel.Keypad.Domain;
     using GarriVel.Keypad.Domain.Classes;
+    using GarriVel.Keypad.Domain.Classes.Repositories;
     using GarriVel.Keypad.Xaml;
     using System;
     using System.Windows;
@@ -67,7 +68,7 @@ namespace GarriVel.Keypad.Classes.Presenters
         {
             // A key with no action or a non-text action starts from a fresh empty text block with
             // a new ID and delay 0.
-            if (action == null || action.Type != ActionType.TEXT_BLOCK) //no text block assigned to the special key
+            if (action == null || action.Type != ActionType.TextBlock) //no text block assigned to the special key
             {
                 return new TextBlockActionClass(new IDFinderClass().GetNextActionIDAvailable(), "", "", 0, false);
             }

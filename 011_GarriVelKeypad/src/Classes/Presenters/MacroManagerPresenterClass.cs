@@ -57,19 +57,19 @@ namespace GarriVel.Keypad.Classes.Presenters
         public bool AssignNewMacroInSpecialKey(SpecialKeysData specialKey, Window parentWindow)
         {
             key = specialKey;
-            return showMacroManagerInMode(MacroWorkingMode.ASSIGN, parentWindow);
+            return showMacroManagerInMode(MacroWorkingMode.NewMacro, parentWindow);
         }
 
         public bool EditMacroInSpecialKey(SpecialKeysData specialKey, Window parentWindow)
         {
             key = specialKey;
-            return showMacroManagerInMode(MacroWorkingMode.EDIT, parentWindow);
+            return showMacroManagerInMode(MacroWorkingMode.EditMacro, parentWindow);
         }
 
         public bool OpenMacroManagerWithSpecialKey(SpecialKeysData specialKey, Window parentWindow)
         {
             key = specialKey;
-            return showMacroManagerInMode(MacroWorkingMode.OPENING, parentWindow);
+            return showMacroManagerInMode(MacroWorkingMode.ListMacros, parentWindow);
         }
         #endregion // MacroManagerPresenter
 
