@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace GarriVel.MasterIOBoard.Communication
 {
@@ -15,11 +14,9 @@ namespace GarriVel.MasterIOBoard.Communication
     /// </summary>
     public interface USBAPI
     {
-        bool IsConnected { get; }
         DeviceStatus Status { get; }
         DeviceStatus OpenDevice();
         DeviceStatus ForceConnection();
-        bool RebootUSBAndConnect();
         void EnteringIntoS3();
         void ResumingFromS3();
     }
@@ -44,7 +41,6 @@ namespace GarriVel.MasterIOBoard.Communication
         bool WriteFinished();
         bool ClearVisualization(DataID id);
         bool SetDimligths(DimLigthsMode mode, int brightness);
-        List<uint> ReadLedColorDefaults();
     }
 
     public interface ThermalAPI
@@ -75,7 +71,6 @@ namespace GarriVel.MasterIOBoard.Communication
     {
         bool GetFanCurveDataCRC(out int crc);
         bool GetFanCurveDataVersion(out int version);
-        bool EraseFanCurveData();
     }
 
     /// <summary>

@@ -24,6 +24,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <unistd.h>
 
 #define VID 0x187C
 #define MAX_BOARDS 16
@@ -57,9 +58,43 @@ typedef struct {
     int unlocked, validated;
 } board;
 
-static board boards[MAX_BOARDS];
-static int board_count;
-static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+/* The machine's boards. Mono loads a copy of this library from each folder it finds it in (the
+ * tests' and the suite's bin/); all copies in a process share one machine, whose address the first
+ * publishes in GARRIVEL_BOARD_SHARED ("pid:address"; another process, which inherits it, makes
+ * its own). */
+typedef struct {
+    pthread_mutex_t lock;
+    int board_count, plugged_read;
+    board boards[MAX_BOARDS];
+} machine;
+
+static machine *shared(void)
+{
+    static machine *m;
+    static pthread_mutex_t init = PTHREAD_MUTEX_INITIALIZER;
+    if (m) return m;
+    pthread_mutex_lock(&init);
+    if (!m) {
+        const char *v = getenv("GARRIVEL_BOARD_SHARED");
+        int pid;
+        void *address;
+        if (v && sscanf(v, "%d:%p", &pid, &address) == 2 && pid == getpid()) {
+            m = address;
+        } else {
+            char text[64];
+            m = calloc(1, sizeof *m);
+            pthread_mutex_init(&m->lock, NULL);
+            snprintf(text, sizeof text, "%d:%p", getpid(), (void *)m);
+            setenv("GARRIVEL_BOARD_SHARED", text, 1);
+        }
+    }
+    pthread_mutex_unlock(&init);
+    return m;
+}
+
+#define boards (shared()->boards)
+#define board_count (shared()->board_count)
+#define lock (shared()->lock)
 
 static int env_int(const char *name, int fallback, int base)
 {
@@ -89,9 +124,8 @@ static board *find_board(uint16_t pid, int create)
 /* Boards named by GARRIVEL_BOARDS are plugged in when first seen. */
 static void read_plugged_boards(void)
 {
-    static int done;
-    if (done) return;
-    done = 1;
+    if (shared()->plugged_read) return;
+    shared()->plugged_read = 1;
     const char *v = getenv("GARRIVEL_BOARDS");
     char list[256];
     snprintf(list, sizeof list, "%s", v ? v : "513,518");

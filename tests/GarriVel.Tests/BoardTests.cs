@@ -6,7 +6,27 @@ using GarriVel.MasterIOBoard.Communication;
 using GarriVel.MasterIOBoard.Communication.Core;
 using Xunit;
 
+namespace System.Runtime.CompilerServices {
+    /// <summary>C# 9's module initializer attribute, which net48 lacks.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
+}
+
 namespace GarriVel.Tests {
+    static class BoardLog {
+        /// <summary>
+        /// Before any test, the board stand-in is given a log in the tests' folder, emptied, so
+        /// that a test run elsewhere on the machine mixes no reports in.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseALogOfThisRun() {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG"))) return;
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "garrivel-board.log");
+            File.Delete(path);
+            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", path);
+        }
+    }
+
     /// <summary>
     /// The board API of 007 as the programs build it (APIRepository.Instance), against the board
     /// stand-in of stubs/native, whose log shows every report the board received.
@@ -72,24 +92,8 @@ namespace GarriVel.Tests {
             Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
         }
 
-        [DllImport("libdl.so.2")]
-        static extern IntPtr dlopen(string file, int mode);
-
-        [DllImport("libdl.so.2")]
-        static extern IntPtr dlsym(IntPtr library, string name);
-
-        delegate void PlugFunction(int pid, int plugged);
-
-        /// <summary>
-        /// Plugs a board of the stand-in in or out: the stand-in library beside the board API's
-        /// assembly, the one it loaded (the tests' bin/, or the suite's when a test loaded the
-        /// suite's assemblies first).
-        /// </summary>
-        static void GarriVelBoardPlug(int pid, int plugged) {
-            string library = Path.Combine(Path.GetDirectoryName(typeof(MasterIOBoard.Communication.PID0x513.Hid).Assembly.Location), "libgarrivel-board.so");
-            var plug = (PlugFunction)Marshal.GetDelegateForFunctionPointer(dlsym(dlopen(library, 2), "GarriVelBoardPlug"), typeof(PlugFunction));
-            plug(pid, plugged);
-        }
+        [DllImport("libgarrivel-board.so")]
+        static extern void GarriVelBoardPlug(int pid, int plugged);
 
         /// <summary>Runs the action on the API of the 0x519 board, plugged in for the while.</summary>
         static void With0x519Board(Action<API> action) {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GarriVel.CC_PlugIn;
@@ -40,8 +41,10 @@ namespace GarriVel.Tests {
 
         [Fact]
         public void PlugInReaderFindsThePlugInClassesBuiltBesideTheProgram() {
-            // The Command Center reads its own folder, where the suite builds every plug-in.
-            var names = new PlugInReaderClass(Suite.Bin).FindPlugInTypes().Select(type => type.FullName).ToList();
+            // The Command Center reads its own folder, where the suite builds every plug-in. The
+            // tests' folder holds the same assemblies; reading the suite's bin/ would load a second
+            // copy of each into this process, beside those the other tests use.
+            var names = new PlugInReaderClass(AppDomain.CurrentDomain.BaseDirectory).FindPlugInTypes().Select(type => type.FullName).ToList();
             Assert.Contains("GarriVel.TouchPad.App.TouchPadPlugIn", names);
             Assert.DoesNotContain("GarriVel.CC_PlugIn.CommandCenterPlugIn", names);
         }
