@@ -355,6 +355,33 @@ namespace GarriVel.Tests
             Assert.Equal(file, ApplicationSettings.ActiveTheme);
         }
 
+        [System.Runtime.InteropServices.DllImport("libgarrivel-board.so")]
+        static extern void GarriVelBoardPlug(int pid, int plugged);
+
+        [Fact]
+        public void TheDeviceRepositoryTellsWhenABoardIsPluggedInAndOut()
+        {
+            GalraLixDeviceRepository devices = GarriVel.GalraLix.Tools.Classes.ObjectFactory.NewGalraLixDeviceRepository();
+            var changed = new AutoResetEvent(false);
+            devices.DevicesAddedRemoved += () => changed.Set();
+            Func<bool> has0522 = () => devices.AllDevices.Any(device => device.ProductId == "0522" && device.IsPresent);
+            try
+            {
+                Assert.False(has0522());
+                GarriVelBoardPlug(0x522, 1);
+                Assert.True(changed.WaitOne(15000));
+                Assert.True(has0522());
+                GarriVelBoardPlug(0x522, 0);
+                Assert.True(changed.WaitOne(15000));
+                Assert.False(has0522());
+            }
+            finally
+            {
+                GarriVelBoardPlug(0x522, 0);
+                devices.Dispose();
+            }
+        }
+
         class SetupInfoReader : DeviceSetupInfoReader
         {
             public List<GalraLixDeviceSetupInfo> Devices = new List<GalraLixDeviceSetupInfo>();
