@@ -150,10 +150,10 @@ namespace GarriVel.Tests
             return command == null ? null : string.Format("{0:X2}{1:X2}{2:X2}", command[6], command[7], command[8]);
         }
 
-        static void waitFor(Func<bool> condition)
+        static void waitFor(Func<bool> condition, int milliseconds = 15000)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 15000)
+            while (!condition() && watch.ElapsedMilliseconds < milliseconds)
                 Thread.Sleep(100);
             Assert.True(condition());
         }
@@ -312,6 +312,9 @@ namespace GarriVel.Tests
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
                 Assert.True(loaded.WaitOne(30000));
+                // Lit, at start or by the watchdog's next try, before the menu is used.
+                FieldInfo enabled = typeof(ControllerMainForm).GetField("monitoringEnabled", BindingFlags.Instance | BindingFlags.NonPublic);
+                waitFor(() => (bool)enabled.GetValue(form), 40000);
                 System.Action<string> click = name => form.Invoke(new System.Action(() =>
                     typeof(ControllerMainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty })));
 
