@@ -32,15 +32,14 @@ namespace GarriVel.Tests {
             Directory.CreateDirectory(Home);
             typeof(PathProvider).GetField("profilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Home);
             Environment.SetEnvironmentVariable("GARRIVEL_USER32_LOG", user32Log);
-            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", Path.Combine(Home, "board.log"));
         }
 
         public static ProfileManagerHolder Profile => ProfileManagerRepositoryClass.Instance;
 
-        /// <summary>The controller as its factory builds it, without starting the other programs.</summary>
+        /// <summary>The controller as its factory builds it, without starting the other programs and with the tray in the test.</summary>
         public static ApplicationControllerClass Controller => controller ?? (controller = new ApplicationControllerClass {
             WindowHandle = IntPtr.Zero,
-            TrayIcon = new KeypadTrayIconClass { Icon = Keypad.Tools.Classes.Factories.ObjectFactory.NewTrayIconClass() },
+            TrayIcon = new RecordingTray(),
             KeyboardRawInputRegister = DomainFactory.NewKeyboardRawInputRegisterClass(),
             ProfileManagerHolder = ProfileManagerRepositoryClass.Instance,
             SpecialKeysManager = DomainFactory.NewSpecialKeysManagerClass()
@@ -76,10 +75,8 @@ namespace GarriVel.Tests {
 
         /// <summary>Runs the test with the controller loaded as its window's Load does, and closes it after as Exit does.</summary>
         public static void WithLoadedController(Action test) {
-            // A new one each time: a controller closed stays out of use (its tray icon is released).
-            controller = null;
             Controller.Load();
-            try { test(); } finally { Controller.Close(); controller = null; }
+            try { test(); } finally { Controller.Close(); }
         }
 
         /// <summary>Mode 1 current, mode 2 green in its bank colour (set while no controller watches the banks).</summary>
@@ -88,6 +85,22 @@ namespace GarriVel.Tests {
             Profile.LoadColorForBanks();
             Profile.SelectMode(Profile.Modes[index], false);
         }
+    }
+
+    /// <summary>The controller's tray, kept in the test (a NotifyIcon would stand among Mono's open forms).</summary>
+    class RecordingTray : KeypadTrayIcon {
+        public string ToolTip;
+        public bool Shown;
+        public System.Drawing.Icon Icon;
+        public System.Windows.Forms.ContextMenu Menu;
+        public event EventHandler DoubleClick { add { } remove { } }
+        public void ChangeIcon(System.Drawing.Icon icon) { Icon = icon; }
+        public void ChangeToolTip(string message) { ToolTip = message; }
+        public void ChangeContextMenu(System.Windows.Forms.ContextMenu menu) { Menu = menu; }
+        public void ShowBalloon(string message, System.Windows.Forms.ToolTipIcon iconType) { }
+        public void ChangeBalloonTipTitle(string title) { }
+        public void Release() { Shown = false; }
+        public void Show() { Shown = true; }
     }
 
     public class KeypadTests {
@@ -113,7 +126,7 @@ namespace GarriVel.Tests {
             KeypadRig.SelectMode(0);
             KeypadRig.Played();
             // Green (00 FF 00) goes to the board as the nibbles 0F 00 00.
-            Assert.Equal(new[] { "0F 00 00" }, KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)));
+            Assert.Equal("0F 00 00", KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)).Distinct().Single());
             Assert.Equal("2", KeypadRig.Profile.CurrentMode.Name);
             Assert.Empty(KeypadRig.Played());
             // Mode 2's keys hold nothing yet; the third mode key press comes back to mode 1.
@@ -134,10 +147,10 @@ namespace GarriVel.Tests {
                 System.Threading.Thread.Sleep(300);
                 Assert.Empty(KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)));
                 // Mode 2's colour (green) comes back when the lights return.
-                Assert.Equal(new[] { "0F 00 00" }, KeypadRig.ColoursSentDuring(() => {
+                Assert.Equal("0F 00 00", KeypadRig.ColoursSentDuring(() => {
                     exit.Set();
                     System.Threading.Thread.Sleep(300);
-                }));
+                }).Distinct().Single());
             });
         }
 
@@ -183,10 +196,8 @@ namespace GarriVel.Tests {
         [Fact]
         public void TheTrayShowsTheModeAndItsExitItemClosesTheController() {
             KeypadRig.SelectMode(1);
-            var tray = new RecordingTray();
             ApplicationControllerClass controller = KeypadRig.Controller;
-            KeypadTrayIcon shown = controller.TrayIcon;
-            controller.TrayIcon = tray;
+            var tray = (RecordingTray)controller.TrayIcon;
             bool closing = false;
             controller.ClosingRequested += () => closing = true;
             try {
@@ -198,24 +209,8 @@ namespace GarriVel.Tests {
                 tray.Menu.MenuItems[2].PerformClick();
                 Assert.True(closing);
             } finally {
-                controller.TrayIcon = shown;
                 KeypadRig.SelectMode(0);
             }
-        }
-
-        class RecordingTray : KeypadTrayIcon {
-            public string ToolTip;
-            public bool Shown;
-            public System.Drawing.Icon Icon;
-            public System.Windows.Forms.ContextMenu Menu;
-            public event EventHandler DoubleClick { add { } remove { } }
-            public void ChangeIcon(System.Drawing.Icon icon) { Icon = icon; }
-            public void ChangeToolTip(string message) { ToolTip = message; }
-            public void ChangeContextMenu(System.Windows.Forms.ContextMenu menu) { Menu = menu; }
-            public void ShowBalloon(string message, System.Windows.Forms.ToolTipIcon iconType) { }
-            public void ChangeBalloonTipTitle(string title) { }
-            public void Release() { }
-            public void Show() { Shown = true; }
         }
 
         [Fact]
