@@ -41,9 +41,7 @@ namespace GarriVel.Tests {
 
         [Fact]
         public void PlugInReaderFindsThePlugInClassesBuiltBesideTheProgram() {
-            // The Command Center reads its own folder, where the suite builds every plug-in. The
-            // tests' folder holds the same assemblies; reading the suite's bin/ would load a second
-            // copy of each into this process, beside those the other tests use.
+            // The Command Center reads its own folder, where the suite builds every plug-in (and the tests).
             var names = new PlugInReaderClass(AppDomain.CurrentDomain.BaseDirectory).FindPlugInTypes().Select(type => type.FullName).ToList();
             Assert.Contains("GarriVel.TouchPad.App.TouchPadPlugIn", names);
             Assert.DoesNotContain("GarriVel.CC_PlugIn.CommandCenterPlugIn", names);
