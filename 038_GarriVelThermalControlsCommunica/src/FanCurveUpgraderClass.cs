@@ -72,12 +72,18 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 				if (!commandOK) {
 					return false;
 				}
-				commandOK = (API as LightsAPI).SendResetCommand(ResetModifiers.RESET_CONFIG_DATA) == DeviceStatus.DEVICE_READY;
+				commandOK = (API as LightsAPI).SendResetCommand(ResetModifiers.PersistentData) == DeviceStatus.Ready;
 				return commandOK;
 			}
 			catch {
 			}
 			return false;
+		}
+
+		public int GetFanCurveVersion() {
+			int version = -1;
+			(API as FanCurveAPI).GetFanCurveDataVersion(out version);
+			return version >= byte.MaxValue ? -1 : version;
 		}
 	}
 }
