@@ -26,7 +26,7 @@ namespace GarriVel.GalraLix.Editor
         private void onUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             e.Handled = true;
-            Tools.MsgBox.Show(global::GarriVel.GalraLix.Editor.Properties.Resources.EditorName.ToUpper(), e.Exception.ToString());
+            GarriVel.Tools.MsgBox.Show(global::GarriVel.GalraLix.Editor.Properties.Resources.EditorName.ToUpper(), e.Exception.ToString());
             this.Shutdown();
         }
 

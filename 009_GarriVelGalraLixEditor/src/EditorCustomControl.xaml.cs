@@ -22,6 +22,8 @@ using GarriVel.CommandCenter.Tools.Classes;
 using GarriVel.MasterIOBoard.Communication;
 using GarriVel.Tools;
 using Action = GarriVel.GalraLix.Tools.Action;
+using ApplicationSettings = GarriVel.GalraLix.Tools.ApplicationSettings;
+using ObjectFactory = GarriVel.GalraLix.Tools.Classes.ObjectFactory;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using MessageBox = GarriVel.Tools.MsgBox;
 using Rectangle = System.Windows.Shapes.Rectangle;
@@ -283,7 +285,7 @@ namespace GarriVel.GalraLix.Editor
 
 		private void buttonDeleteAction_Click(object sender, RoutedEventArgs e)
 		{
-			zoneActions.DeleteAction(ask: true);
+			zoneActions.DeleteAction(showMsg: true);
 		}
 
 		private void buttonDeleteApplication_ToolTipOpening(object sender, ToolTipEventArgs e)

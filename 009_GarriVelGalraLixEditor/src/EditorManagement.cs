@@ -281,6 +281,8 @@ namespace GarriVel.GalraLix.Editor
                         _isThemeLoaded = true;
                         break;
                     case LoadingThemeResult.Ok:
+                    case LoadingThemeResult.ThereAreConnectedDeviceDataInThemeFile:
+                    case LoadingThemeResult.NotConnectedDeviceDataInThemeFile:
                         _isThemeLoaded = true;
                         break;
                     case LoadingThemeResult.GeneralProblems:

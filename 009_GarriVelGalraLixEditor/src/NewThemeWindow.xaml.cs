@@ -131,19 +131,19 @@ namespace GarriVel.GalraLix.Editor {
 
         protected override void SetCorrectLanguage() {
             // Window title
-            this.Title = Resources.NewThemeMenu.ToUpper();
+            this.Title = Properties.Resources.NewThemeMenu.ToUpper();
 
-            this.labelChooseMode.Content = Resources.ChooseMode;
-            this.radioButtonBasic.Content = Resources.Basic;
-            this.radioButtonAdvanced.Content = Resources.Advanced;
-            this.labelTempo.Content = Resources.ThemeTempo;
-            this.labelSlow.Content = Resources.Slow;
-            this.labelFast.Content = Resources.Fast;
-            this.checkBoxDontShowAgain.Content = Resources.DoNotShowAgain;
+            this.labelChooseMode.Content = Properties.Resources.ChooseMode;
+            this.radioButtonBasic.Content = Properties.Resources.Basic;
+            this.radioButtonAdvanced.Content = Properties.Resources.Advanced;
+            this.labelTempo.Content = Properties.Resources.ThemeTempo;
+            this.labelSlow.Content = Properties.Resources.Slow;
+            this.labelFast.Content = Properties.Resources.Fast;
+            this.checkBoxDontShowAgain.Content = Properties.Resources.DoNotShowAgain;
 
             // Buttons
-            this.buttonOk.Content = Resources.Ok.ToUpper();
-            this.buttonCancel.Content = Resources.Cancel.ToUpper();
+            this.buttonOk.Content = Properties.Resources.Ok.ToUpper();
+            this.buttonCancel.Content = Properties.Resources.Cancel.ToUpper();
         }
 
         private void adjustLayout(bool isBasicMode) {

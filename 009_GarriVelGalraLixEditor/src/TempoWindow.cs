@@ -84,12 +84,12 @@ namespace GarriVel.GalraLix.Editor
 
         protected override void SetCorrectLanguage()
         {
-            this.Title = Resources.ThemeTempo.ToUpper();
-            this.labelTempo.Content = Resources.ThemeTempo;
-            this.labelSlow.Content = Resources.Slow;
-            this.labelFast.Content = Resources.Fast;
-            this.buttonOk.Content = Resources.Ok.ToUpper();
-            this.buttonCancel.Content = Resources.Cancel.ToUpper();
+            this.Title = Properties.Resources.ThemeTempo.ToUpper();
+            this.labelTempo.Content = Properties.Resources.ThemeTempo;
+            this.labelSlow.Content = Properties.Resources.Slow;
+            this.labelFast.Content = Properties.Resources.Fast;
+            this.buttonOk.Content = Properties.Resources.Ok.ToUpper();
+            this.buttonCancel.Content = Properties.Resources.Cancel.ToUpper();
         }
     }
 }

@@ -218,7 +218,7 @@ namespace GarriVel.GalraLix.Editor
                         // An empty branch with no visualizations falls back to the first branch,
                         // deferred through the dispatcher so it runs after the current selection
                         // change finishes.
-                        this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(SelectDefaultVisualization));
+                        this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(SelectDefaultVisualization));
                     }
                 }
             }

@@ -57,7 +57,7 @@ using GarriVel.MasterIOBoard.Communication;
             get
             {
                 // return model name for the current device if avilable else make it EmptyDeviceModel
-                return DeviceList.CurrentDevice != null ? DeviceList.CurrentDevice.Model : DeviceModels.EmptyDevice.ToString();
+                return DeviceList.CurrentDevice != null ? DeviceList.CurrentDevice.Model : DeviceModels.Unsupported.ToString();
             }
 
             // Write selects by model name through the indexer, moves the list selection and checks
@@ -266,7 +266,7 @@ using GarriVel.MasterIOBoard.Communication;
         public  string GetDominatDevicePresentInTheme()
         {
             if (DeviceList.Count == 0)
-                return DeviceModels.EmptyDevice.ToString();
+                return DeviceModels.Unsupported.ToString();
 
             // given a theme, select a device in that theme that has minimal device tyoe identifier
             // in a dual device theme, the units must be sync, so every device in theme is equal to the other
@@ -298,7 +298,7 @@ using GarriVel.MasterIOBoard.Communication;
                 if (device != null)
                     return device.Model;
 
-                return DeviceModels.EmptyDevice.ToString();
+                return DeviceModels.Unsupported.ToString();
             }
         }
 
