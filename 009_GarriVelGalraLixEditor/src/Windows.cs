@@ -7,10 +7,14 @@ using GarriVel.Tools;
 
 namespace GarriVel.GalraLix.Editor
 {
-    /// <summary>The editor program's window: the editor page; closing it asks the page (save the theme?) and ends the program.</summary>
+    /// <summary>
+    /// The editor program's window: the editor page. Closing it asks the page (save the theme?);
+    /// the page's Exit (or its refusal to load) closes it; either ends the program.
+    /// </summary>
     public class EditorMainWindow : FXWindow
     {
         private readonly EditorCustomControl editor;
+        private bool editorClosed;
 
         public EditorMainWindow()
         {
@@ -18,7 +22,12 @@ namespace GarriVel.GalraLix.Editor
             Height = 720;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Content = editor = new EditorCustomControl();
-            Closing += (sender, e) => e.Cancel = !editor.Close(false);
+            editor.UnloadingControl += control =>
+            {
+                editorClosed = true;
+                Close();
+            };
+            Closing += (sender, e) => e.Cancel = !editorClosed && !editor.Close(false);
             Closed += (sender, e) => Application.Current.Shutdown();
         }
 

@@ -982,8 +982,8 @@ namespace GarriVel.GalraLix.Editor
             {
                 Action action = clipboardHelper.GetAction(themeTempo);
                 // A pasted step is accepted only if the selected zone allows its type; every other
-                // type is refused.
-                switch (action.Type)
+                // type is refused, as is an empty clipboard (no action).
+                switch (action == null ? default(ActionEnum) : action.Type)
                 {
                     case ActionEnum.Morph:
                         e.CanExecute = _lastZone.IsMorphAllowed;
