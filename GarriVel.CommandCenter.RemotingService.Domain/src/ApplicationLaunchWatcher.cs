@@ -2,28 +2,25 @@ using System;
 
 namespace GarriVel.CommandCenter.RemotingService.Domain
 {
-    [Serializable]
-    public class ApplicationLaunchedEventArgs : EventArgs
-    {
-        public ApplicationLaunchedEventArgs(string application)
-        {
-            Application = application;
-        }
-
-        /// <summary>The full path of the program that started.</summary>
-        public string Application { get; private set; }
-    }
-
     public delegate void ApplicationLaunchedEventHandler(object sender, ApplicationLaunchedEventArgs e);
 
     /// <summary>
-    /// Tells its listeners which program started, while at least one client has the hook on.
+    /// Application is the full path of the program that started.
+    /// </summary>
+    [Serializable]
+    public class ApplicationLaunchedEventArgs : EventArgs
+    {
+        public string Application { get; set; }
+    }
+
+    /// <summary>
+    /// Watches program starts for every process that subscribes, here or through remoting.
     /// </summary>
     public interface ApplicationLaunchWatcher
     {
         bool IsActive { get; }
         event ApplicationLaunchedEventHandler ApplicationLaunched;
-        void StartHookService();
-        void StopHookService();
+        void Start();
+        void Stop();
     }
 }

@@ -6,92 +6,78 @@ using System.Threading;
 namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
 {
     /// <summary>
-    /// Watches the process list while the hook is on (started by at least one client) and raises
-    /// ApplicationLaunched with the program's path for each process that was not there before.
+    /// Polls the process list once a second and raises ApplicationLaunched with the executable path
+    /// of each process that was not there on the previous pass. Start and Stop are reference counted,
+    /// so each subscriber starts and stops it once.
     /// </summary>
     public class ApplicationLaunchWatcherClass : MarshalByRefObject, ApplicationLaunchWatcher
     {
-        private const int POLL_INTERVAL = 500;
-
         private readonly object sync = new object();
-        private int clients;
+        private HashSet<int> known;
         private Timer timer;
-        private HashSet<int> known = new HashSet<int>();
-
-        public bool IsActive
-        {
-            get { return true; }
-        }
+        private int starts;
 
         public event ApplicationLaunchedEventHandler ApplicationLaunched;
 
-        public void StartHookService()
+        public bool IsActive
+        {
+            get { return timer != null; }
+        }
+
+        public void Start()
         {
             lock (sync)
             {
-                if (clients++ > 0)
-                    return;
-                known = currentProcessIds();
-                timer = new Timer(poll, null, POLL_INTERVAL, POLL_INTERVAL);
+                if (starts++ > 0) return;
+                known = processIds();
+                timer = new Timer(poll, null, 1000, 1000);
             }
         }
 
-        public void StopHookService()
+        public void Stop()
         {
             lock (sync)
             {
-                if (clients == 0 || --clients > 0)
-                    return;
+                if (starts == 0 || --starts > 0) return;
                 timer.Dispose();
                 timer = null;
             }
         }
 
-        private static HashSet<int> currentProcessIds()
+        private static HashSet<int> processIds()
         {
             var ids = new HashSet<int>();
-            foreach (Process process in Process.GetProcesses())
-                ids.Add(process.Id);
+            foreach (Process process in Process.GetProcesses()) ids.Add(process.Id);
             return ids;
         }
 
         private void poll(object state)
         {
-            var started = new List<string>();
-            lock (sync)
+            if (!Monitor.TryEnter(sync)) return;
+            try
             {
-                if (timer == null)
-                    return;
-                var ids = new HashSet<int>();
+                if (timer == null) return;
+                var current = new HashSet<int>();
                 foreach (Process process in Process.GetProcesses())
                 {
-                    ids.Add(process.Id);
-                    if (!known.Contains(process.Id))
-                        started.Add(programOf(process));
+                    current.Add(process.Id);
+                    if (known.Contains(process.Id)) continue;
+                    string path = pathOf(process);
+                    var handler = ApplicationLaunched;
+                    if (path != null && handler != null)
+                    {
+                        handler(this, new ApplicationLaunchedEventArgs { Application = path });
+                    }
                 }
-                known = ids;
+                known = current;
             }
-
-            foreach (string application in started)
+            finally
             {
-                if (application == null || ApplicationLaunched == null)
-                    continue;
-                foreach (ApplicationLaunchedEventHandler handler in ApplicationLaunched.GetInvocationList())
-                {
-                    try
-                    {
-                        handler(this, new ApplicationLaunchedEventArgs(application));
-                    }
-                    catch
-                    {
-                        // A client that went away is dropped.
-                        ApplicationLaunched -= handler;
-                    }
-                }
+                Monitor.Exit(sync);
             }
         }
 
-        private static string programOf(Process process)
+        private static string pathOf(Process process)
         {
             try
             {
@@ -99,14 +85,8 @@ namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
             }
             catch
             {
-                try
-                {
-                    return process.ProcessName + ".exe";
-                }
-                catch
-                {
-                    return null;
-                }
+                // Processes that ended or that this user may not inspect are skipped.
+                return null;
             }
         }
 
