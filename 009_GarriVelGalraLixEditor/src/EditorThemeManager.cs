@@ -195,8 +195,8 @@ namespace GarriVel.GalraLix.Editor
             visualizations.RemoveAll(visualization => visualization.Type != VisualizationType.Default);
             foreach (Zone zone in visualizations.SelectMany(visualization => visualization.Zones))
             {
-                if (zone.Actions.Count > 1)
-                    zone.Actions.RemoveRange(1, zone.Actions.Count - 1);
+                while (zone.Actions.Count > 1)
+                    zone.Actions.RemoveAt(1);
                 zone.Loop = false;
             }
             if (CurrentVisualization != null && !visualizations.Contains(CurrentVisualization))

@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 using GarriVel.MasterIOBoard.Communication;
 
 namespace GarriVel.GalraLix.Tools
 {
-    /// <summary>Where a device stands: in the computer, in the theme, both.</summary>
+    /// <summary>
+    /// Where a device stands: in the theme (Present, Theme, ConfigFoundInTheme), in the computer
+    /// (Connected, Hardware), both; the editor asks to remove a device only in the theme and to
+    /// add one only connected.
+    /// </summary>
     [Flags]
     public enum DevicesPresenceStatus
     {
@@ -15,9 +20,9 @@ namespace GarriVel.GalraLix.Tools
         NoVisible = 2,
         Present = 4,
         Connected = 8,
-        ConfigFoundInTheme = 16,
-        Theme = 32,
-        Hardware = 64,
+        ConfigFoundInTheme = Present,
+        Theme = Present,
+        Hardware = Connected,
     }
 
     /// <summary>A lighting device as the editor lists it.</summary>
@@ -80,7 +85,7 @@ namespace GarriVel.GalraLix.Tools
             Fixed = isFixed;
             Loop = loop;
             Groups = new List<GroupLeds>();
-            Actions = new List<Action>();
+            Actions = new ObservableCollection<Action>();
             IsColorAllowed = IsMorphAllowed = IsPulseAllowed = IsAddAllowed = IsRemoveAllowed = IsUpdateAllowed = true;
         }
 
@@ -89,7 +94,8 @@ namespace GarriVel.GalraLix.Tools
         public bool Fixed { get; set; }
         public bool Loop { get; set; }
         public List<GroupLeds> Groups { get; private set; }
-        public List<Action> Actions { get; private set; }
+        /// <summary>Observable, so that the editor's actions list shows an action added or removed.</summary>
+        public ObservableCollection<Action> Actions { get; private set; }
         public bool IsColorAllowed { get; set; }
         public bool IsMorphAllowed { get; set; }
         public bool IsPulseAllowed { get; set; }
@@ -209,6 +215,12 @@ namespace GarriVel.GalraLix.Tools
         public string Model { get; private set; }
         public Zones Zones { get; set; }
         public bool Hidden { get; set; }
+
+        /// <summary>The name the editor's visualizations tree shows.</summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     public class Visualizations : List<Visualization>
