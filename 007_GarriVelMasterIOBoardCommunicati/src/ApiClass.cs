@@ -617,6 +617,8 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // callback never blocks on reopening the device.
             threadDeviceAction = new System.Threading.Thread(consumeQueue);
             threadDeviceAction.Priority = System.Threading.ThreadPriority.Lowest;
+            // A background thread, so that a program that never disposes the API still ends.
+            threadDeviceAction.IsBackground = true;
 
             threadDeviceAction.Start();
 

@@ -31,8 +31,21 @@ namespace GarriVel.Tests {
     /// The board API of 007 as the programs build it (APIRepository.Instance), against the board
     /// stand-in of stubs/native, whose log shows every report the board received.
     /// </summary>
-    public class BoardTests {
-        static readonly API Board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
+    /// <summary>The 0x513 board's API, disposed after the tests so that its watcher thread ends.</summary>
+    public class BoardFixture : IDisposable {
+        public readonly API Board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
+
+        public void Dispose() {
+            ((IDisposable)Board).Dispose();
+        }
+    }
+
+    public class BoardTests : IClassFixture<BoardFixture> {
+        readonly API Board;
+
+        public BoardTests(BoardFixture fixture) {
+            Board = fixture.Board;
+        }
 
         /// <summary>Runs the action and returns the reports the board stand-in logged meanwhile.</summary>
         static string[] ReportsDuring(Action action) {
