@@ -19,7 +19,6 @@ namespace GarriVel.Tests {
     /// does not run here, so plain views stand in for the pages, and the trigger hands commands
     /// and page changes to the plug-in's presenter as its routed events do.
     /// </summary>
-    [Collection("TouchPad driver")]
     public class TouchPadTests {
         readonly TouchPadDevice device = ObjectFactory.Device;
         readonly PadView pad = new PadView();
@@ -123,7 +122,7 @@ namespace GarriVel.Tests {
         static void AnswerMessageBox(DialogResult answer, System.Action action) {
             using (var timer = new Timer { Interval = 200 }) {
                 timer.Tick += (sender, e) => {
-                    foreach (Form form in Application.OpenForms) { timer.Stop(); form.DialogResult = answer; return; }
+                    foreach (Form form in Application.OpenForms) { if (!form.Modal) continue; timer.Stop(); form.DialogResult = answer; return; }
                 };
                 timer.Start();
                 action();
