@@ -73,8 +73,6 @@ namespace GarriVel.Tests
         {
             this.controllerStart = controllerStart;
             ThermalBoards.Set(0x513, 2, 5);
-            // A log of this process's own: other test runs on the machine share the default one.
-            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", Path.Combine(Path.GetTempPath(), "garrivel-thermal-board-" + Process.GetCurrentProcess().Id + ".log"));
             domain = AppDomain.CreateDomain("Thermal", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(ThermalScenarios).Assembly.Location) });
             scenarios = (ThermalScenarios)domain.CreateInstanceAndUnwrap(typeof(ThermalScenarios).Assembly.FullName, typeof(ThermalScenarios).FullName);
         }
@@ -102,8 +100,6 @@ namespace GarriVel.Tests
         {
             scenarios.Release();
             ThermalBoards.Set(0x513, 4, 1);
-            File.Delete(Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG"));
-            Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", null);
         }
     }
 
