@@ -81,6 +81,8 @@ namespace GarriVel.Tests {
 
         /// <summary>Mode 1 current, mode 2 green in its bank colour (set while no controller watches the banks).</summary>
         public static void SelectMode(int index) {
+            // The writer only writes into the banks' key, which the controller makes at its first start.
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors").Close();
             new CommandCenter.Tools.Classes.BankColorDataWriterClass().Write("Mode 2", "#FF00FF00");
             Profile.LoadColorForBanks();
             Profile.SelectMode(Profile.Modes[index], false);

@@ -180,6 +180,8 @@ namespace GarriVel.Tests
         public void AKeypadBankColourTheEditorWritesReachesTheSentinelAndIsReadBackAsTheBanksBrush()
         {
             string bank = "Bank-" + Guid.NewGuid().ToString("N");
+            // The writer only writes into the banks' key, which the keypad controller makes at its first start.
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors").Close();
             var sentinel = new BankColorSentinelClass();
             int changes = 0;
             sentinel.BankColorChanged += () => Interlocked.Increment(ref changes);
