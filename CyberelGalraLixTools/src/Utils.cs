@@ -2,7 +2,7 @@ using System.Globalization;
 
 namespace GarriVel.GalraLix.Tools
 {
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Splits a colour written "#AARRGGBB" or "#RRGGBB" (alpha 255) into its bytes; anything
@@ -20,6 +20,16 @@ namespace GarriVel.GalraLix.Tools
             r = (byte)(argb >> 16);
             g = (byte)(argb >> 8);
             b = (byte)argb;
+        }
+
+        /// <summary>A hexadecimal number, written with or without "0x" or "#"; 0 when it is none.</summary>
+        public static int ConvertHexToInt(string hex)
+        {
+            int value;
+            string digits = (hex ?? "").Trim().TrimStart('#');
+            if (digits.StartsWith("0x") || digits.StartsWith("0X"))
+                digits = digits.Substring(2);
+            return int.TryParse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
     }
 }
