@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using GarriVel.Keypad.Domain;
 using GarriVel.Keypad.Domain.Classes;
-using GarriVel.Keypad.Domain.Converters;
 
 namespace GarriVel.Keypad.Classes
 {

@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using GarriVel.Keypad.Domain;
 using GarriVel.Keypad.Domain.Classes;
 using GarriVel.Keypad.Domain.Classes.Repositories;
-using GarriVel.Keypad.Domain.Classes.Repositories.MacroRecordHandlers;
 using System.Xml.Serialization;
 
 namespace GarriVel.Keypad.Classes.Presenters

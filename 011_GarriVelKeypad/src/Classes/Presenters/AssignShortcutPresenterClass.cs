@@ -3,9 +3,7 @@ using System.Windows;
 using Microsoft.Win32;
 using GarriVel.Keypad.Domain;
 using GarriVel.Keypad.Domain.Classes;
-using GarriVel.Keypad.Domain.Converters;
 using GarriVel.Keypad.Domain.Classes.Repositories;
-using GarriVel.Keypad.Domain.Classes.Repositories.MacroRecordHandlers;
 using System.Xml.Serialization;
 
 

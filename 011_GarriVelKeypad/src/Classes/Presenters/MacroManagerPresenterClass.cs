@@ -4,7 +4,6 @@ namespace GarriVel.Keypad.Classes.Presenters
     using GarriVel.Keypad.Domain.Classes;
     using GarriVel.Keypad.Domain.Classes.Repositories;
     using GarriVel.Keypad.Xaml;
-    using CommandCenter_PlugIn;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
