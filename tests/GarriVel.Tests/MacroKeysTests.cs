@@ -28,16 +28,23 @@ namespace GarriVel.Tests {
 
         /// <summary>
         /// Before any type of this assembly is read (test discovery reads them all), so that the
-        /// presenters below and the page's classes resolve Window to a bare type of that name.
+        /// page's classes resolve Window to a bare type of that name. The stand-in is a file, as
+        /// Mono shares assembly references between the tests' application domains.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void LetWindowSignaturesLoad() {
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => {
                 if (new AssemblyName(e.Name).Name != "PresentationFramework") return null;
                 if (windowOnly != null) return windowOnly;
-                var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-                assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Window", TypeAttributes.Public).CreateType();
-                return windowOnly = assembly;
+                string folder = Path.Combine(Path.GetTempPath(), "garrivel-window-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+                string file = Path.Combine(folder, "PresentationFramework.dll");
+                if (!File.Exists(file)) {
+                    Directory.CreateDirectory(folder);
+                    var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Save, folder);
+                    assembly.DefineDynamicModule("PresentationFramework", "PresentationFramework.dll").DefineType("System.Windows.Window", TypeAttributes.Public).CreateType();
+                    assembly.Save("PresentationFramework.dll");
+                }
+                return windowOnly = Assembly.LoadFrom(file);
             };
         }
 
@@ -102,7 +109,7 @@ namespace GarriVel.Tests {
         }
 
         [Fact]
-        public void EachKindOfActionAssignedOnThePageIsWhatTheKeypadKeyThenDoes() {
+        public void EachKindOfActionAssignedOnThePageIsWhatTheKeypadKeyThenDoes() => KeypadRig.WithLoadedController(() => {
             Func<SpecialKeysData, SpecialKeysAction> ok = null;
             ApplicationControllerClass page = Page(("keystrokePresenter", DialogOk<AssignKeystrokePresenter>(key => ok(key))),
                                                    ("shortcutPresenter", DialogOk<AssignShortcutPresenter>(key => ok(key))),
@@ -148,10 +155,10 @@ namespace GarriVel.Tests {
             KeypadRig.Press(0x13);
             Assert.Equal(Typed("71"), KeypadRig.Played());
             page.Close();
-        }
+        });
 
         [Fact]
-        public void AMacroTheManagerRecordedGoesOnTheKeyAndTheOthersAreRenamedKeptOrDeleted() {
+        public void AMacroTheManagerRecordedGoesOnTheKeyAndTheOthersAreRenamedKeptOrDeleted() => KeypadRig.WithLoadedController(() => {
             var kept = Macro("Kept", Key(0x4B, 0x25));
             var doomed = Macro("Doomed", Key(0x44, 0x20));
             KeypadRig.Profile.AddNewUnusedMacros(new List<SpecialKeysAction> { kept, doomed });
@@ -206,10 +213,10 @@ namespace GarriVel.Tests {
             Assert.Equal(kept.ID, key.Action.ID);
             Assert.Contains("Another", KeypadRig.Profile.GetMacroNames().Values);
             page.Close();
-        }
+        });
 
         [Fact]
-        public void AModeChosenOnThePageIsTheKeypadsAndRefreshesThePage() {
+        public void AModeChosenOnThePageIsTheKeypadsAndRefreshesThePage() => KeypadRig.WithLoadedController(() => {
             ApplicationControllerClass page = Page();
             int refreshes = 0;
             page.RefreshView += () => refreshes++;
@@ -224,7 +231,7 @@ namespace GarriVel.Tests {
             page.Close();
             page.SelectNextMode();
             Assert.Equal(2, refreshes);
-        }
+        });
     }
 }
 
