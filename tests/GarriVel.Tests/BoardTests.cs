@@ -34,6 +34,7 @@ namespace GarriVel.Tests {
     public class BoardTests {
         static readonly API Board = new MasterIOBoard.Communication.PID0x513.APIRepository().Instance;
 
+
         /// <summary>Runs the action and returns the reports the board stand-in logged meanwhile.</summary>
         static string[] ReportsDuring(Action action) {
             string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
