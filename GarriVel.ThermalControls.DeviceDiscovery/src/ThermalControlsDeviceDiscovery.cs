@@ -24,8 +24,8 @@ namespace GarriVel.ThermalControls.DeviceDiscovery
         {
             var discovery = new ThermalControlsDeviceDiscoveryService
             {
-                WmiAPI = GarriVel.Tools.Classes.ObjectFactory.NewWmiAPI(),
-                USBEventWatcher = new GarriVel.MasterIOBoard.Communication.Core.ObjectFactory().NewUSBEventWatcherProvider()
+                WmiDeviceSetupInfoReader = new ThermalDeviceSetupInfoReader { WmiAPI = GarriVel.Tools.Classes.ObjectFactory.NewWmiAPI() },
+                DeviceWatcher = new GarriVel.GalraLix.DeviceDiscovery.Classes.DeviceWatcherClass { USBEventWatcher = new GarriVel.MasterIOBoard.Communication.Core.ObjectFactory().NewUSBEventWatcherProvider() }
             };
             discovery.RegisterForDevicesEvents();
             return discovery;

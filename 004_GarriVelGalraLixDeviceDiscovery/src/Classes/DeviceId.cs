@@ -16,6 +16,7 @@ namespace GarriVel.GalraLix.DeviceDiscovery.Classes
         public const string ID_0516 = "0516";
         public const string ID_0518 = "0518";
         public const string ID_8518 = "8518";
+        public const string ID_0519 = "0519";
         public const string ID_0520 = "0520";        
         public const string ID_8520 = "8520";
 		public const string ID_0521 = "0521";

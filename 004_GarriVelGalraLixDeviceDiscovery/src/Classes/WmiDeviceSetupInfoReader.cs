@@ -70,7 +70,7 @@ namespace GarriVel.GalraLix.DeviceDiscovery.Classes
             list.Add(foundDevice);
         }
 
-        private string GetMatchFor(string wmiInfo)
+        protected virtual string GetMatchFor(string wmiInfo)
         {
             // Only the leading vendor test gates a product lookup; with no match the result is
             // empty and the entry is dropped.

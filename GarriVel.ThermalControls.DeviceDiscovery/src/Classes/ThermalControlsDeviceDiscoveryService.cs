@@ -1,31 +1,25 @@
 using System;
 using System.Collections.Generic;
-using System.Management;
+using GarriVel.GalraLix.DeviceDiscovery;
+using GarriVel.GalraLix.DeviceDiscovery.Classes;
 using GarriVel.MasterIOBoard.Communication;
-using GarriVel.MasterIOBoard.Communication.Core;
 using GarriVel.ThermalControls.Communication;
-using GarriVel.Tools;
 
 namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
 {
     /// <summary>
-    /// Finds the present boards through WMI, as the lighting discovery does, and hands out the
-    /// device of each thermal product ID: 0x513 and its bootloader 0x8513 through the 0x513
-    /// repository, 0x519 through the 0x519 one. A plug event rescans, and DevicesAddedRemoved is
-    /// raised when the list changed.
+    /// Finds the present boards through the lighting discovery's WMI reader and plug-event watcher,
+    /// and hands out the device of each thermal product ID: 0x513 and its bootloader 0x8513 through
+    /// the 0x513 repository, 0x519 through the 0x519 one. A plug event rescans, and
+    /// DevicesAddedRemoved is raised when the list changed.
     /// </summary>
     public class ThermalControlsDeviceDiscoveryService : ThermalControlsDeviceDiscovery
     {
-        public const string WmiDiscoveryRoot = "root\\cimv2";
-        public const string WmiDiscoveryQuery = "SELECT * FROM Win32_PNPEntity WHERE PNPDeviceID like 'HID%VID_187C%'";
-
         private readonly object sync = new object();
         private List<ThermalControlsCapableDevice> allDevices;
-        private ManagementEventWatcher insertedWatcher;
-        private ManagementEventWatcher removedWatcher;
 
-        public WmiAPI WmiAPI { get; set; }
-        public USBEventWatcherProvider USBEventWatcher { get; set; }
+        public DeviceSetupInfoReader WmiDeviceSetupInfoReader { get; set; }
+        public DeviceWatcher DeviceWatcher { get; set; }
 
         public event DevicesChangedEventHandler DevicesAddedRemoved;
         public event DevicesChangedEventHandler DevicesChanged;
@@ -44,9 +38,12 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
         public virtual List<ThermalControlsCapableDevice> DiscoverDevices()
         {
             var devices = new List<ThermalControlsCapableDevice>();
-            foreach (string productId in FindPresentProductIds())
+            List<GalraLixDeviceSetupInfo> present;
+            try { present = WmiDeviceSetupInfoReader.Find(); }
+            catch { return devices; }
+            foreach (GalraLixDeviceSetupInfo info in present)
             {
-                ThermalControlsCapableDevice device = GetDeviceFor(productId);
+                ThermalControlsCapableDevice device = GetDeviceFor(info.ProductId);
                 if (device == null || devices.Contains(device)) continue;
                 device.IsPresent = true;
                 device.IsInstalled = true;
@@ -55,36 +52,14 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
             return devices;
         }
 
-        public virtual List<string> FindPresentProductIds()
-        {
-            var productIds = new List<string>();
-            ManagementObjectCollection instances = null;
-            try
-            {
-                instances = WmiAPI.GetInstances(WmiDiscoveryQuery, WmiDiscoveryRoot);
-            }
-            catch { }
-            if (instances == null) return productIds;
-
-            foreach (ManagementBaseObject instance in instances)
-            {
-                string deviceId = (instance["PNPDeviceID"] ?? instance["DeviceID"]) as string;
-                int at = deviceId == null ? -1 : deviceId.IndexOf("PID_", StringComparison.InvariantCultureIgnoreCase);
-                if (at < 0 || deviceId.Length < at + 8) continue;
-                string productId = deviceId.Substring(at + 4, 4).ToUpperInvariant();
-                if (!productIds.Contains(productId)) productIds.Add(productId);
-            }
-            return productIds;
-        }
-
         public static ThermalControlsCapableDevice GetDeviceFor(string productId)
         {
             switch (productId)
             {
-                case "0513":
-                case "8513":
+                case DeviceId.ID_0513:
+                case DeviceId.ID_8513:
                     return GarriVel.ThermalControls.Communication.PID0x513.Repository.Instance;
-                case "0519":
+                case DeviceId.ID_0519:
                     return GarriVel.ThermalControls.Communication.PID0x519.Classes.ThermalControlsCapableDeviceRepository.Instance;
                 default:
                     return null;
@@ -93,24 +68,15 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
 
         public void RegisterForDevicesEvents()
         {
+            DeviceWatcher.DevicesChanged += Rescan;
             try
             {
-                insertedWatcher = USBEventWatcher.WatcherForInsertion;
-                insertedWatcher.EventArrived += onDevicesChanged;
-                insertedWatcher.Start();
-                removedWatcher = USBEventWatcher.WatcherForRemoval;
-                removedWatcher.EventArrived += onDevicesChanged;
-                removedWatcher.Start();
+                DeviceWatcher.Start();
             }
             catch
             {
                 // Without plug events the devices found at the start are kept.
             }
-        }
-
-        private void onDevicesChanged(object sender, EventArrivedEventArgs e)
-        {
-            Rescan();
         }
 
         /// <summary>
@@ -133,10 +99,7 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
 
         public void Pause()
         {
-            foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
-            {
-                if (watcher != null) watcher.Stop();
-            }
+            DeviceWatcher.Pause();
         }
 
         /// <summary>
@@ -144,23 +107,26 @@ namespace GarriVel.ThermalControls.DeviceDiscovery.Classes
         /// </summary>
         public void Resume()
         {
-            foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
-            {
-                if (watcher != null) watcher.Start();
-            }
+            DeviceWatcher.Resume();
             Rescan();
         }
 
         public void Dispose()
         {
-            foreach (ManagementEventWatcher watcher in new[] { insertedWatcher, removedWatcher })
-            {
-                if (watcher == null) continue;
-                watcher.EventArrived -= onDevicesChanged;
-                try { watcher.Stop(); } catch { }
-                watcher.Dispose();
-            }
-            insertedWatcher = removedWatcher = null;
+            DeviceWatcher.DevicesChanged -= Rescan;
+            DeviceWatcher.Stop();
+        }
+    }
+
+    /// <summary>
+    /// The lighting discovery's WMI reader, which also knows the 0x519 chassis board.
+    /// </summary>
+    public class ThermalDeviceSetupInfoReader : WmiDeviceSetupInfoReader
+    {
+        protected override string GetMatchFor(string wmiInfo)
+        {
+            string match = base.GetMatchFor(wmiInfo);
+            return match.Length == 0 && wmiInfo.IndexOf("VID_187C&PID_" + DeviceId.ID_0519, StringComparison.InvariantCultureIgnoreCase) >= 0 ? DeviceId.ID_0519 : match;
         }
     }
 }
