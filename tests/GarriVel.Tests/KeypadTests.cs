@@ -148,9 +148,6 @@ namespace GarriVel.Tests {
             KeypadRig.WithLoadedController(() => {
                 var enter = new Tools.Classes.NamedEvent("KEYPAD_ENTER_GODARK", false, true);
                 var exit = new Tools.Classes.NamedEvent("KEYPAD_EXIT_GODARK", false, true);
-                // A go-light that an earlier test's lighting controller left pending is taken first.
-                exit.Set();
-                System.Threading.Thread.Sleep(300);
                 enter.Set();
                 System.Threading.Thread.Sleep(300);
                 Assert.Empty(KeypadRig.ColoursSentDuring(() => KeypadRig.Press(0x11)));

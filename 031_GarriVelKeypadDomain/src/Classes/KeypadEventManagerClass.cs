@@ -41,13 +41,13 @@ namespace GarriVel.Keypad.Domain.Classes
 			if (enterGoDarkEvent == null)
 			{
 				this.enterGoDarkEvent = new NamedEvent("KEYPAD_ENTER_GODARK", false, true);
-				this.events[0] = this.enterGoDarkEvent.EventHnd;
 			}
+			this.events[0] = this.enterGoDarkEvent.EventHnd;
 			if (exitGoDarkEvent == null)
 			{
 				this.exitGoDarkEvent = new NamedEvent("KEYPAD_EXIT_GODARK", false, true);
-				this.events[1] = this.exitGoDarkEvent.EventHnd;
 			}
+			this.events[1] = this.exitGoDarkEvent.EventHnd;
 			// A new listener thread starts on each StartMonitoring; the previous one ends on its
 			// own once listening is cleared.
 			this.eventsListener = new Thread(this.startListeningForEvents);
