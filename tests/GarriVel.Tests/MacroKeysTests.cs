@@ -8,11 +8,14 @@ using System.Reflection.Emit;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Media;
 using GarriVel.Keypad;
 using GarriVel.Keypad.Classes;
 using GarriVel.Keypad.Classes.Presenters;
 using GarriVel.Keypad.Domain;
 using GarriVel.Keypad.Domain.Classes;
+using Microsoft.Win32;
 using Xunit;
 using Flags = GarriVel.Keypad.Domain.Classes.Win32InputAPI.RawKeyboardFlags;
 
@@ -25,6 +28,7 @@ namespace GarriVel.Tests {
     /// </summary>
     public class MacroKeysTests : IDisposable {
         static Assembly windowOnly;
+        const string FileChosen = "garrivel-file-chosen";
 
         /// <summary>
         /// Before any type of this assembly is read (test discovery reads them all), so that the
@@ -41,7 +45,26 @@ namespace GarriVel.Tests {
                 if (!File.Exists(file)) {
                     Directory.CreateDirectory(folder);
                     var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Save, folder);
-                    assembly.DefineDynamicModule("PresentationFramework", "PresentationFramework.dll").DefineType("System.Windows.Window", TypeAttributes.Public).CreateType();
+                    ModuleBuilder module = assembly.DefineDynamicModule("PresentationFramework", "PresentationFramework.dll");
+                    module.DefineType("System.Windows.Window", TypeAttributes.Public).CreateType();
+                    // The profile's file dialogs: OK at once, on the file the test names in the domain's data.
+                    TypeBuilder common = module.DefineType("Microsoft.Win32.CommonDialog", TypeAttributes.Public);
+                    ILGenerator il = common.DefineMethod("ShowDialog", MethodAttributes.Public, typeof(bool?), Type.EmptyTypes).GetILGenerator();
+                    il.Emit(OpCodes.Ldc_I4_1);
+                    il.Emit(OpCodes.Newobj, typeof(bool?).GetConstructor(new[] { typeof(bool) }));
+                    il.Emit(OpCodes.Ret);
+                    TypeBuilder fileDialog = module.DefineType("Microsoft.Win32.FileDialog", TypeAttributes.Public, common.CreateType());
+                    foreach (string setter in new[] { "set_DefaultExt", "set_Filter", "set_InitialDirectory" })
+                        fileDialog.DefineMethod(setter, MethodAttributes.Public, typeof(void), new[] { typeof(string) }).GetILGenerator().Emit(OpCodes.Ret);
+                    il = fileDialog.DefineMethod("get_FileName", MethodAttributes.Public, typeof(string), Type.EmptyTypes).GetILGenerator();
+                    il.Emit(OpCodes.Call, typeof(AppDomain).GetProperty("CurrentDomain").GetGetMethod());
+                    il.Emit(OpCodes.Ldstr, FileChosen);
+                    il.Emit(OpCodes.Callvirt, typeof(AppDomain).GetMethod("GetData"));
+                    il.Emit(OpCodes.Castclass, typeof(string));
+                    il.Emit(OpCodes.Ret);
+                    Type fileDialogType = fileDialog.CreateType();
+                    module.DefineType("Microsoft.Win32.SaveFileDialog", TypeAttributes.Public, fileDialogType).CreateType();
+                    module.DefineType("Microsoft.Win32.OpenFileDialog", TypeAttributes.Public, fileDialogType).CreateType();
                     assembly.Save("PresentationFramework.dll");
                 }
                 return windowOnly = Assembly.LoadFrom(file);
@@ -53,6 +76,7 @@ namespace GarriVel.Tests {
         /// <summary>Each test starts from, and leaves, the default profile the other keypad tests expect, in mode 1.</summary>
         public void Dispose() {
             File.Delete(PathProvider.FullDefaultProfileName);
+            using (RegistryKey banks = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors", true)) banks?.DeleteValue("Mode 1", false);
             KeypadRig.Profile.LoadProfile();
             KeypadRig.SelectMode(0);
         }
@@ -212,6 +236,75 @@ namespace GarriVel.Tests {
             page.OpenMacroManager(key, null);
             Assert.Equal(kept.ID, key.Action.ID);
             Assert.Contains("Another", KeypadRig.Profile.GetMacroNames().Values);
+            page.Close();
+        });
+
+        /// <summary>Runs the call, answering each message box it shows; gives how many it showed.</summary>
+        static int Answering(DialogResult answer, Action call) {
+            var asked = new HashSet<Form>();
+            EventHandler idle = (sender, e) => {
+                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    if (asked.Add(box)) box.DialogResult = answer;
+            };
+            System.Windows.Forms.Application.Idle += idle;
+            try { call(); } finally { System.Windows.Forms.Application.Idle -= idle; }
+            return asked.Count;
+        }
+
+        [Fact]
+        public void AProfileExportedFromThePageAndImportedBackIsTheKeypadsAgain() => KeypadRig.WithLoadedController(() => {
+            ApplicationControllerClass page = Page();
+            int refreshes = 0;
+            page.RefreshDataView += () => refreshes++;
+            string exported = Path.Combine(KeypadRig.Home, "page-export.akp");
+            File.Delete(exported);
+            page.AssignFunction(page.CurrentModeSpecialKeys[1], "Function 5", 0xB7);
+            AppDomain.CurrentDomain.SetData(FileChosen, exported);
+            page.ExportProfile();
+            page.DisableSpecialKey(page.CurrentModeSpecialKeys[1]);
+            string kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
+
+            // Asked whether to replace the profile: No keeps it.
+            Assert.Equal(1, Answering(DialogResult.No, page.ImportProfile));
+            Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
+            // Yes: the exported file is the profile of the page and of the keypad.
+            Assert.Equal(1, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(1, refreshes);
+            Assert.Equal("Function 5", page.CurrentModeSpecialKeys[1].Action.Name);
+            KeypadRig.Played();
+            KeypadRig.Press(0x12);
+            Assert.Equal(Typed("B7"), KeypadRig.Played());
+
+            // The active profile file itself is neither exported over nor imported, and nothing is asked.
+            AppDomain.CurrentDomain.SetData(FileChosen, PathProvider.FullDefaultProfileName);
+            page.DisableSpecialKey(page.CurrentModeSpecialKeys[1]);
+            kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
+            page.ExportProfile();
+            Assert.Equal(0, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
+            Assert.Equal(1, refreshes);
+            page.Close();
+        });
+
+        [Fact]
+        public void TheColourPickedForAModeIsStoredInItsBankAndTheKeypadShowsIt() => KeypadRig.WithLoadedController(() => {
+            bool picked = false;
+            var wheel = new Presenter<ColorWheelPresenter>((name, args) =>
+                name == "get_Color" ? new SolidColorBrush(System.Windows.Media.Color.FromRgb(0xFF, 0, 0)) : (object)picked).Proxy;
+            ApplicationControllerClass page = Page(("colorWheelPresenter", wheel));
+            int changes = 0;
+            page.CurentModeColorChanged += () => changes++;
+            // Cancelled, the mode keeps its colour.
+            page.ShowColorWheel();
+            Assert.Equal(ProfileManagerClass.DefaultModeColor, page.CurrentMode.Color);
+            picked = true;
+            page.ShowColorWheel();
+            Assert.Equal(1, changes);
+            Assert.Equal("#FFFF0000", page.CurrentMode.Color);
+            Assert.Equal("#FFFF0000", new CommandCenter.Tools.Classes.BankColorReaderClass().Read("Mode 1", ""));
+            // The keypad shows it when mode 1 comes back.
+            page.SelectNextMode();
+            Assert.Equal(new[] { "F0 00 00" }, KeypadRig.ColoursSentDuring(() => page.SelectMode(page.Modes[0])).Distinct());
             page.Close();
         });
 

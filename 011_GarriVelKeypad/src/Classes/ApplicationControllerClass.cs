@@ -21,6 +21,7 @@ namespace GarriVel.Keypad.Classes
         private AssignShortcutPresenter shortcutPresenter;
         private AssignTextBlockPresenter textBlockPresenter;
         private MacroManagerPresenter macroManagerPresenter;
+        private ColorWheelPresenter colorWheelPresenter;
 
         public ProfileManagerHolder ProfileManagerHolder { get; set; }
 
@@ -134,7 +135,7 @@ namespace GarriVel.Keypad.Classes
             {
                 return;
             }
-            ColorWheelPresenter presenter = ObjectFactory.NewColorWheelPresenter();
+            ColorWheelPresenter presenter = colorWheelPresenter = colorWheelPresenter ?? ObjectFactory.NewColorWheelPresenter();
             if (presenter.SelectColor(CurrentMode.Color, new List<string>()) && presenter.Color != null)
             {
                 ProfileManagerHolder.SetColorToCurrentMode(presenter.Color.Color.ToString());
