@@ -218,6 +218,17 @@ namespace GarriVel.Tests {
             }
         }
 
+        /// <summary>Mono keeps named mutexes inside one process, so the first start is this test holding the controller's mutex.</summary>
+        [Fact]
+        public void ASecondStartExitsAtOnce() {
+            Assembly program = typeof(ControllerMainForm).Assembly;
+            bool first;
+            using (new System.Threading.Mutex(false, "Local\\" + program.GetName().Name, out first)) {
+                Assert.True(first);
+                Assert.True(System.Threading.Tasks.Task.Run(() => program.EntryPoint.Invoke(null, null)).Wait(10000));
+            }
+        }
+
         [Fact]
         public void MacrosTextBlocksAndFunctionsPlayTheirKeys() {
             var executioner = new SpecialKeysActionExecutionerClass();
