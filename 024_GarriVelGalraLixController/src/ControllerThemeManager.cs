@@ -248,7 +248,7 @@ namespace GarriVel.GalraLix.Controller
         /// True when any zone of the visualization has at least one action row. A visualization
         /// with no zones gives false.
         /// </summary>
-        private bool HasActions(ThemeDataset.VisualizationsRow visualizationRow)
+        internal bool HasActions(ThemeDataset.VisualizationsRow visualizationRow)
         {
             bool value = false;
 

@@ -93,7 +93,7 @@ namespace GarriVel.GalraLix.Controller
 
         public bool IsVisualizationDefined(VisualizationItem visualization)
         {
-            return visualization.Row.GetZonesRows().Any(zone => zone.GetActionsRows().Length > 0);
+            return themeManager.HasActions(visualization.Row);
         }
 
         /// <summary>The visualizations shown now; lock it while reading.</summary>
@@ -125,7 +125,7 @@ namespace GarriVel.GalraLix.Controller
         /// </summary>
         public bool UpdateApplicationFromVisList(string lostFocus, string gotFocus)
         {
-            application = LookUpVisualization(VisualizationType.ApplicationChange, gotFocus ?? "") != null ? gotFocus : "";
+            application = gotFocus ?? "";
             return updateVisualizationList();
         }
 
@@ -147,7 +147,7 @@ namespace GarriVel.GalraLix.Controller
 
         private bool updateVisualizationList()
         {
-            List<VisualizationItem> shown = LookUpVisualization(VisualizationType.Regular, "") ?? new List<VisualizationItem>();
+            List<VisualizationItem> shown = themeManager.GetDefaultVisualization() ?? new List<VisualizationItem>();
             List<VisualizationItem> over = null;
             if (newEmail)
                 over = LookUpVisualization(VisualizationType.NewEmail, "");
