@@ -109,21 +109,7 @@ namespace GarriVel.GalraLix.Tools
 
         private static byte[] command(PreviewData led)
         {
-            var cmd = new byte[12];
-            cmd[1] = led.Type == ActionEnum.Morph || led.Type == ActionEnum.MORPH ? PacketConverter.MORPH
-                     : led.Type == ActionEnum.Pulse || led.Type == ActionEnum.PULSE ? PacketConverter.PULSE : PacketConverter.COLOR;
-            cmd[2] = 1;
-            int mask = 1 << (int)led.LedID;
-            cmd[3] = (byte)(mask >> 16);
-            cmd[4] = (byte)(mask >> 8);
-            cmd[5] = (byte)mask;
-            cmd[6] = led.Color1.R;
-            cmd[7] = led.Color1.G;
-            cmd[8] = led.Color1.B;
-            cmd[9] = led.Color2.R;
-            cmd[10] = led.Color2.G;
-            cmd[11] = led.Color2.B;
-            return cmd;
+            return PacketConverter.command(PacketConverter.commandFor((int)led.Type), 1, 1 << (int)led.LedID, led.Color1.ToString(), led.Color2.ToString());
         }
 
         public void Dispose()

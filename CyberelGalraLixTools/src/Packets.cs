@@ -95,7 +95,7 @@ namespace GarriVel.GalraLix.Tools
             return commands;
         }
 
-        private static byte commandFor(int actionType)
+        internal static byte commandFor(int actionType)
         {
             switch ((ActionEnum)actionType)
             {
@@ -112,7 +112,7 @@ namespace GarriVel.GalraLix.Tools
             }
         }
 
-        private static byte[] command(byte code, byte block, int mask, string color1, string color2)
+        internal static byte[] command(byte code, byte block, int mask, string color1, string color2)
         {
             byte a;
             var cmd = new byte[12];
