@@ -28,7 +28,6 @@ namespace GarriVel.GalraLix.Editor
             { VisualizationType.Effect, VisualizationType.NewEmail },
         };
 
-        private GalraLixDeviceRepository repository;
         private readonly Visualizations visualizations = new Visualizations();
         private readonly Devices themeDevices = new Devices();
         private readonly Dictionary<Visualization, int> tokens = new Dictionary<Visualization, int>();
@@ -40,7 +39,6 @@ namespace GarriVel.GalraLix.Editor
         public EditorThemeManager(GalraLixDeviceRepository devices)
             : base(devices)
         {
-            repository = devices;
         }
 
         #region State
@@ -136,7 +134,7 @@ namespace GarriVel.GalraLix.Editor
                 return LoadingThemeResult.GeneralProblems;
             LoadingThemeResult result = string.Equals(file, theme, StringComparison.OrdinalIgnoreCase) && themeDS != null
                                             ? devicesResult()
-                                            : new EditorThemeManager(repository).LoadTheme(file);
+                                            : new EditorThemeManager(devices).LoadTheme(file);
             return result == LoadingThemeResult.ThereAreConnectedDeviceDataInThemeFile ? LoadingThemeResult.Ok : result;
         }
 
@@ -222,7 +220,7 @@ namespace GarriVel.GalraLix.Editor
             Clear();
             CreateThemeDataset();
             themeDS.Theme.AddRow("", (int)mode, tempo);
-            foreach (GalraLixCapableDevice device in repository.AllDevices.FindAll(d => d.IsPresent && ModelValidator.IsSupported(d.Model)))
+            foreach (GalraLixCapableDevice device in devices.AllDevices.FindAll(d => d.IsPresent && ModelValidator.IsSupported(d.Model)))
                 AddDeviceDataToTheme(new Device(device.Description, device.DeviceType, device.ProductId, device.Model, "", 0, null, DevicesPresenceStatus.Connected));
 
             int number = 1;
@@ -365,7 +363,7 @@ namespace GarriVel.GalraLix.Editor
 
         public void SetDevices(GalraLixDeviceRepository devices)
         {
-            repository = devices;
+            this.devices = devices;
         }
 
         #endregion
@@ -376,7 +374,7 @@ namespace GarriVel.GalraLix.Editor
         {
             if (themeDevices.Count == 0)
                 return LoadingThemeResult.ThereAreNoDeviceDataInThemeFile;
-            bool connected = themeDevices.Any(device => repository.AllDevices.Any(d => d.IsPresent && d.ProductId == device.ProductId));
+            bool connected = themeDevices.Any(device => devices.AllDevices.Any(d => d.IsPresent && d.ProductId == device.ProductId));
             return connected ? LoadingThemeResult.ThereAreConnectedDeviceDataInThemeFile : LoadingThemeResult.NotConnectedDeviceDataInThemeFile;
         }
 
@@ -397,7 +395,7 @@ namespace GarriVel.GalraLix.Editor
             int tempo = GetThemeTempo();
             foreach (ThemeDataset.DevicesRow row in themeDS.Devices)
             {
-                GalraLixCapableDevice present = repository.AllDevices.Find(d => d.ProductId == row.PID);
+                GalraLixCapableDevice present = devices.AllDevices.Find(d => d.ProductId == row.PID);
                 themeDevices.Add(new Device(present == null ? row.Model : present.Description, present == null ? DeviceType.Mainboard : present.DeviceType,
                                             row.PID, row.Model, "", row.DeviceID, null, DevicesPresenceStatus.Theme));
                 foreach (ThemeDataset.VisualizationsRow visualizationRow in row.GetVisualizationsRows())

@@ -18,7 +18,7 @@ namespace GarriVel.GalraLix.Tools
         public const string DefaultColor = "#FF0000FF";
         public const string DefaultThemeName = "Default";
 
-        protected readonly GalraLixDeviceRepository devices;
+        protected GalraLixDeviceRepository devices;
         protected string theme = "";
         protected ThemeDataset themeDS;
 
