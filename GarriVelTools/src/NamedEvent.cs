@@ -38,9 +38,14 @@ namespace GarriVel.Tools.Classes
 
 			EventHnd = waitHandle.SafeWaitHandle.DangerousGetHandle();
 
-			lock (handles)
+			// Only the listening side waits; a signalling side that just opened the event is not
+			// kept here, so its handle goes with it.
+			if (create)
 			{
-				handles[EventHnd] = waitHandle;
+				lock (handles)
+				{
+					handles[EventHnd] = waitHandle;
+				}
 			}
 		}
 
