@@ -161,8 +161,6 @@ namespace GarriVel.GalraLix.Tools
     {
         public event EventHandler DataModified;
 
-        public bool IsDataModified { get; private set; }
-
         public Zone this[string name]
         {
             get { return Find(zone => zone.Name == name); }
@@ -178,10 +176,9 @@ namespace GarriVel.GalraLix.Tools
             return this.OrderBy(zone => zone.ZoneID).ToList();
         }
 
-        /// <summary>Marks the zones changed and tells the listeners (zonesOnly: no action changed).</summary>
+        /// <summary>Tells the listeners that the zones changed (zonesOnly: no action changed).</summary>
         public void SetDataModified(bool zonesOnly)
         {
-            IsDataModified = true;
             if (DataModified != null)
                 DataModified(this, EventArgs.Empty);
         }
