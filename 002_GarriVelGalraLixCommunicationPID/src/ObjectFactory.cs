@@ -72,7 +72,7 @@ namespace GarriVel.GalraLix.Communication.PID0x518.Classes
             }
             catch
             {
-                return new BoardAPIRepository(productId).Instance;
+                return new MasterIOBoard.Communication.PID0x513.APIRepository(productId).Instance;
             }
         }
 
@@ -91,13 +91,6 @@ namespace GarriVel.GalraLix.Communication.PID0x518.Classes
                        ConnectionController = new GarriVel.MasterIOBoard.Communication.Core.ObjectFactory().NewConnectionController(boardApi),
                        ModelProvider = CommandCenter.Tools.Classes.ObjectFactory.NewModelProvider()
                    };
-        }
-
-        private class BoardAPIRepository : MasterIOBoard.Communication.PID0x513.APIRepository
-        {
-            public BoardAPIRepository(ushort productId) : base(productId)
-            {
-            }
         }
 
         private LightColorController newLightColorControllerClass()

@@ -21,7 +21,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         {
         }
 
-        protected APIRepository(ushort productId)
+        public APIRepository(ushort productId)
         {
             this.productId = productId;
         }
@@ -36,7 +36,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
         private API NewInstance()
         {
-            var device = new APIClass(productId);
+            var device = new APIClass();
 
             device.HIDevice = newHIDDevice();
             device.Watcher = newHIDDeviceWatcher();

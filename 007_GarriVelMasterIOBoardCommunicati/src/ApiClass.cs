@@ -23,11 +23,11 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         private const int SET_FAN_MODE_MAX_ITERATION = 5;
 
         /// <summary>
-        /// The board's product ID, 0x513 unless a repository of another board gives its own; in
-        /// the bootloader the board shows the same ID with bit 15 set.
+        /// The board's product ID, the one its Hid was given (0x513 unless a repository of another
+        /// board gives its own); in the bootloader the board shows the same ID with bit 15 set.
         /// </summary>
-        private readonly ushort APPLICATION_PID;
-        private readonly ushort BOOTLOADER_PID;
+        private ushort APPLICATION_PID { get { return HIDevice.ApplicationPID; } }
+        private ushort BOOTLOADER_PID { get { return HIDevice.BootloaderPID; } }
         private const ushort DEVICE_VENDOR_ID = 0x187C;
 
         private const int lockTimeout = 5000;
@@ -43,12 +43,6 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         private System.Threading.Thread threadDeviceAction;
         private bool continueRunning = true;
         private bool s3ModeInProgress = false;
-
-        public APIClass(ushort productId)
-        {
-            APPLICATION_PID = productId;
-            BOOTLOADER_PID = (ushort)(0x8000 | productId);
-        }
 
         public HIDDeviceWatcher Watcher { private get; set; }
         public Hid HIDevice;
