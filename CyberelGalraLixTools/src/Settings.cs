@@ -43,7 +43,7 @@ namespace GarriVel.GalraLix.Tools
 
         public static bool IsInDesignMode
         {
-            get { return LicenseManager.UsageMode == LicenseUsageMode.Designtime; }
+            get { return GarriVel.Tools.Classes.DesignerProperties.IsInDesignMode; }
         }
 
         /// <summary>The full name of the theme the controller applies; empty when none.</summary>
