@@ -48,6 +48,8 @@ namespace GarriVel.ThermalControls.Controller
 
             thermalService = Domain.ObjectFactory.NewThermalService();
             thermalService.Refresh();
+            thermalService.RefreshThermalStatusInformation();
+            thermalService.RefreshThermalControlInformation();
             Domain.ObjectFactory.NewThermalMonitorHolder().MonitorUpdated += (sender, args) => Dispatcher.BeginInvoke(new Action(updateGadgetValues));
             gadgets.GadgetAdded += data => Dispatcher.BeginInvoke(new Action(() => showGadget(data)));
             gadgets.GadgetRemoved += data => Dispatcher.BeginInvoke(new Action(() => closeGadget(data.Id)));
