@@ -103,13 +103,13 @@ namespace GarriVel.ThermalControls.Controller
             FluxControllerObjectFactory.NewThermalControlsProcess().Start();
         }
 
-        /// <summary>The settings window; OK stores its values and restarts the monitor at the new interval.</summary>
+        /// <summary>The settings window; OK stores its values and sets the running monitor's interval.</summary>
         private void showSettings()
         {
             SettingsRegistryData data = new SettingsRegistryDataReader().Read();
             if (new SettingsWindow(data).ShowDialog() != true) return;
             SettingsRegistryHelper.Write(data);
-            Domain.ObjectFactory.NewThermalMonitorHolder().InitMonitor(data.PollingInterval);
+            Domain.ObjectFactory.NewThermalMonitorHolder().PollingInterval = data.PollingInterval;
         }
 
         private void showGadget(GadgetData data)
