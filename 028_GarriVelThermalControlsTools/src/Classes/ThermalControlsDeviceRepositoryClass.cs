@@ -1,6 +1,7 @@
 extern alias Discovery;
 
 using System.Collections.Generic;
+using System.Linq;
 using GarriVel.MasterIOBoard.Communication;
 using GarriVel.ThermalControls.Communication;
 using ThermalControlsDeviceDiscovery = Discovery::GarriVel.ThermalControls.DeviceDiscovery.ThermalControlsDeviceDiscovery;
@@ -8,8 +9,9 @@ using ThermalControlsDeviceDiscovery = Discovery::GarriVel.ThermalControls.Devic
 namespace GarriVel.ThermalControls.Tools.Classes
 {
     /// <summary>
-    /// The thermal devices of the discovery service: the first present one is the chassis (and
-    /// main) device. The discovery's events are handed on once RegisterForDevicesChangedEvent ran.
+    /// The thermal devices of the discovery service, all of them present: the first one is the
+    /// chassis (and main) device. The discovery's events are handed on once
+    /// RegisterForDevicesChangedEvent ran.
     /// </summary>
     public class ThermalControlsDeviceRepositoryClass : ThermalControlsDeviceRepository
     {
@@ -30,11 +32,7 @@ namespace GarriVel.ThermalControls.Tools.Classes
 
         public ThermalControlsCapableDevice ChassisDevice
         {
-            get
-            {
-                List<ThermalControlsCapableDevice> devices = AllDevices;
-                return devices.Find(device => device.IsPresent) ?? (devices.Count > 0 ? devices[0] : null);
-            }
+            get { return AllDevices.FirstOrDefault(); }
         }
 
         public void RegisterForDevicesChangedEvent()
