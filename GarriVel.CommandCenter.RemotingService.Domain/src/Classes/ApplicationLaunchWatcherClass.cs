@@ -8,7 +8,8 @@ namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
     /// <summary>
     /// Polls the process list once a second and raises ApplicationLaunched with the executable path
     /// of each process that was not there on the previous pass. Start and Stop are reference counted,
-    /// so each subscriber starts and stops it once.
+    /// so each subscriber starts and stops it once. IsActive tells a remote caller that the watcher
+    /// is hosted and answers, whether or not a subscriber has started it yet.
     /// </summary>
     public class ApplicationLaunchWatcherClass : MarshalByRefObject, ApplicationLaunchWatcher
     {
@@ -21,7 +22,7 @@ namespace GarriVel.CommandCenter.RemotingService.Domain.Classes
 
         public bool IsActive
         {
-            get { return timer != null; }
+            get { return true; }
         }
 
         public void Start()
