@@ -14,23 +14,23 @@ namespace GarriVel.AlienFusion.Classes.Helpers
         public PowerPlanManagerWrapper(IPowerPlanManager model)
         {
             Model = model;
-            split();
         }
 
         public IPowerPlanManager Model { get; private set; }
-        public IList<IPowerPlan> DefaultPowerPlans { get; private set; }
-        public IList<IPowerPlan> CustomPowerPlans { get; private set; }
+
+        public IList<IPowerPlan> DefaultPowerPlans
+        {
+            get { return Model.Plans.Where(IsDefaultPowerPlan).ToList(); }
+        }
+
+        public IList<IPowerPlan> CustomPowerPlans
+        {
+            get { return Model.Plans.Where(p => !IsDefaultPowerPlan(p)).ToList(); }
+        }
 
         public void Refresh()
         {
             Model.refresh();
-            split();
-        }
-
-        private void split()
-        {
-            DefaultPowerPlans = Model.Plans.Where(IsDefaultPowerPlan).ToList();
-            CustomPowerPlans = Model.Plans.Where(p => !IsDefaultPowerPlan(p)).ToList();
         }
 
         public void SelectPowerPlan(IPowerPlan powerPlan)
@@ -46,9 +46,7 @@ namespace GarriVel.AlienFusion.Classes.Helpers
 
         public IPowerPlan CreatePowerPlan(Guid personalityId, string powerPlanName)
         {
-            IPowerPlan powerPlan = Model.create(personalityId, powerPlanName);
-            split();
-            return powerPlan;
+            return Model.create(personalityId, powerPlanName);
         }
 
         /// <summary>A default plan and the active plan are never deleted; false tells so.</summary>
@@ -57,7 +55,6 @@ namespace GarriVel.AlienFusion.Classes.Helpers
             if (powerPlan == null || IsDefaultPowerPlan(powerPlan) || powerPlan == Model.ActivePlan)
                 return false;
             Model.delete(powerPlan);
-            split();
             return true;
         }
 
