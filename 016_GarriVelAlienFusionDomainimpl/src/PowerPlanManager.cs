@@ -168,7 +168,6 @@ namespace GarriVel.AlienFusion.Domain.impl
             foreach (Setting setting in pending)
                 setting.Write(copy);
             Guid personalityId = selectedPlan.Personality.Id;
-            cancel();
             SelectedPlan = add(copy, personalityId);
         }
 
