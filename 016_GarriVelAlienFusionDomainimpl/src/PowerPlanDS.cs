@@ -23,12 +23,12 @@ namespace GarriVel.AlienFusion.Domain.impl
             data.AcceptChanges();
         }
 
+        /// <summary>The row is written to the file by save(), which the plan manager calls once the plan is listed.</summary>
         public void addPlan(Guid guid, Guid personality, bool preferred)
         {
             SettingsDS.PlansRow row = getPlan(guid) ?? data.Plans.AddPlansRow(guid, personality, preferred, "");
             row.Personality = personality;
             row.Preferred = preferred;
-            write();
         }
 
         public SettingsDS.PlansRow getPlan(IPowerPlan plan) { return getPlan(plan.Id); }
