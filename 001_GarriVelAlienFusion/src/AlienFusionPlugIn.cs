@@ -1,5 +1,4 @@
-using System;
-using System.Windows.Media.Imaging;
+using GarriVel.AlienFusion.Controls;
 using GarriVel.CC_PlugIn;
 
 namespace GarriVel.AlienFusion
@@ -13,14 +12,7 @@ namespace GarriVel.AlienFusion
         protected void Initialize()
         {
             plugInName = "AlienFusion";
-            // A missing icon leaves the plug-in without one, as in the other plug-ins.
-            try
-            {
-                ucPlugInType = Type.GetType("GarriVel.AlienFusion.Controls.AlienFusionPluginControl");
-                IconEnabled = new BitmapImage(new Uri("pack://application:,,,/GarriVel.AlienFusion;component/Media/AlienFusionPlugInButton.png", UriKind.Absolute));
-                IconDisabled = IconEnabled;
-            }
-            catch { }
+            ucPlugInType = typeof(AlienFusionPluginControl);
         }
     }
 }
