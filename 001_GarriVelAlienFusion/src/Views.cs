@@ -112,7 +112,8 @@ namespace GarriVel.AlienFusion
         bool IsExpanded { set; }
     }
 
-    public interface AppResources
+    /// <summary>The suite's AppResources, under the name the plug-in's factory uses.</summary>
+    public interface AppResources : GarriVel.Tools.AppResources
     {
     }
 

@@ -53,7 +53,7 @@ namespace GarriVel.AlienFusion.Classes.Helpers
         }
     }
 
-    public class AppResourcesClass : AppResources
+    public class AppResourcesClass : GarriVel.Tools.Classes.AppResourcesClass, AppResources
     {
     }
 }
