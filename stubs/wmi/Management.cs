@@ -2,11 +2,10 @@
 // Instances come from wmi.txt beside this assembly (or the file GARRIVEL_WMI_DATA names), one
 // instance a line, "Class: Name=Value; Name=Value", and Win32_PnPEntity has one more instance per
 // board the board stand-in (libgarrivel-board.so) has plugged in. Queries are WQL:
-// SELECT ... FROM Class [WHERE Name = 'v' | Name LIKE 'p%' | Name <> 'v', joined by AND / OR].
+// SELECT ... FROM Class [WHERE Name = 'v' | Name LIKE 'p%', joined by AND / OR].
 // Event watchers look for boards plugged in or out every half second and raise
-// Win32_DeviceChangeEvent (EventType 2 arrival, 3 removal) or __InstanceCreationEvent /
-// __InstanceDeletionEvent. The classes derive from what the framework's do (Component), since
-// the callers' compiled calls (Dispose) name those.
+// Win32_DeviceChangeEvent (EventType 2 arrival, 3 removal). The classes derive from what the
+// framework's do (Component), since the callers' compiled calls (Dispose) name those.
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -163,10 +162,6 @@ namespace System.Management
     {
         private readonly ObjectQuery query;
 
-        public ManagementObjectSearcher(string queryString) : this(new ManagementScope(@"root\cimv2"), new ObjectQuery(queryString))
-        {
-        }
-
         public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query)
         {
             this.query = query;
@@ -201,17 +196,13 @@ namespace System.Management
 
     public class ManagementEventWatcher : Component
     {
-        private readonly EventQuery query;
+        private readonly Wql wql;
         private Timer timer;
         private HashSet<string> known;
 
         public ManagementEventWatcher(EventQuery query)
         {
-            this.query = query;
-        }
-
-        public ManagementEventWatcher(string query) : this(new EventQuery(query))
-        {
+            wql = Wql.Parse(query.QueryString);
         }
 
         public event EventArrivedEventHandler EventArrived;
@@ -248,7 +239,6 @@ namespace System.Management
 
         private void Poll(object state)
         {
-            var wql = Wql.Parse(query.QueryString);
             HashSet<string> now = Devices(), before;
             lock (this)
             {
@@ -256,27 +246,16 @@ namespace System.Management
                 before = known;
                 known = now;
             }
-            foreach (var added in now.Except(before)) Raise(wql, added, true);
-            foreach (var removed in before.Except(now)) Raise(wql, removed, false);
+            foreach (var added in now.Except(before)) Raise(true);
+            foreach (var removed in before.Except(now)) Raise(false);
         }
 
-        private void Raise(Wql wql, string deviceId, bool arrival)
+        private void Raise(bool arrival)
         {
-            ManagementBaseObject e;
-            if (wql.ClassName.Equals("Win32_DeviceChangeEvent", StringComparison.OrdinalIgnoreCase))
-            {
-                e = new ManagementBaseObject(wql.ClassName);
-                e["EventType"] = (ushort)(arrival ? 2 : 3);
-            }
-            else if (wql.ClassName.Equals(arrival ? "__InstanceCreationEvent" : "__InstanceDeletionEvent", StringComparison.OrdinalIgnoreCase))
-            {
-                e = new ManagementBaseObject(wql.ClassName);
-                e["TargetInstance"] = Repository.Device(deviceId);
-            }
-            else
-            {
+            if (!wql.ClassName.Equals("Win32_DeviceChangeEvent", StringComparison.OrdinalIgnoreCase))
                 return;
-            }
+            var e = new ManagementBaseObject(wql.ClassName);
+            e["EventType"] = (ushort)(arrival ? 2 : 3);
             var handler = EventArrived;
             if (handler != null && wql.Matches(e)) handler(this, new EventArrivedEventArgs(e));
         }
@@ -347,7 +326,7 @@ namespace System.Management
 
         internal static Wql Parse(string query)
         {
-            var m = Regex.Match(query, @"^\s*SELECT\s+.+?\s+FROM\s+(\w+)(?:\s+WITHIN\s+[\d.]+)?(?:\s+WHERE\s+(.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            var m = Regex.Match(query, @"^\s*SELECT\s+.+?\s+FROM\s+(\w+)(?:\s+WHERE\s+(.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!m.Success)
                 throw new ManagementException("Invalid query");
             var wql = new Wql { ClassName = m.Groups[1].Value };
@@ -357,7 +336,7 @@ namespace System.Management
                 {
                     wql.anyOf.Add(Regex.Split(any, @"\s+AND\s+", RegexOptions.IgnoreCase).Select(test =>
                     {
-                        var t = Regex.Match(test.Trim(), @"^([\w.]+)\s*(=|<>|!=|\bLIKE\b|\bISA\b)\s*'?([^']*)'?$", RegexOptions.IgnoreCase);
+                        var t = Regex.Match(test.Trim(), @"^([\w.]+)\s*(=|\bLIKE\b)\s*'?([^']*)'?$", RegexOptions.IgnoreCase);
                         if (!t.Success) throw new ManagementException("Invalid query");
                         return new[] { t.Groups[1].Value, t.Groups[2].Value.ToUpperInvariant(), t.Groups[3].Value };
                     }).ToList());
@@ -374,20 +353,13 @@ namespace System.Management
         private static bool Matches(ManagementBaseObject instance, string[] test)
         {
             object value;
-            if (test[1] == "ISA")
-                return instance.Values.TryGetValue(test[0], out value) && value is ManagementBaseObject
-                    && ((ManagementBaseObject)value).ClassName.Equals(test[2], StringComparison.OrdinalIgnoreCase);
             string text = instance.Values.TryGetValue(test[0], out value) && value != null ? value.ToString() : "";
-            switch (test[1])
+            if (test[1] == "LIKE")
             {
-                case "LIKE":
-                    var pattern = "^" + Regex.Escape(test[2]).Replace("%", ".*").Replace("_", ".") + "$";
-                    return Regex.IsMatch(text, pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                case "=":
-                    return text.Equals(test[2], StringComparison.OrdinalIgnoreCase);
-                default:
-                    return !text.Equals(test[2], StringComparison.OrdinalIgnoreCase);
+                var pattern = "^" + Regex.Escape(test[2]).Replace("%", ".*").Replace("_", ".") + "$";
+                return Regex.IsMatch(text, pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
             }
+            return text.Equals(test[2], StringComparison.OrdinalIgnoreCase);
         }
     }
 }
