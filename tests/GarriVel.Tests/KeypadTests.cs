@@ -106,9 +106,6 @@ namespace GarriVel.Tests {
     }
 
     public class KeypadTests {
-        static readonly MasterIOBoard.Communication.API Board = new MasterIOBoard.Communication.PID0x518.APIRepository().Instance;
-
-
         static MacroActionClass macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
         static KeyboardEventClass key(ushort vk, short scan, ushort flags) => new KeyboardEventClass(Guid.NewGuid(), vk, flags == 0 ? 256 : 257, scan, flags, 0);
 
