@@ -25,6 +25,27 @@ namespace GarriVel.Tests {
             File.Delete(path);
             Environment.SetEnvironmentVariable("GARRIVEL_BOARD_LOG", path);
         }
+
+        static string LogFile => Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
+
+        /// <summary>Where the log ends now: what the boards receive later is read from there.</summary>
+        public static long Mark() => File.Exists(LogFile) ? new FileInfo(LogFile).Length : 0;
+
+        /// <summary>The lines the board stand-in logged since the mark (none while it has logged nothing).</summary>
+        public static string[] Since(long mark) {
+            if (!File.Exists(LogFile)) return new string[0];
+            using (var stream = new FileStream(LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+                stream.Seek(mark, SeekOrigin.Begin);
+                return new StreamReader(stream).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+
+        /// <summary>Runs the action and returns the lines the board stand-in logged meanwhile.</summary>
+        public static string[] During(Action action) {
+            long mark = Mark();
+            action();
+            return Since(mark);
+        }
     }
 
     /// <summary>
@@ -47,22 +68,9 @@ namespace GarriVel.Tests {
             Board = fixture.Board;
         }
 
-
-        /// <summary>Runs the action and returns the reports the board stand-in logged meanwhile.</summary>
-        static string[] ReportsDuring(Action action) {
-            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
-            if (string.IsNullOrEmpty(path)) path = "/tmp/garrivel-board.log";
-            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
-            action();
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-                stream.Seek(start, SeekOrigin.Begin);
-                return new StreamReader(stream).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            }
-        }
-
         [Fact]
         public void OpensTheBoardAndReadsItsStatus() {
-            var reports = ReportsDuring(() => {
+            var reports = BoardLog.During(() => {
                 Assert.Equal(DeviceStatus.Ready, Board.OpenDevice());
                 Assert.True(new ObjectFactory().NewConnectionController(Board).ConnectIfNeeded());
             });
@@ -74,14 +82,14 @@ namespace GarriVel.Tests {
             Board.OpenDevice();
             // Report ID, command, block, zone mask, then two colours: FF 80 10 and 20 30 40.
             var command = new byte[] { 0, 0x83, 0x01, 0x00, 0x00, 0x07, 0xFF, 0x80, 0x10, 0x20, 0x30, 0x40 };
-            var reports = ReportsDuring(() => Assert.True(Board.SendCommand(command)));
+            var reports = BoardLog.During(() => Assert.True(Board.SendCommand(command)));
             Assert.Contains("0513 out 02 83 01 00 00 07 F8 12 34", reports);
         }
 
         [Fact]
         public void SetsAFixedFanSpeedAndReadsItBack() {
             Board.OpenDevice();
-            var reports = ReportsDuring(() => Board.SetFixedFanSpeed(FanID.CPU_FAN, 60));
+            var reports = BoardLog.During(() => Board.SetFixedFanSpeed(FanID.CPU_FAN, 60));
             Assert.Equal(3, reports.Count(r => r == "0513 out 02 13 11 3C 00 00 00 00 00"));
             var fan = (FanElement)Board.ReadRPMFan(FanID.CPU_FAN);
             Assert.True(fan.IsValid);
@@ -93,7 +101,7 @@ namespace GarriVel.Tests {
         public void OpensTheDoorOfTheChassisThatHasOne() {
             Board.OpenDevice();
             // The stand-in's chassis is XPS_SFF9010 unless GARRIVEL_BOARD_CHASSIS says otherwise.
-            var reports = ReportsDuring(() => Assert.True(Board.OpenDoor()));
+            var reports = BoardLog.During(() => Assert.True(Board.OpenDoor()));
             Assert.Contains("0513 out 02 0D 01 00 00 00 00 00 00", reports);
         }
 
@@ -101,7 +109,7 @@ namespace GarriVel.Tests {
         public void ResetWaitsUntilTheBoardIsReady() {
             Board.OpenDevice();
             // The stand-in answers NotResponding to three status requests after a reset.
-            var reports = ReportsDuring(() => Assert.Equal(DeviceStatus.Ready, Board.SendResetCommand(ResetModifiers.NormalReset)));
+            var reports = BoardLog.During(() => Assert.Equal(DeviceStatus.Ready, Board.SendResetCommand(ResetModifiers.NormalReset)));
             var afterReset = reports.SkipWhile(r => r != "0513 out 02 03 01 00 00 00 00 00 00").Skip(1);
             Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
         }
@@ -147,7 +155,7 @@ namespace GarriVel.Tests {
             string[] reports = null;
             With0x519Board(api => {
                 api.OpenDevice();
-                reports = ReportsDuring(() => Assert.True(api.WriteFirmware(hex, false)));
+                reports = BoardLog.During(() => Assert.True(api.WriteFirmware(hex, false)));
                 Assert.Equal(DeviceStatus.Ready, api.Status);
             });
             Assert.Contains(reports, r => r.StartsWith("0519 out 02 09 "));

@@ -103,7 +103,7 @@ namespace GarriVel.Tests
 
             Assert.True(manager.ValidateFanCurveDataFile(dataFile, out msg, out isDefault), msg);
             Assert.False(isDefault);
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
             Assert.True(manager.WriteFanCurveDataToFirmware(dataFile));
             Assert.Contains(ThermalBoards.Sent(mark, "0513"), r => r.StartsWith("02 00 20 1E 00 21 64 00 23"));
 

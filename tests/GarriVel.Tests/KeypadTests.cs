@@ -63,15 +63,8 @@ namespace GarriVel.Tests {
         }
 
         /// <summary>The keypad colours the board stand-in received while the action ran (report 0x83, as 4-bit RGB pairs).</summary>
-        public static string[] ColoursSentDuring(Action action) {
-            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
-            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
-            action();
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-                stream.Seek(start, SeekOrigin.Begin);
-                return new StreamReader(stream).ReadToEnd().Split('\n').Where(l => l.StartsWith("0518 out 02 83 01")).Select(l => l.Substring(27)).ToArray();
-            }
-        }
+        public static string[] ColoursSentDuring(Action action) =>
+            BoardLog.During(action).Where(l => l.StartsWith("0518 out 02 83 01")).Select(l => l.Substring(27)).ToArray();
 
         /// <summary>Runs the test with the controller loaded as its window's Load does, and closes it after as Exit does.</summary>
         public static void WithLoadedController(Action test) {

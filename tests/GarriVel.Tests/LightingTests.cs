@@ -274,21 +274,6 @@ namespace GarriVel.Tests
             }
         }
 
-        /// <summary>The reports the board stand-in logged while the action ran.</summary>
-        static List<string> boardReportsDuring(System.Action action)
-        {
-            string path = Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG");
-            if (string.IsNullOrEmpty(path))
-                path = "/tmp/garrivel-board.log";
-            long start = File.Exists(path) ? new FileInfo(path).Length : 0;
-            action();
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                stream.Seek(start, SeekOrigin.Begin);
-                return new StreamReader(stream).ReadToEnd().Split('\n').ToList();
-            }
-        }
-
         [Fact]
         public void TheTrayMenuGoesDarkAndLightOnTheBoardAndExits()
         {
@@ -299,7 +284,7 @@ namespace GarriVel.Tests
             const string blue = "0513 out 02 83 01 00 00 01 00 F0 0F", black = "0513 out 02 83 01 00 00 01 00 00 00";
             const string fixedGreen = "0513 out 02 83 02 00 00 20 0F 00 F0";
 
-            List<string> reports = boardReportsDuring(() =>
+            List<string> reports = BoardLog.During(() =>
             {
                 ControllerMainForm form = null;
                 var loaded = new ManualResetEvent(false);
@@ -324,7 +309,7 @@ namespace GarriVel.Tests
                 Assert.False(ApplicationSettings.GoDarkModeActive);
                 click("trayIcon_ExitGalraLix");
                 Assert.True(ui.Join(30000));
-            });
+            }).ToList();
 
             // Only the lighting commands: other programs may write to the same log meanwhile.
             reports = reports.FindAll(report => report.StartsWith("0513 out 02 83"));

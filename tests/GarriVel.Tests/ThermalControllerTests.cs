@@ -50,7 +50,7 @@ namespace GarriVel.Tests
         {
             SaveFixedSpeed(35);
             var controller = new ThermalControllerClass();
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
             controller.Start();
             try
             {
@@ -58,7 +58,7 @@ namespace GarriVel.Tests
                 Assert.Equal(35, controller.ProfileManager.GetFan("GFX_FAN").FanSpeedSettings.DefaultFixedRPMPerc);
 
                 SaveFixedSpeed(60);
-                mark = ThermalBoards.Mark();
+                mark = BoardLog.Mark();
                 // As the plug-in's Apply does when thermal settings changed.
                 new NamedEvent("REFRESH_PROFILE_CONTROLLER", true, false).Set();
                 ThermalBoards.WaitFor(mark, "0513", "02 13 14 3C");

@@ -248,7 +248,7 @@ namespace GarriVel.Tests
             profile.FanControlMode = FanMode.Manual;
             profile.Fans.ForEach(fan => fan.FanSpeedSettings.FanSpeedMode = FanSpeedMode.Fixed);
             profile.GetFan("GFX_FAN").FanSpeedSettings.DefaultFixedRPMPerc = 35;
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
 
             Repository.ThermalExecute();
 
@@ -269,7 +269,7 @@ namespace GarriVel.Tests
             curve.InitialTemp = 20; curve.InitialRPMPerc = 10;
             curve.MiddleTemp = 40; curve.MiddleRPMPerc = 50;
             curve.FinalTemp = 60; curve.FinalRPMPerc = 70;
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
 
             Repository.ThermalExecute();
 
@@ -289,7 +289,7 @@ namespace GarriVel.Tests
             Profile profile = Repository.ActiveProfile;
             profile.ActiveVentingFixedPosition.Position = 2;
             profile.ActiveVentingUseFanSpeed.PercentageTriggerPoint = 60;
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
 
             Repository.VentingExecute();
 
@@ -333,7 +333,7 @@ namespace GarriVel.Tests
             profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents = true;
             profile.ActiveVentingFlareOnEvents.InsertFlareOnEvent(new EventDataClass { EventType = EventVentSettingType.AppLaunch, AppName = "/usr/bin/sleep", DisplayName = "sleep", Selected = true });
             Repository.ApplicationEventsToFlareUpExecute();
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
             try
             {
                 using (Process.Start("/usr/bin/sleep", "3"))
@@ -354,7 +354,7 @@ namespace GarriVel.Tests
             string data = Path.Combine(Folder, "fancurve.dat");
             File.WriteAllText(data, "070A141E28323C46505A646E78323C46\r\n");
             device.FanCurveDataFile = data;
-            long mark = ThermalBoards.Mark();
+            long mark = BoardLog.Mark();
 
             Assert.True(device.WriteFanCurve());
             Assert.Contains(ThermalBoards.Sent(mark, "0519"), r => r == "02 07 0A 14 1E 28 32 3C 46");
@@ -415,33 +415,11 @@ namespace GarriVel.Tests
             Environment.SetEnvironmentVariable("GARRIVEL_BOARD_THERMAL", thermal == 1 ? null : thermal.ToString());
         }
 
-        static string Log
-        {
-            get { return Environment.GetEnvironmentVariable("GARRIVEL_BOARD_LOG") ?? "/tmp/garrivel-board.log"; }
-        }
-
-        public static long Mark()
-        {
-            return File.Exists(Log) ? new FileInfo(Log).Length : 0;
-        }
-
-        /// <summary>The reports the board of that product ID received since the mark, as hex bytes.</summary>
+        /// <summary>The reports the board of that product ID received since the mark (BoardLog.Mark), as hex bytes.</summary>
         public static List<string> Sent(long mark, string pid)
         {
-            var reports = new List<string>();
-            if (!File.Exists(Log)) return reports;
-            using (var stream = new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                stream.Seek(mark, SeekOrigin.Begin);
-                string line;
-                var reader = new StreamReader(stream);
-                while ((line = reader.ReadLine()) != null)
-                {
-                    string prefix = pid + " out ";
-                    if (line.StartsWith(prefix)) reports.Add(line.Substring(prefix.Length));
-                }
-            }
-            return reports;
+            string prefix = pid + " out ";
+            return BoardLog.Since(mark).Where(line => line.StartsWith(prefix)).Select(line => line.Substring(prefix.Length)).ToList();
         }
 
         public static string WaitFor(long mark, string pid, string start)
