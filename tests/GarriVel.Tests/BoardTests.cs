@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using GarriVel.MasterIOBoard.Communication;
 using GarriVel.MasterIOBoard.Communication.Core;
 using Xunit;
@@ -114,18 +113,15 @@ namespace GarriVel.Tests {
             Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
         }
 
-        [DllImport("libgarrivel-board.so")]
-        static extern void GarriVelBoardPlug(int pid, int plugged);
-
         /// <summary>Runs the action on the API of the 0x519 board, plugged in for the while.</summary>
         static void With0x519Board(Action<API> action) {
             var api = new MasterIOBoard.Communication.PID0x519.APIRepository().Instance;
             try {
-                GarriVelBoardPlug(0x519, 1);
+                ThermalBoards.Plug(0x519, 1);
                 action(api);
             }
             finally {
-                GarriVelBoardPlug(0x519, 0);
+                ThermalBoards.Plug(0x519, 0);
                 ((IDisposable)api).Dispose();
             }
         }
@@ -134,7 +130,7 @@ namespace GarriVel.Tests {
         public void AnswersDisconnectedOnceTheBoardIsPluggedOut() {
             With0x519Board(api => {
                 Assert.Equal(DeviceStatus.Ready, api.OpenDevice());
-                GarriVelBoardPlug(0x519, 0);
+                ThermalBoards.Plug(0x519, 0);
                 Assert.Equal(DeviceStatus.Disconnected, api.ForceConnection());
                 Assert.Equal(DeviceStatus.Disconnected, api.Status);
                 Assert.False(api.SendCommand(new byte[9]));

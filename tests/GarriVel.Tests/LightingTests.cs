@@ -343,9 +343,6 @@ namespace GarriVel.Tests
             Assert.Equal(file, ApplicationSettings.ActiveTheme);
         }
 
-        [System.Runtime.InteropServices.DllImport("libgarrivel-board.so")]
-        static extern void GarriVelBoardPlug(int pid, int plugged);
-
         [Fact]
         public void TheDeviceRepositoryTellsWhenABoardIsPluggedInAndOut()
         {
@@ -356,16 +353,16 @@ namespace GarriVel.Tests
             try
             {
                 Assert.False(has0522());
-                GarriVelBoardPlug(0x522, 1);
+                ThermalBoards.Plug(0x522, 1);
                 Assert.True(changed.WaitOne(15000));
                 Assert.True(has0522());
-                GarriVelBoardPlug(0x522, 0);
+                ThermalBoards.Plug(0x522, 0);
                 Assert.True(changed.WaitOne(15000));
                 Assert.False(has0522());
             }
             finally
             {
-                GarriVelBoardPlug(0x522, 0);
+                ThermalBoards.Plug(0x522, 0);
                 devices.Dispose();
             }
         }

@@ -393,7 +393,7 @@ namespace GarriVel.Tests
     }
 
     /// <summary>
-    /// The board stand-ins as these tests use them: what a board reports, which boards are plugged
+    /// The board stand-ins as the tests use them: what a board reports, which boards are plugged
     /// in, and what the suite sent them, read from the boards' log.
     /// </summary>
     static class ThermalBoards
