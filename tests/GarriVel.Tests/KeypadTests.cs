@@ -13,6 +13,7 @@ using GarriVel.Keypad.Domain.Classes.Repositories;
 using Xunit;
 using Flags = GarriVel.Keypad.Domain.Classes.Win32InputAPI.RawKeyboardFlags;
 using DomainFactory = GarriVel.Keypad.Domain.Classes.Factories.ObjectFactory;
+using static GarriVel.Tests.KeypadRig;
 
 namespace GarriVel.Tests {
     /// <summary>
@@ -50,9 +51,19 @@ namespace GarriVel.Tests {
 
         /// <summary>A press and a release of a keypad key (scan code 0x11 to 0x16, E0) as WM_INPUT brings them.</summary>
         public static void Press(short scanCode, ushort virtualKey = 0xFF) {
-            Controller.ProcessRawInput(StubKeyboardInput((ushort)scanCode, (ushort)Flags.KeyE0, virtualKey, 0x100));
-            Controller.ProcessRawInput(StubKeyboardInput((ushort)scanCode, (ushort)(Flags.KeyE0 | Flags.Break), virtualKey, 0x101));
+            Controller.ProcessRawInput(Input(scanCode, (ushort)Flags.KeyE0, virtualKey));
+            Controller.ProcessRawInput(Input(scanCode, (ushort)(Flags.KeyE0 | Flags.Break), virtualKey));
         }
+
+        /// <summary>A recorded key event: a press, or with flags bit 0 (Break) a release.</summary>
+        public static KeyboardEventClass Key(ushort vk, short scan, ushort flags = 0) =>
+            new KeyboardEventClass(Guid.NewGuid(), vk, (flags & 1) == 0 ? 256 : 257, scan, flags, 0);
+
+        public static MacroActionClass Macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
+
+        /// <summary>What the user32 stand-in logs for each key typed: its press and its release.</summary>
+        public static string[] Typed(params string[] keys) =>
+            keys.SelectMany(k => new[] { $"SendInput vk=0x{k} scan=0x0000 down", $"SendInput vk=0x{k} scan=0x0000 up" }).ToArray();
 
         /// <summary>The keys played since the last call, as the user32 stand-in logged them.</summary>
         public static string[] Played() {
@@ -99,16 +110,13 @@ namespace GarriVel.Tests {
     }
 
     public class KeypadTests {
-        static MacroActionClass macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
-        static KeyboardEventClass key(ushort vk, short scan, ushort flags) => new KeyboardEventClass(Guid.NewGuid(), vk, flags == 0 ? 256 : 257, scan, flags, 0);
-
         [Fact]
         public void AKeypadKeyPlaysTheKeystrokeItsModeHolds() {
             KeypadRig.SelectMode(0);
             KeypadRig.Played();
             KeypadRig.Press(0x13);
             // Mode 1's third key holds F2.
-            Assert.Equal(new[] { "SendInput vk=0x71 scan=0x0000 down", "SendInput vk=0x71 scan=0x0000 up" }, KeypadRig.Played());
+            Assert.Equal(Typed("71"), KeypadRig.Played());
             KeypadRig.Press(0x13, 0x71);
             Assert.Equal(2, KeypadRig.Played().Length);
             // A key of the keyboard itself (no E0) is not a macro key.
@@ -163,9 +171,9 @@ namespace GarriVel.Tests {
                 client.StopSpecialKeysProcessing();
                 client.StartRecording();
                 KeypadRig.Press(0x12);
-                KeypadRig.Controller.ProcessRawInput(StubKey(0x1E, 0, 0x41));
-                KeypadRig.Controller.ProcessRawInput(StubKey(0x1E, 1, 0x41));
-                KeypadRig.Controller.ProcessRawInput(StubKey(0x2A, 0, 0xFF));
+                KeypadRig.Controller.ProcessRawInput(KeypadRig.Input(0x1E, 0, 0x41));
+                KeypadRig.Controller.ProcessRawInput(KeypadRig.Input(0x1E, 1, 0x41));
+                KeypadRig.Controller.ProcessRawInput(KeypadRig.Input(0x2A, 0, 0xFF));
                 System.Threading.Thread.Sleep(300);
                 client.StopRecording();
                 client.RestartSpecialKeysProcessing();
@@ -185,8 +193,6 @@ namespace GarriVel.Tests {
             public Consumer(Action<List<MacroEvent>> process) { this.process = process; }
             public void ProcessInput(List<MacroEvent> eventList) { process(eventList); }
         }
-
-        static IntPtr StubKey(short scanCode, ushort flags, ushort virtualKey) => KeypadRig.Input(scanCode, flags, virtualKey);
 
         [Fact]
         public void TheTrayShowsTheModeAndItsExitItemClosesTheController() {
@@ -223,7 +229,7 @@ namespace GarriVel.Tests {
         public void MacrosTextBlocksAndFunctionsPlayTheirKeys() {
             var executioner = new SpecialKeysActionExecutionerClass();
             var slot = new SpecialKeysDataClass(1, "1", 0x12, Flags.KeyE0);
-            slot.Action = macro("m", key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 0.01), key(0x41, 0x1E, 1), key(0x2E, 0x53, 2));
+            slot.Action = Macro("m", Key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 0.01), Key(0x41, 0x1E, 1), Key(0x2E, 0x53, 2));
             KeypadRig.Played();
             Assert.True(executioner.ExecuteActionFor(slot));
             Assert.Equal(new[] { "SendInput vk=0x41 scan=0x0000 down", "SendInput vk=0x41 scan=0x0000 up", "SendInput vk=0x2E scan=0x0000 down extended" }, KeypadRig.Played());
@@ -249,13 +255,13 @@ namespace GarriVel.Tests {
         [Fact]
         public void AProfileWrittenAndReadBackHoldsTheSameModesKeysActionsAndMacros() {
             Profile profile = new ProfileCreatorClass().CreatedDefaultProfileTemplate();
-            var used = macro("used", key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 0.25), key(0x41, 0x1E, 1));
+            var used = Macro("used", Key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 0.25), Key(0x41, 0x1E, 1));
             profile.Modes[1].SpecialKeys[1].Action = used;
             profile.Modes[2].SpecialKeys[1].Action = used;
             profile.Modes[1].SpecialKeys[2].Action = new ShortcutActionClass(Guid.NewGuid(), "Notepad", "notepad.exe", "a.txt", "/tmp");
             profile.Modes[1].SpecialKeys[3].Action = new TextBlockActionClass(Guid.NewGuid(), "Text", "Hello\r\nó", 20, true);
             profile.Modes[1].SpecialKeys[4].Action = new FunctionActionClass(Guid.NewGuid(), "Web", (byte)PredifinedFunctions.Web, KeystrokeModifiers.None, 0);
-            var spare = macro("spare", key(0x42, 0x30, 0));
+            var spare = Macro("spare", Key(0x42, 0x30, 0));
             spare.Type = ActionType.UnusedMacro;
             profile = new ProfileClass(profile.Modes, new List<SpecialKeysAction> { spare });
             string file = Path.Combine(KeypadRig.Home, "roundtrip.akp");
@@ -319,7 +325,7 @@ namespace GarriVel.Tests {
             var manager = new ProfileManagerClass();
             manager.LoadProfile();
             SpecialKeysData first = manager.Modes[1].SpecialKeys[1], second = manager.Modes[2].SpecialKeys[1];
-            var recorded = macro("Recorded", key(0x41, 0x1E, 0));
+            var recorded = Macro("Recorded", Key(0x41, 0x1E, 0));
             manager.AddNewUnusedMacros(new List<SpecialKeysAction> { recorded });
             Assert.Equal(ActionType.UnusedMacro, manager.Profile.UnusedMacros.Single().Type);
 
@@ -348,7 +354,7 @@ namespace GarriVel.Tests {
         [Fact]
         public void CopiesOfActionsKeepTheirDataAndType() {
             var copier = new ActionCopierClass();
-            var unused = macro("m", key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 1.5));
+            var unused = Macro("m", Key(0x41, 0x1E, 0), new TimeSpanEventClass(Guid.NewGuid(), 1.5));
             unused.Type = ActionType.UnusedMacro;
             var copy = (MacroActionClass)copier.Copy(unused);
             Assert.NotSame(unused, copy);
@@ -369,7 +375,7 @@ namespace GarriVel.Tests {
             // F1 is taken by a key of the shared profile; the action renamed keeps its own name.
             Assert.Equal("F1 (1)", generator.Generate("F1", Guid.NewGuid(), 50));
             Assert.Equal("F1", generator.Generate("F1", KeypadRig.Profile.Modes[0].SpecialKeys[1].Action.ID, 50));
-            Assert.Equal("Macro (2)", generator.Generate("Macro", Guid.NewGuid(), 50, new[] { macro("Macro"), macro("Macro (1)") }));
+            Assert.Equal("Macro (2)", generator.Generate("Macro", Guid.NewGuid(), 50, new[] { Macro("Macro"), Macro("Macro (1)") }));
             Assert.Equal("A long macro name ... (1)", generator.Generate("A long macro name that does not fit", Guid.NewGuid(), 26));
         }
 

@@ -18,6 +18,7 @@ using GarriVel.Keypad.Domain.Classes;
 using Microsoft.Win32;
 using Xunit;
 using Flags = GarriVel.Keypad.Domain.Classes.Win32InputAPI.RawKeyboardFlags;
+using static GarriVel.Tests.KeypadRig;
 
 namespace GarriVel.Tests {
     /// <summary>
@@ -89,14 +90,6 @@ namespace GarriVel.Tests {
             page.Load();
             return page;
         }
-
-        static KeyboardEventClass Key(ushort vk, short scan, ushort flags = 0) =>
-            new KeyboardEventClass(Guid.NewGuid(), vk, (flags & 1) == 0 ? 256 : 257, scan, flags, 0);
-
-        static MacroActionClass Macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
-
-        static string[] Typed(params string[] keys) =>
-            keys.SelectMany(k => new[] { $"SendInput vk=0x{k} scan=0x0000 down", $"SendInput vk=0x{k} scan=0x0000 up" }).ToArray();
 
         /// <summary>
         /// A presenter of the page as a proxy answering each call by its name: discovery reads
