@@ -18,8 +18,7 @@ namespace GarriVel.Tests {
 
         [Fact]
         public void ExitsWhereTheChassisHasNoDoor() {
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            ProcessStartInfo info = Suite.StartInfo("DoorController.exe");
             info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = Path.GetTempFileName();
             info.EnvironmentVariables["GARRIVEL_BOARD_CHASSIS"] = "2"; // a desktop: no automatic door
             using (var process = Process.Start(info)) {
@@ -33,8 +32,7 @@ namespace GarriVel.Tests {
         [Fact]
         public void OpensTheDoorWhenTheDriveAsksToEject() {
             string log = Path.GetTempFileName(), eject = log + ".eject";
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            ProcessStartInfo info = Suite.StartInfo("DoorController.exe");
             info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = log;
             info.EnvironmentVariables["GARRIVEL_OPTICAL_EJECT"] = eject;
             using (var process = Process.Start(info)) {

@@ -49,10 +49,7 @@ namespace GarriVel.Tests {
         }
 
         void SetInstallPath(string folder) {
-            string key = Path.Combine(dir, "registry", "LocalMachine", "software", "cyberel", "command center");
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"),
-                "<values>\n<value name=\"S1_KEY\"\ntype=\"string\">" + Path.Combine(folder, "CommandCenter.exe") + "</value>\n</values>\n");
+            Suite.WriteRegistryValue(dir, "software/cyberel/command center", "S1_KEY", Path.Combine(folder, "CommandCenter.exe"));
         }
 
         /// <summary>
@@ -69,10 +66,8 @@ namespace GarriVel.Tests {
         }
 
         void RunLauncher(string launcher, params string[] args) {
-            var info = new ProcessStartInfo("mono", "\"" + launcher + "\" " + string.Join(" ", args)) { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "registry");
-            info.EnvironmentVariables["HOME"] = dir;
+            ProcessStartInfo info = Suite.StartInfo(launcher, args);
+            Suite.UseRegistryIn(info, dir);
             using (var process = Process.Start(info)) Assert.True(process.WaitForExit(60000));
         }
 
@@ -91,7 +86,7 @@ namespace GarriVel.Tests {
             StartServiceController();
             SetInstallPath(dir);
 
-            RunLauncher(Path.Combine(Suite.Bin, "RequiredApplicationsLauncher.exe"), "-DOOR", "-galralix");
+            RunLauncher("RequiredApplicationsLauncher.exe", "-DOOR", "-galralix");
 
             Assert.Equal(new[] { "ThermalController /auto", "CyberelTactXMacroController" }, WaitForLines(2));
         }

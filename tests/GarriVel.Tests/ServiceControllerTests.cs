@@ -38,14 +38,10 @@ namespace GarriVel.Tests {
         }
 
         public ServiceControllerRun(string platform, Action<ServiceControllerRun> prepare = null) {
-            string key = Path.Combine(Home, "registry", "LocalMachine", "software", "cyberel", "system");
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Platform\"\ntype=\"string\">" + platform + "</value>\n</values>\n");
+            Suite.WriteRegistryValue(Home, "software/cyberel/system", "Platform", platform);
             prepare?.Invoke(this);
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "SOLRATRAServiceController.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Home, "registry");
-            info.EnvironmentVariables["HOME"] = Home;
+            ProcessStartInfo info = Suite.StartInfo("SOLRATRAServiceController.exe");
+            Suite.UseRegistryIn(info, Home);
             info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = BoardLog;
             info.EnvironmentVariables["GARRIVEL_BOARD_CHASSIS"] = "2";
             info.EnvironmentVariables["GARRIVEL_BOARD_THERMAL"] = "5";

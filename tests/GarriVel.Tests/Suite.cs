@@ -14,17 +14,36 @@ namespace GarriVel.Tests {
             return dir.FullName;
         }
 
+        /// <summary>mono running bin/&lt;program&gt; (or the program at a full path) with the arguments.</summary>
+        public static ProcessStartInfo StartInfo(string program, params string[] args) {
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, program) + "\" " + string.Join(" ", args)) { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            return info;
+        }
+
         /// <summary>Runs bin/&lt;program&gt; with mono and returns what it and its children printed.</summary>
         public static string Run(string program, params string[] args) {
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, program) + "\" " + string.Join(" ", args)) {
-                UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = Path.GetTempPath()
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            ProcessStartInfo info = StartInfo(program, args);
+            info.RedirectStandardOutput = true;
+            info.WorkingDirectory = Path.GetTempPath();
             using (var process = Process.Start(info)) {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 return output;
             }
+        }
+
+        /// <summary>Gives the program a Mono registry (MONO_REGISTRY_PATH) and a home in the folder.</summary>
+        public static void UseRegistryIn(ProcessStartInfo info, string home) {
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(home, "registry");
+            info.EnvironmentVariables["HOME"] = home;
+        }
+
+        /// <summary>Writes a string value of HKEY_LOCAL_MACHINE\&lt;key&gt; (key folders joined by '/') into the Mono registry in the folder.</summary>
+        public static void WriteRegistryValue(string home, string key, string name, string value) {
+            string folder = Path.Combine(home, "registry", "LocalMachine", key);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "values.xml"), "<values>\n<value name=\"" + name + "\"\ntype=\"string\">" + value + "</value>\n</values>\n");
         }
     }
 }
