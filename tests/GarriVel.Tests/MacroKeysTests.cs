@@ -232,18 +232,6 @@ namespace GarriVel.Tests {
             page.Close();
         });
 
-        /// <summary>Runs the call, answering each message box it shows; gives how many it showed.</summary>
-        static int Answering(DialogResult answer, Action call) {
-            var asked = new HashSet<Form>();
-            EventHandler idle = (sender, e) => {
-                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    if (asked.Add(box)) box.DialogResult = answer;
-            };
-            System.Windows.Forms.Application.Idle += idle;
-            try { call(); } finally { System.Windows.Forms.Application.Idle -= idle; }
-            return asked.Count;
-        }
-
         [Fact]
         public void AProfileExportedFromThePageAndImportedBackIsTheKeypadsAgain() => KeypadRig.WithLoadedController(() => {
             ApplicationControllerClass page = Page();
@@ -258,10 +246,10 @@ namespace GarriVel.Tests {
             string kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
 
             // Asked whether to replace the profile: No keeps it.
-            Assert.Equal(1, Answering(DialogResult.No, page.ImportProfile));
+            Assert.Equal(1, Suite.Answering(DialogResult.No, page.ImportProfile));
             Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
             // Yes: the exported file is the profile of the page and of the keypad.
-            Assert.Equal(1, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(1, Suite.Answering(DialogResult.Yes, page.ImportProfile));
             Assert.Equal(1, refreshes);
             Assert.Equal("Function 5", page.CurrentModeSpecialKeys[1].Action.Name);
             KeypadRig.Played();
@@ -273,7 +261,7 @@ namespace GarriVel.Tests {
             page.DisableSpecialKey(page.CurrentModeSpecialKeys[1]);
             kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
             page.ExportProfile();
-            Assert.Equal(0, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(0, Suite.Answering(DialogResult.Yes, page.ImportProfile));
             Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
             Assert.Equal(1, refreshes);
             page.Close();

@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 
 namespace GarriVel.Tests {
-    /// <summary>Finds the suite's bin/ folder and runs its programs under Mono, as the README does.</summary>
+    /// <summary>
+    /// Finds the suite's bin/ folder and runs its programs under Mono, as the README does; answers
+    /// the message boxes a test's call shows.
+    /// </summary>
     static class Suite {
         public static readonly string Root = FindRoot();
         public static readonly string Bin = Path.Combine(Root, "bin");
@@ -44,6 +50,18 @@ namespace GarriVel.Tests {
             string folder = Path.Combine(home, "registry", "LocalMachine", key);
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "values.xml"), "<values>\n<value name=\"" + name + "\"\ntype=\"string\">" + value + "</value>\n</values>\n");
+        }
+
+        /// <summary>Runs the call, answering each message box (a modal form) it shows; gives how many it showed.</summary>
+        public static int Answering(DialogResult answer, Action call) {
+            var asked = new HashSet<Form>();
+            EventHandler idle = (sender, e) => {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    if (asked.Add(box)) box.DialogResult = answer;
+            };
+            Application.Idle += idle;
+            try { call(); } finally { Application.Idle -= idle; }
+            return asked.Count;
         }
     }
 }

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Application = System.Windows.Forms.Application;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Form = System.Windows.Forms.Form;
-using Timer = System.Windows.Forms.Timer;
 using GarriVel.TouchPad.App.Helpers;
 using GarriVel.TouchPad.App.Presenters;
 using GarriVel.TouchPad.App.Views;
@@ -106,27 +103,16 @@ namespace GarriVel.Tests {
             page.HorizontalScrollSize = 1;
             page.Presenter.setHorizontalScrollSize();
 
-            AnswerMessageBox(DialogResult.Cancel, presenter.restore);
+            Suite.Answering(DialogResult.Cancel, presenter.restore);
             Assert.True(pad.IsDirty);
             Assert.Equal(9, device.GetValue("VerticalScrollSize"));
 
-            AnswerMessageBox(DialogResult.OK, presenter.restore);
+            Suite.Answering(DialogResult.OK, presenter.restore);
             Assert.False(pad.IsDirty);
             Assert.Equal(3, device.GetValue("VerticalScrollSize"));
             Assert.Equal(3, device.GetValue("HorizontalScrollSize"));
             Assert.Equal(3, page.VerticalScrollSize);
             Assert.Equal(3, Saved("VerticalScrollSize"));
-        }
-
-        /// <summary>Closes the message box the action opens with the given button.</summary>
-        static void AnswerMessageBox(DialogResult answer, System.Action action) {
-            using (var timer = new Timer { Interval = 200 }) {
-                timer.Tick += (sender, e) => {
-                    foreach (Form form in Application.OpenForms) { if (!form.Modal) continue; timer.Stop(); form.DialogResult = answer; return; }
-                };
-                timer.Start();
-                action();
-            }
         }
 
         class PadView : TouchPadView {
