@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using Xunit;
 
 namespace GarriVel.Tests {
@@ -10,11 +9,8 @@ namespace GarriVel.Tests {
     /// and the 0x513 board stand-in, which share one log.
     /// </summary>
     public class DoorTests {
-        static bool WaitForLine(string log, string line, int afterLines = 0) {
-            for (int i = 0; i < 200; i++, Thread.Sleep(100))
-                if (File.Exists(log) && Array.IndexOf(File.ReadAllLines(log), line, afterLines) >= 0) return true;
-            return false;
-        }
+        static bool WaitForLine(string log, string line, int afterLines = 0) =>
+            Suite.WaitUntil(() => File.Exists(log) && Array.IndexOf(File.ReadAllLines(log), line, afterLines) >= 0, 20000);
 
         [Fact]
         public void ExitsWhereTheChassisHasNoDoor() {

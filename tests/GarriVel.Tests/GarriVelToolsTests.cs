@@ -69,7 +69,7 @@ namespace GarriVel.Tests {
                 new BankColorDataWriterClass().Write(bank, "#FF00FF00");
 
                 Assert.Equal("#FF00FF00", new BankColorReaderClass().Read(bank, "#FFFF0000"));
-                for (int i = 0; i < 30 && changes == 0; i++) Thread.Sleep(100);
+                Suite.WaitUntil(() => changes > 0, 3000);
                 Assert.True(changes > 0);
             } finally {
                 sentinel.Stop();

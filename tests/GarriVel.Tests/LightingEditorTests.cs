@@ -190,8 +190,7 @@ namespace GarriVel.Tests
             {
                 // The editor's keypad bank list writes the colour (EditorCustomControl.processKeypadColorChanged) ...
                 new BankColorDataWriterClass().Write(bank, "#FF0000FF");
-                for (int i = 0; i < 50 && changes == 0; i++)
-                    Thread.Sleep(100);
+                Suite.WaitUntil(() => changes > 0, 5000);
                 Assert.True(changes > 0);
                 // ... and reads the banks back as brushes (ActionColorPickerControl, the first bank's LED).
                 Assert.Equal(Color.FromRgb(0, 0, 0xFF), new BankDataListReaderClass().Read().Single(data => data.Name == bank).Color.Color);

@@ -152,9 +152,7 @@ namespace GarriVel.Tests
 
         static void waitFor(Func<bool> condition, int milliseconds = 15000)
         {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < milliseconds)
-                Thread.Sleep(100);
+            Suite.WaitUntil(condition, milliseconds);
             Assert.True(condition());
         }
 

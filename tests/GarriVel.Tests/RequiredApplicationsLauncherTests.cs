@@ -62,7 +62,7 @@ namespace GarriVel.Tests {
             string program = Path.Combine(other, "SOLRATRAServiceController.exe");
             File.Copy("/bin/sleep", program);
             running = Process.Start(new ProcessStartInfo(program, "30") { UseShellExecute = false });
-            for (int i = 0; i < 50 && Process.GetProcessesByName("SOLRATRAServiceController").Length == 0; i++) Thread.Sleep(100);
+            Suite.WaitUntil(() => Process.GetProcessesByName("SOLRATRAServiceController").Length > 0, 5000);
         }
 
         void RunLauncher(string launcher, params string[] args) {
@@ -72,11 +72,7 @@ namespace GarriVel.Tests {
         }
 
         string[] WaitForLines(int count) {
-            string[] lines = new string[0];
-            for (int i = 0; i < 100 && lines.Length < count; i++) {
-                Thread.Sleep(100);
-                if (File.Exists(log)) lines = File.ReadAllLines(log);
-            }
+            Suite.WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= count, 10000);
             Thread.Sleep(300);
             return File.ReadAllLines(log);
         }

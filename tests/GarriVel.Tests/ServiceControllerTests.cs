@@ -48,12 +48,13 @@ namespace GarriVel.Tests {
             // The service calls back the tests' handlers, as it calls the programs' beside it in bin/.
             info.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
             process = Process.Start(info);
-            for (int i = 0; i < 100 && !process.HasExited; i++) {
-                try { using (new TcpClient("127.0.0.1", 45520)) break; } catch (SocketException) { Thread.Sleep(100); }
-            }
+            Suite.WaitUntil(() => {
+                if (process.HasExited) return true;
+                try { using (new TcpClient("127.0.0.1", 45520)) return true; } catch (SocketException) { return false; }
+            }, 10000);
             Assert.False(process.HasExited, "the service controller could not open port 45520");
             // The port opens before the objects are registered; the watcher is registered on every platform.
-            for (int i = 0; i < 50 && !Serves("ApplicationLaunchWatcher_SERVER"); i++) Thread.Sleep(100);
+            Suite.WaitUntil(() => Serves("ApplicationLaunchWatcher_SERVER"), 5000);
             Thread.Sleep(300);
         }
 
@@ -129,11 +130,8 @@ namespace GarriVel.Tests {
                 Assert.Equal("Ready", board.OpenDevice().ToString());
                 var monitor = run.Get<ThermalMonitor>("ThermalMonitor_SERVER");
                 monitor.Start();
-                ThermalElement temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
-                for (int i = 0; i < 50 && !temperature.IsValid; i++) {
-                    Thread.Sleep(100);
-                    temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2);
-                }
+                ThermalElement temperature = null;
+                Suite.WaitUntil(() => (temperature = monitor.GetSensorTemperature(SensorID.BOARD_SENSOR2)).IsValid, 5000);
                 Assert.True(temperature.IsValid);
                 Assert.InRange(temperature.GetValue(), 20, 90);
                 Assert.Contains(run.BoardReports, r => r.StartsWith("0513 out 02 10 "));

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace GarriVel.Tests {
     /// <summary>
-    /// Finds the suite's bin/ folder and runs its programs under Mono, as the README does; answers
-    /// the message boxes a test's call shows.
+    /// Finds the suite's bin/ folder and runs its programs under Mono, as the README does; waits
+    /// for a condition and answers the message boxes a test's call shows.
     /// </summary>
     static class Suite {
         public static readonly string Root = FindRoot();
@@ -50,6 +51,15 @@ namespace GarriVel.Tests {
             string folder = Path.Combine(home, "registry", "LocalMachine", key);
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "values.xml"), "<values>\n<value name=\"" + name + "\"\ntype=\"string\">" + value + "</value>\n</values>\n");
+        }
+
+        /// <summary>Checks the condition, and again after each 100 ms slept, until it holds or that many milliseconds were slept; gives whether it held.</summary>
+        public static bool WaitUntil(Func<bool> condition, int milliseconds) {
+            for (int slept = 0; !condition(); slept += 100) {
+                if (slept >= milliseconds) return false;
+                Thread.Sleep(100);
+            }
+            return true;
         }
 
         /// <summary>Runs the call, answering each message box (a modal form) it shows; gives how many it showed.</summary>

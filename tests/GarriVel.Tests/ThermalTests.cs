@@ -424,12 +424,8 @@ namespace GarriVel.Tests
 
         public static string WaitFor(long mark, string pid, string start)
         {
-            for (int i = 0; i < 100; i++)
-            {
-                string report = Sent(mark, pid).LastOrDefault(r => r.StartsWith(start));
-                if (report != null) return report;
-                Thread.Sleep(100);
-            }
+            string report = null;
+            if (Suite.WaitUntil(() => (report = Sent(mark, pid).LastOrDefault(r => r.StartsWith(start))) != null, 10000)) return report;
             throw new TimeoutException("the board " + pid + " received no " + start);
         }
     }
