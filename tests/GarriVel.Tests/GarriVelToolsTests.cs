@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading;
+using System.Windows.Media;
 using GarriVel.CommandCenter.Tools.Classes;
 using GarriVel.Tools.Classes;
 using Microsoft.Win32;
@@ -58,7 +60,7 @@ namespace GarriVel.Tests {
         }
 
         [Fact]
-        public void ABankColourIsSeededWithItsDefaultThenReadAsWrittenAndWatched() {
+        public void ABankColourIsSeededWithItsDefaultThenReadAsWrittenWatchedAndListedAsABrush() {
             string bank = Unique("Bank");
             var sentinel = new BankColorSentinelClass();
             int changes = 0;
@@ -71,9 +73,11 @@ namespace GarriVel.Tests {
                 Assert.Equal("#FF00FF00", new BankColorReaderClass().Read(bank, "#FFFF0000"));
                 Suite.WaitUntil(() => changes > 0, 3000);
                 Assert.True(changes > 0);
+                // The lighting editor reads the banks back as brushes (ActionColorPickerControl, the first bank's LED).
+                Assert.Equal(Color.FromRgb(0, 0xFF, 0), new BankDataListReaderClass().Read().Single(data => data.Name == bank).Color.Color);
             } finally {
                 sentinel.Stop();
-                using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors", true)) key.DeleteValue(bank, false);
+                using (var key = Registry.CurrentUser.OpenSubKey(KeypadRig.BankColors, true)) key.DeleteValue(bank, false);
             }
         }
     }

@@ -37,6 +37,9 @@ namespace GarriVel.Tests {
 
         public static ProfileManagerHolder Profile => ProfileManagerRepositoryClass.Instance;
 
+        /// <summary>The key of the keypad's bank colours under HKEY_CURRENT_USER.</summary>
+        public const string BankColors = @"SOFTWARE\Cyberel\Cyberel Keypad\BankColors";
+
         /// <summary>The controller as its factory builds it, without starting the other programs and with the tray in the test.</summary>
         public static ApplicationControllerClass Controller => controller ?? (controller = new ApplicationControllerClass {
             WindowHandle = IntPtr.Zero,
@@ -86,7 +89,7 @@ namespace GarriVel.Tests {
         /// <summary>Mode 1 current, mode 2 green in its bank colour (set while no controller watches the banks).</summary>
         public static void SelectMode(int index) {
             // The writer only writes into the banks' key, which the controller makes at its first start.
-            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors").Close();
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(BankColors).Close();
             new CommandCenter.Tools.Classes.BankColorDataWriterClass().Write("Mode 2", "#FF00FF00");
             Profile.LoadColorForBanks();
             Profile.SelectMode(Profile.Modes[index], false);

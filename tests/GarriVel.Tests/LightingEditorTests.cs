@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Media;
-using GarriVel.CommandCenter.Tools.Classes;
 using GarriVel.GalraLix.Controller;
 using GarriVel.GalraLix.Editor;
 using GarriVel.GalraLix.Tools;
@@ -174,33 +172,6 @@ namespace GarriVel.Tests
             Assert.False(editor.SetThemeAsActive(file, false));
             Assert.NotEqual(file, ApplicationSettings.ActiveTheme);
             Assert.Equal(LoadingThemeResult.ActiveThemeFileNotFound, editor.OpenTheme(Path.Combine(folder, "missing" + ThemeManager.ThemeExtension), false));
-        }
-
-        [Fact]
-        public void AKeypadBankColourTheEditorWritesReachesTheSentinelAndIsReadBackAsTheBanksBrush()
-        {
-            string bank = "Bank-" + Guid.NewGuid().ToString("N");
-            // The writer only writes into the banks' key, which the keypad controller makes at its first start.
-            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors").Close();
-            var sentinel = new BankColorSentinelClass();
-            int changes = 0;
-            sentinel.BankColorChanged += () => Interlocked.Increment(ref changes);
-            sentinel.Start();
-            try
-            {
-                // The editor's keypad bank list writes the colour (EditorCustomControl.processKeypadColorChanged) ...
-                new BankColorDataWriterClass().Write(bank, "#FF0000FF");
-                Suite.WaitUntil(() => changes > 0, 5000);
-                Assert.True(changes > 0);
-                // ... and reads the banks back as brushes (ActionColorPickerControl, the first bank's LED).
-                Assert.Equal(Color.FromRgb(0, 0, 0xFF), new BankDataListReaderClass().Read().Single(data => data.Name == bank).Color.Color);
-            }
-            finally
-            {
-                sentinel.Stop();
-                using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors", true))
-                    key.DeleteValue(bank, false);
-            }
         }
     }
 }

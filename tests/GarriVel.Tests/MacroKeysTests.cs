@@ -77,7 +77,7 @@ namespace GarriVel.Tests {
         /// <summary>Each test starts from, and leaves, the default profile the other keypad tests expect, in mode 1.</summary>
         public void Dispose() {
             File.Delete(PathProvider.FullDefaultProfileName);
-            using (RegistryKey banks = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors", true)) banks?.DeleteValue("Mode 1", false);
+            using (RegistryKey banks = Registry.CurrentUser.OpenSubKey(KeypadRig.BankColors, true)) banks?.DeleteValue("Mode 1", false);
             KeypadRig.Profile.LoadProfile();
             KeypadRig.SelectMode(0);
         }
