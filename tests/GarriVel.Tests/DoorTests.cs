@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using Xunit;
 
 namespace GarriVel.Tests {
@@ -10,16 +9,12 @@ namespace GarriVel.Tests {
     /// and the 0x513 board stand-in, which share one log.
     /// </summary>
     public class DoorTests {
-        static bool WaitForLine(string log, string line, int afterLines = 0) {
-            for (int i = 0; i < 200; i++, Thread.Sleep(100))
-                if (File.Exists(log) && Array.IndexOf(File.ReadAllLines(log), line, afterLines) >= 0) return true;
-            return false;
-        }
+        static bool WaitForLine(string log, string line, int afterLines = 0) =>
+            Suite.WaitUntil(() => File.Exists(log) && Array.IndexOf(File.ReadAllLines(log), line, afterLines) >= 0, 20000);
 
         [Fact]
         public void ExitsWhereTheChassisHasNoDoor() {
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            ProcessStartInfo info = Suite.StartInfo("DoorController.exe");
             info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = Path.GetTempFileName();
             info.EnvironmentVariables["GARRIVEL_BOARD_CHASSIS"] = "2"; // a desktop: no automatic door
             using (var process = Process.Start(info)) {
@@ -33,8 +28,7 @@ namespace GarriVel.Tests {
         [Fact]
         public void OpensTheDoorWhenTheDriveAsksToEject() {
             string log = Path.GetTempFileName(), eject = log + ".eject";
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Suite.Bin, "DoorController.exe") + "\"") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            ProcessStartInfo info = Suite.StartInfo("DoorController.exe");
             info.EnvironmentVariables["GARRIVEL_BOARD_LOG"] = log;
             info.EnvironmentVariables["GARRIVEL_OPTICAL_EJECT"] = eject;
             using (var process = Process.Start(info)) {

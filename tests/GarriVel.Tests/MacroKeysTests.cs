@@ -18,6 +18,7 @@ using GarriVel.Keypad.Domain.Classes;
 using Microsoft.Win32;
 using Xunit;
 using Flags = GarriVel.Keypad.Domain.Classes.Win32InputAPI.RawKeyboardFlags;
+using static GarriVel.Tests.KeypadRig;
 
 namespace GarriVel.Tests {
     /// <summary>
@@ -76,7 +77,7 @@ namespace GarriVel.Tests {
         /// <summary>Each test starts from, and leaves, the default profile the other keypad tests expect, in mode 1.</summary>
         public void Dispose() {
             File.Delete(PathProvider.FullDefaultProfileName);
-            using (RegistryKey banks = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Cyberel\Cyberel Keypad\BankColors", true)) banks?.DeleteValue("Mode 1", false);
+            using (RegistryKey banks = Registry.CurrentUser.OpenSubKey(KeypadRig.BankColors, true)) banks?.DeleteValue("Mode 1", false);
             KeypadRig.Profile.LoadProfile();
             KeypadRig.SelectMode(0);
         }
@@ -89,14 +90,6 @@ namespace GarriVel.Tests {
             page.Load();
             return page;
         }
-
-        static KeyboardEventClass Key(ushort vk, short scan, ushort flags = 0) =>
-            new KeyboardEventClass(Guid.NewGuid(), vk, (flags & 1) == 0 ? 256 : 257, scan, flags, 0);
-
-        static MacroActionClass Macro(string name, params MacroEvent[] events) => new MacroActionClass(Guid.NewGuid(), name, events.ToList());
-
-        static string[] Typed(params string[] keys) =>
-            keys.SelectMany(k => new[] { $"SendInput vk=0x{k} scan=0x0000 down", $"SendInput vk=0x{k} scan=0x0000 up" }).ToArray();
 
         /// <summary>
         /// A presenter of the page as a proxy answering each call by its name: discovery reads
@@ -239,18 +232,6 @@ namespace GarriVel.Tests {
             page.Close();
         });
 
-        /// <summary>Runs the call, answering each message box it shows; gives how many it showed.</summary>
-        static int Answering(DialogResult answer, Action call) {
-            var asked = new HashSet<Form>();
-            EventHandler idle = (sender, e) => {
-                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    if (asked.Add(box)) box.DialogResult = answer;
-            };
-            System.Windows.Forms.Application.Idle += idle;
-            try { call(); } finally { System.Windows.Forms.Application.Idle -= idle; }
-            return asked.Count;
-        }
-
         [Fact]
         public void AProfileExportedFromThePageAndImportedBackIsTheKeypadsAgain() => KeypadRig.WithLoadedController(() => {
             ApplicationControllerClass page = Page();
@@ -265,10 +246,10 @@ namespace GarriVel.Tests {
             string kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
 
             // Asked whether to replace the profile: No keeps it.
-            Assert.Equal(1, Answering(DialogResult.No, page.ImportProfile));
+            Assert.Equal(1, Suite.Answering(DialogResult.No, page.ImportProfile));
             Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
             // Yes: the exported file is the profile of the page and of the keypad.
-            Assert.Equal(1, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(1, Suite.Answering(DialogResult.Yes, page.ImportProfile));
             Assert.Equal(1, refreshes);
             Assert.Equal("Function 5", page.CurrentModeSpecialKeys[1].Action.Name);
             KeypadRig.Played();
@@ -280,7 +261,7 @@ namespace GarriVel.Tests {
             page.DisableSpecialKey(page.CurrentModeSpecialKeys[1]);
             kept = File.ReadAllText(PathProvider.FullDefaultProfileName);
             page.ExportProfile();
-            Assert.Equal(0, Answering(DialogResult.Yes, page.ImportProfile));
+            Assert.Equal(0, Suite.Answering(DialogResult.Yes, page.ImportProfile));
             Assert.Equal(kept, File.ReadAllText(PathProvider.FullDefaultProfileName));
             Assert.Equal(1, refreshes);
             page.Close();

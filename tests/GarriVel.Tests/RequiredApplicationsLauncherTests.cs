@@ -49,10 +49,7 @@ namespace GarriVel.Tests {
         }
 
         void SetInstallPath(string folder) {
-            string key = Path.Combine(dir, "registry", "LocalMachine", "software", "cyberel", "command center");
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"),
-                "<values>\n<value name=\"S1_KEY\"\ntype=\"string\">" + Path.Combine(folder, "CommandCenter.exe") + "</value>\n</values>\n");
+            Suite.WriteRegistryValue(dir, "software/cyberel/command center", "S1_KEY", Path.Combine(folder, "CommandCenter.exe"));
         }
 
         /// <summary>
@@ -65,23 +62,17 @@ namespace GarriVel.Tests {
             string program = Path.Combine(other, "SOLRATRAServiceController.exe");
             File.Copy("/bin/sleep", program);
             running = Process.Start(new ProcessStartInfo(program, "30") { UseShellExecute = false });
-            for (int i = 0; i < 50 && Process.GetProcessesByName("SOLRATRAServiceController").Length == 0; i++) Thread.Sleep(100);
+            Suite.WaitUntil(() => Process.GetProcessesByName("SOLRATRAServiceController").Length > 0, 5000);
         }
 
         void RunLauncher(string launcher, params string[] args) {
-            var info = new ProcessStartInfo("mono", "\"" + launcher + "\" " + string.Join(" ", args)) { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "registry");
-            info.EnvironmentVariables["HOME"] = dir;
+            ProcessStartInfo info = Suite.StartInfo(launcher, args);
+            Suite.UseRegistryIn(info, dir);
             using (var process = Process.Start(info)) Assert.True(process.WaitForExit(60000));
         }
 
         string[] WaitForLines(int count) {
-            string[] lines = new string[0];
-            for (int i = 0; i < 100 && lines.Length < count; i++) {
-                Thread.Sleep(100);
-                if (File.Exists(log)) lines = File.ReadAllLines(log);
-            }
+            Suite.WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= count, 10000);
             Thread.Sleep(300);
             return File.ReadAllLines(log);
         }
@@ -91,7 +82,7 @@ namespace GarriVel.Tests {
             StartServiceController();
             SetInstallPath(dir);
 
-            RunLauncher(Path.Combine(Suite.Bin, "RequiredApplicationsLauncher.exe"), "-DOOR", "-galralix");
+            RunLauncher("RequiredApplicationsLauncher.exe", "-DOOR", "-galralix");
 
             Assert.Equal(new[] { "ThermalController /auto", "CyberelTactXMacroController" }, WaitForLines(2));
         }
