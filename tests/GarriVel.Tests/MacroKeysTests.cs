@@ -126,6 +126,12 @@ namespace GarriVel.Tests {
         }
 
         [Fact]
+        public void ThePageHoldsTheCommonXamlItsMacroKeysControlMerges() {
+            using (var reader = new System.Resources.ResourceReader(typeof(KeypadPlugIn).Assembly.GetManifestResourceStream("GarriVel.Keypad.g.resources")))
+                Assert.Contains("xaml/common.baml", reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key));
+        }
+
+        [Fact]
         public void EachKindOfActionAssignedOnThePageIsWhatTheKeypadKeyThenDoes() => KeypadRig.WithLoadedController(() => {
             Func<SpecialKeysData, SpecialKeysAction> ok = null;
             ApplicationControllerClass page = Page(("keystrokePresenter", DialogOk<AssignKeystrokePresenter>(key => ok(key))),

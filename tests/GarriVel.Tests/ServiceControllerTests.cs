@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -120,6 +122,40 @@ namespace GarriVel.Tests {
                 Assert.True(device.SetRealTimeColor(GalraLix.Communication.Core.ObjectFactory.NewVisualizationData(ResetModifiers.LEDON, 0, false, green)));
                 Assert.Contains("0518 out 02 83 01 00 00 00 0F 00 00", run.BoardReports);
             }
+        }
+
+        [Fact]
+        public void WhatAnotherProcessAssignsThroughTheServedProfileStillPlaysAndIsSavedOnceThatProcessIsGone() {
+            using (var run = new ServiceControllerRun("Pad")) {
+                var keypad = run.Get<ProfileManager>("KeypadProfileManager_SERVER");
+                keypad.LoadProfile();
+                AppDomain page = AppDomain.CreateDomain("Macro Keys page", null, AppDomain.CurrentDomain.SetupInformation);
+                page.DoCallBack(AssignAFunctionAndAnEditedMacro);
+                AppDomain.Unload(page);
+
+                var executioner = new SpecialKeysActionExecutionerClass();
+                KeypadRig.Played();
+                Assert.True(executioner.ExecuteActionFor(keypad.Modes[0].SpecialKeys[0]));
+                Assert.Equal(new[] { "SendInput vk=0x11 scan=0x0000 down", "SendInput vk=0xB7 scan=0x0000 down", "SendInput vk=0xB7 scan=0x0000 up", "SendInput vk=0x11 scan=0x0000 up" }, KeypadRig.Played());
+                Assert.True(executioner.ExecuteActionFor(keypad.Modes[0].SpecialKeys[1]));
+                Assert.Equal(KeypadRig.Typed("42"), KeypadRig.Played());
+                Profile saved = new ProfileReaderClass().LoadFrom(run.ProfileFile);
+                Assert.Equal("Calculator", saved.Modes[0].SpecialKeys[0].Action.Name);
+                Assert.Equal(2, ((MacroActionClass)saved.Modes[0].SpecialKeys[1].Action).Events.Count);
+            }
+        }
+
+        /// <summary>In another application domain, as the Macro Keys page does: a function put on the first key, a macro on the second and then given new keys.</summary>
+        static void AssignAFunctionAndAnEditedMacro() {
+            RuntimeHelpers.RunClassConstructor(typeof(ServiceControllerRun).TypeHandle);
+            var keypad = (ProfileManager)Activator.GetObject(typeof(ProfileManager), ServiceControllerRun.Url + "KeypadProfileManager_SERVER");
+            List<SpecialKeysData> keys = keypad.Modes[0].SpecialKeys;
+            keypad.SetActionToSpecialKey(keys[0], new FunctionActionClass(Guid.NewGuid(), "Calculator", (byte)PredifinedFunctions.Calculator, KeystrokeModifiers.Control, 0));
+            var macro = new MacroActionClass(Guid.NewGuid(), "m", new List<MacroEvent>());
+            keypad.SetActionToSpecialKey(keys[1], macro);
+            macro.Events.Add(new KeyboardEventClass(Guid.NewGuid(), 0x42, 256, 0x30, 0, 0));
+            macro.Events.Add(new KeyboardEventClass(Guid.NewGuid(), 0x42, 257, 0x30, 1, 0));
+            keypad.RenameMacrosIfNeeded(new ObservableCollection<SpecialKeysAction> { macro });
         }
 
         [Fact]

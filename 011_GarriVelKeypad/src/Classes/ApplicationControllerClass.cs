@@ -204,14 +204,6 @@ namespace GarriVel.Keypad.Classes
                 return;
             }
             ProfileManagerHolder.DeleteMacros(presenter.DeletedMacros);
-            foreach (MacroActionClass macro in presenter.Macros.OfType<MacroActionClass>())
-            {
-                var kept = ProfileManagerHolder.FindActionByID(macro.ID) as MacroActionClass;
-                if (kept != null)
-                {
-                    kept.Events = macro.Events;
-                }
-            }
             ProfileManagerHolder.RenameMacrosIfNeeded(presenter.Macros);
             List<SpecialKeysAction> selected = presenter.SelectedMacros;
             // Of several macros selected none goes on the key; the new ones among them are kept unused.

@@ -37,5 +37,10 @@ namespace GarriVel.Keypad.Domain.Classes
 			Modifiers = modifiers;
 			Flags = flags;
 		}
+
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
 	}
 }

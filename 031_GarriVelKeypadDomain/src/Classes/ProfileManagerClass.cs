@@ -117,8 +117,9 @@ namespace GarriVel.Keypad.Domain.Classes
 		}
 
 		/// <summary>
-		/// Puts the action on the key and saves. A macro the key held goes back to the unused list
-		/// once no key holds it; a macro put on a key leaves that list.
+		/// Puts a copy of the action on the key and saves, so the profile holds nothing of the
+		/// caller's process. A macro the key held goes back to the unused list once no key holds
+		/// it; a macro put on a key leaves that list.
 		/// </summary>
 		public void SetActionToSpecialKey(SpecialKeysData specialKey, SpecialKeysAction action)
 		{
@@ -133,6 +134,10 @@ namespace GarriVel.Keypad.Domain.Classes
 				SpecialKeysAction macro = Profile.GetMacroFromID(action.ID) ?? action;
 				Profile.AssignMacro(macro);
 				action = Profile.GetMacroFromID(action.ID);
+			}
+			else
+			{
+				action = new ActionCopierClass().Copy(action);
 			}
 			key.Action = action;
 			if (old != null && old.Type == ActionType.Macro && (action == null || old.ID != action.ID) &&
@@ -210,11 +215,21 @@ namespace GarriVel.Keypad.Domain.Classes
 			}
 		}
 
+		/// <summary>The macros as the Macro Manager left them: each macro of the profile takes their name and a copy of their events.</summary>
 		public void RenameMacrosIfNeeded(ObservableCollection<SpecialKeysAction> macros)
 		{
 			if (Profile != null && macros != null)
 			{
 				Profile.RenameMacrosIfNeeded(macros);
+				var copier = new ActionCopierClass();
+				foreach (MacroActionClass macro in macros.OfType<MacroActionClass>())
+				{
+					var kept = Profile.GetMacroFromID(macro.ID) as MacroActionClass;
+					if (kept != null)
+					{
+						kept.Events = ((MacroActionClass)copier.Copy(macro)).Events;
+					}
+				}
 				SaveProfile();
 			}
 		}
