@@ -352,7 +352,8 @@ namespace GarriVel.GalraLix.Editor
 		void zoneActions_EnabledStateChangeRequested(bool enabled)
 		{
 			gridInputControlsMinZOrder.IsEnabled = enabled;
-			gridInputControlsMaxZOrder.IsEnabled = enabled;
+			// The colour picker that asked for it stays enabled beside the devices.
+			devices.IsEnabled = enabled;
 		}
 
 		private void checkBoxAdvancedSettings_Checked(object sender, RoutedEventArgs e)
@@ -434,6 +435,11 @@ namespace GarriVel.GalraLix.Editor
 			{
 				initDevicesFromSystemAndSyncWithTheme();
 				devices.Mode = editorManagement.ThemeMode;
+			}
+			else
+			{
+				// The new theme below starts from the connected devices and the main one's model.
+				initDeviceData(DevicesPresenceStatus.Connected);
 			}
 
 			// The model settings must be read before newTheme or RefreshLayout, because those use
@@ -1208,6 +1214,7 @@ namespace GarriVel.GalraLix.Editor
 				{
 					case DevicesPresenceStatus.NoVisible:
 					case DevicesPresenceStatus.NotPresent:
+					case DevicesPresenceStatus.Present | DevicesPresenceStatus.Connected:
 						if (Enum.IsDefined(typeof(DeviceModels), model)) selectDevice(model);
 						else selectUnsupportedModel();
 						break;

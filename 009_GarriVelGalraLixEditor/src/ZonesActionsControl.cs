@@ -969,7 +969,7 @@ namespace GarriVel.GalraLix.Editor
         {
             // PPSColors steps are never copied or cut.
             e.CanExecute = _lastActionChecked != null
-                && (_lastActionChecked.DataContext as ActionView).Action.Type != ActionEnum.PPSColors;
+                && (_lastActionChecked.DataContext as Action).Type != ActionEnum.PPSColors;
 
             e.Handled = true;
         }
@@ -1006,13 +1006,13 @@ namespace GarriVel.GalraLix.Editor
         // copy action to clipboard
         private void copyAction()
         {
-            ActionView actionView = _lastActionChecked.DataContext as ActionView;
-            if (actionView == null)
+            Action action = _lastActionChecked.DataContext as Action;
+            if (action == null)
             {
                 return;
             }
 
-            clipboardHelper.CopyAction(actionView.Action);
+            clipboardHelper.CopyAction(action);
         }
 
         // paste action from clipboard
@@ -1021,7 +1021,7 @@ namespace GarriVel.GalraLix.Editor
             Action action = clipboardHelper.GetAction(themeTempo);
             // With no step checked the paste is appended at the end (-1); otherwise it goes right
             // after the checked step.
-            int position = _lastActionChecked != null ? _lastZone.Actions.IndexOf((_lastActionChecked.DataContext as ActionView).Action) + 1 : -1;
+            int position = _lastActionChecked != null ? _lastZone.Actions.IndexOf(_lastActionChecked.DataContext as Action) + 1 : -1;
             insertActionSteps(action, position);
         }
         #endregion
