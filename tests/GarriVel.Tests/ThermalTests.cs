@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
+using GarriVel.CommandCenter.RemotingService.Domain;
+using GarriVel.CommandCenter.RemotingService.Domain.Classes;
 using GarriVel.MasterIOBoard.Communication;
 using GarriVel.ThermalControls.Communication.Classes;
 using GarriVel.ThermalControls.Communication.Enums;
@@ -43,6 +46,7 @@ namespace GarriVel.Tests
         [Fact] public void The_active_venting_settings_reach_the_board() { domain.Run(nameof(ThermalScenarios.Venting)); }
         [Fact] public void The_monitor_reports_sensor_and_fan_values() { domain.Run(nameof(ThermalScenarios.Monitor)); }
         [Fact] public void The_vents_flare_when_a_chosen_application_starts() { domain.Run(nameof(ThermalScenarios.FlareOnLaunch)); }
+        [Fact] public void The_vents_flare_when_the_service_controllers_watcher_reports_a_chosen_application() { using (new ServiceControllerRun("Pro")) domain.Run(nameof(ThermalScenarios.FlareOnServedLaunch)); }
         [Fact] public void The_command_container_drops_a_change_back_to_the_profiles_value() { domain.Run(nameof(ThermalScenarios.CommandContainer)); }
         [Fact] public void Only_profiles_of_the_boards_configuration_are_verified() { domain.Run(nameof(ThermalScenarios.Verified)); }
 
@@ -345,6 +349,23 @@ namespace GarriVel.Tests
             {
                 profile.ActiveVentingFlareOnEvents.ShouldFlareOnEvents = false;
                 Repository.ApplicationEventsToFlareUpExecute();
+            }
+        }
+
+        /// <summary>FlareOnLaunch with the processor's holder on the service controller's watcher, as the factory joins them while the service runs.</summary>
+        public void FlareOnServedLaunch()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(ServiceControllerRun).TypeHandle);
+            ApplicationLaunchWatcherHolder holder = ObjectFactory.NewApplicationLaunchWatcherHolder();
+            ApplicationLaunchWatcher local = holder.ApplicationLaunchWatcher;
+            holder.ApplicationLaunchWatcher = (ApplicationLaunchWatcher)Activator.GetObject(typeof(ApplicationLaunchWatcher), ServiceControllerRun.Url + "ApplicationLaunchWatcher_SERVER");
+            try
+            {
+                FlareOnLaunch();
+            }
+            finally
+            {
+                holder.ApplicationLaunchWatcher = local;
             }
         }
 

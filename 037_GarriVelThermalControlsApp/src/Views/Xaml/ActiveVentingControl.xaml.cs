@@ -129,6 +129,8 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
 		public ActiveVentingControl()
 		{
 			InitializeComponent();
+			// Attached once the XAML has set the slider's range (1 to 3), so loading it sends no command.
+			ActiveVentingSlide.ValueChanged += ActiveVentingSlide_ValueChanged;
 
 			Translate();
 			toggleUseFanSpeed = false;

@@ -167,6 +167,8 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
                     if (item == ViewType.ActiveVenting)
                         activeVentingNavigationItem = navItem;
 
+                    // A click checks (or, checked, unchecks) a view link.
+                    navItem.IsCheckable = true;
                     // Handlers are attached before IsChecked is set, so checking the initially
                     // selected link runs viewLink_Checked and notifies the presenter.
                     navItem.Checked += viewLink_Checked;

@@ -85,7 +85,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
         {
             var control = listControls.SelectedItem as ThermalControlInformation;
             if (control == null) return;
-            ActiveFan = Presenter.GetFan(control.Id);
+            ActiveFan = Presenter.GetFan(control.Id).Clone();
             var window = new TermalSettingWindow(ActiveFan, Presenter.Sensors) { Owner = Window.GetWindow(this) };
             if (window.ShowDialog() == true && window.IsChanged)
                 Presenter.ToggleThermalControlSetting();
