@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using GarriVel.AlienFusion.Classes.Helpers;
 using GarriVel.AlienFusion.Domain;
@@ -66,7 +67,7 @@ namespace GarriVel.AlienFusion
         void CreatePowerPlan(Guid personalityId, string powerPlanName);
     }
 
-    public interface NavigationView
+    public interface NavigationView : INotifyPropertyChanged
     {
         NavigationPresenter Presenter { get; set; }
         IList<IPowerPlan> DefaultPowerPlans { get; set; }

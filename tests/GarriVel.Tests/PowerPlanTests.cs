@@ -46,6 +46,7 @@ namespace GarriVel.Tests {
             public int BatteryRemaining { get; set; }
             public void Refresh() { Presenter.Refresh(); Presenter.RefreshBatteryInformation(); }
             public void RefreshBatteryInformation() { Presenter.RefreshBatteryInformation(); }
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
         }
 
         class CreateViewFake : CreatePowerPlanView {
