@@ -127,7 +127,7 @@ namespace GarriVel.Tests {
 
         [Fact]
         public void ThePageHoldsTheCommonXamlItsMacroKeysControlMerges() {
-            using (var reader = new System.Resources.ResourceReader(typeof(KeypadPlugIn).Assembly.GetManifestResourceStream("GarriVel.Keypad.g.resources")))
+            using (var reader = new System.Resources.ResourceReader(typeof(ApplicationControllerClass).Assembly.GetManifestResourceStream("GarriVel.Keypad.g.resources")))
                 Assert.Contains("xaml/common.baml", reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key));
         }
 
