@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -60,7 +59,10 @@ namespace GarriVel.Tests {
             Thread.Sleep(300);
         }
 
-        public T Get<T>(string uri) => (T)Activator.GetObject(typeof(T), Url + uri);
+        public T Get<T>(string uri) => Served<T>(uri);
+
+        /// <summary>An object the service serves, reached from the calling application domain (its channel is registered on first use there).</summary>
+        public static T Served<T>(string uri) => (T)Activator.GetObject(typeof(T), Url + uri);
 
         /// <summary>Whether the service answers a call on that URI (the singleton is then created).</summary>
         public bool Serves(string uri) {
@@ -147,8 +149,7 @@ namespace GarriVel.Tests {
 
         /// <summary>In another application domain, as the Macro Keys page does: a function put on the first key, a macro on the second and then given new keys.</summary>
         static void AssignAFunctionAndAnEditedMacro() {
-            RuntimeHelpers.RunClassConstructor(typeof(ServiceControllerRun).TypeHandle);
-            var keypad = (ProfileManager)Activator.GetObject(typeof(ProfileManager), ServiceControllerRun.Url + "KeypadProfileManager_SERVER");
+            var keypad = ServiceControllerRun.Served<ProfileManager>("KeypadProfileManager_SERVER");
             List<SpecialKeysData> keys = keypad.Modes[0].SpecialKeys;
             keypad.SetActionToSpecialKey(keys[0], new FunctionActionClass(Guid.NewGuid(), "Calculator", (byte)PredifinedFunctions.Calculator, KeystrokeModifiers.Control, 0));
             var macro = new MacroActionClass(Guid.NewGuid(), "m", new List<MacroEvent>());

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Cyberel.GarriVel.ThermalControls.Domain.Profiles.Classes.Factories;
@@ -355,10 +354,9 @@ namespace GarriVel.Tests
         /// <summary>FlareOnLaunch with the processor's holder on the service controller's watcher, as the factory joins them while the service runs.</summary>
         public void FlareOnServedLaunch()
         {
-            RuntimeHelpers.RunClassConstructor(typeof(ServiceControllerRun).TypeHandle);
             ApplicationLaunchWatcherHolder holder = ObjectFactory.NewApplicationLaunchWatcherHolder();
             ApplicationLaunchWatcher local = holder.ApplicationLaunchWatcher;
-            holder.ApplicationLaunchWatcher = (ApplicationLaunchWatcher)Activator.GetObject(typeof(ApplicationLaunchWatcher), ServiceControllerRun.Url + "ApplicationLaunchWatcher_SERVER");
+            holder.ApplicationLaunchWatcher = ServiceControllerRun.Served<ApplicationLaunchWatcher>("ApplicationLaunchWatcher_SERVER");
             try
             {
                 FlareOnLaunch();
