@@ -89,7 +89,7 @@ namespace GarriVel.GalraLix.Tools.Controls
                              };
                 Canvas.SetLeft(swatch, (SIZE - SWATCH) / 2 * (1 + System.Math.Cos(angle)));
                 Canvas.SetTop(swatch, (SIZE - SWATCH) / 2 * (1 + System.Math.Sin(angle)));
-                swatch.MouseLeftButtonUp += (sender, e) => select(color);
+                swatch.MouseLeftButtonDown += (sender, e) => { select(color); e.Handled = true; };
                 canvas.Children.Add(swatch);
             }
         }
