@@ -427,6 +427,8 @@ namespace GarriVel.GalraLix.Editor
 				? editorManagement.OpenActiveTheme(themeOperations.ShouldShowMessage())
 				: editorManagement.OpenTheme(themeNameFromCommandLine, themeOperations.ShouldShowMessage());
 
+			// A new theme, here or below, starts from the connected devices and the main one's model.
+			initDeviceData(DevicesPresenceStatus.Connected);
 			// In lite mode an advanced theme cannot be edited. In that case
 			// isLiteModeWithAdvancedTheme has already started a new theme or flagged the control
 			// to close, so the rest of the setup is skipped.
@@ -435,11 +437,6 @@ namespace GarriVel.GalraLix.Editor
 			{
 				initDevicesFromSystemAndSyncWithTheme();
 				devices.Mode = editorManagement.ThemeMode;
-			}
-			else
-			{
-				// The new theme below starts from the connected devices and the main one's model.
-				initDeviceData(DevicesPresenceStatus.Connected);
 			}
 
 			// The model settings must be read before newTheme or RefreshLayout, because those use
@@ -711,6 +708,8 @@ namespace GarriVel.GalraLix.Editor
 
 			// Controls are enabled only if the theme was actually created.
 			isEnabledControls(editorManagement.CreateNewTheme(mode, tempo));
+			// The main device was selected while the theme had no name yet; Apply follows the new theme.
+			noApplyMode = !editorManagement.IsValidTheme(editorManagement.ThemeFullName);
 			refreshMenuItemsAndButtonsIsEnabledState();
 			editorManagement.UpdateDevicesInTheme(devices.DeviceList);
 			modelSettings.ReadModelDataFor(devices.CurrentDevice);

@@ -1,12 +1,16 @@
+using System.ComponentModel;
 using System.Windows.Media;
 
 namespace GarriVel.GalraLix.Tools
 {
     public delegate void ColorChangedEventHandler(Color primaryColor, Color secondaryColor);
 
-    /// <summary>One step of a zone's lighting: a colour, a morph or a pulse between two colours.</summary>
-    public class Action
+    /// <summary>One step of a zone's lighting: a colour, a morph or a pulse between two colours;
+    /// the editor's step button follows its Color1.</summary>
+    public class Action : INotifyPropertyChanged
     {
+        private Color color1;
+
         public Action(int id, ActionEnum type, Color color1, Color color2, int tempo, DurationEnum duration)
         {
             ID = id;
@@ -15,7 +19,17 @@ namespace GarriVel.GalraLix.Tools
 
         public int ID { get; set; }
         public ActionEnum Type { get; set; }
-        public Color Color1 { get; set; }
+        public Color Color1
+        {
+            get { return color1; }
+            set
+            {
+                color1 = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("Color1"));
+            }
+        }
+
         public Color Color2 { get; set; }
         public int Tempo { get; private set; }
         public DurationEnum Duration { get; set; }
@@ -28,6 +42,8 @@ namespace GarriVel.GalraLix.Tools
             Tempo = tempo;
             Duration = duration;
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public Action Duplicate()
         {

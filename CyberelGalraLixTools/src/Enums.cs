@@ -27,12 +27,13 @@ namespace GarriVel.GalraLix.Tools
         SensitiveToAudioInput,
     }
 
-    /// <summary>A theme's mode (Theme.Mode): basic colours, or advanced (dynamic) with events.</summary>
+    /// <summary>A theme's mode (Theme.Mode): basic colours, or advanced (dynamic) with events,
+    /// whose visualizations play content (PlayContent is the same mode).</summary>
     public enum WorkingMode
     {
         Basic = 0,
         Advanced = 1,
-        PlayContent = 2,
+        PlayContent = Advanced,
         Hardware = 3,
         Theme = 4,
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Media;
 using GarriVel.MasterIOBoard.Communication;
@@ -76,8 +77,10 @@ namespace GarriVel.GalraLix.Tools
     }
 
     /// <summary>A zone of a visualization: its LED groups and the actions it plays in turn.</summary>
-    public class Zone
+    public class Zone : INotifyPropertyChanged
     {
+        private bool loop;
+
         public Zone(int zoneID, string name, bool isFixed, bool loop)
         {
             ZoneID = zoneID;
@@ -92,7 +95,19 @@ namespace GarriVel.GalraLix.Tools
         public int ZoneID { get; set; }
         public string Name { get; set; }
         public bool Fixed { get; set; }
-        public bool Loop { get; set; }
+        /// <summary>Raises PropertyChanged, so the editor's loop box follows a change made in code.</summary>
+        public bool Loop
+        {
+            get { return loop; }
+            set
+            {
+                loop = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("Loop"));
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
         public List<GroupLeds> Groups { get; private set; }
         /// <summary>Observable, so that the editor's actions list shows an action added or removed.</summary>
         public ObservableCollection<Action> Actions { get; private set; }

@@ -132,10 +132,16 @@ namespace GarriVel.Tests
             Zone head = editor.GetZone("Head");
             head.Actions.Add(head.FirstAction.Duplicate());
             head.Loop = true;
+            // The editor's step button and loop box follow a step's new colour and the loop the save drops.
+            var changed = new System.Collections.Generic.List<string>();
+            head.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            head.FirstAction.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            head.SetColorsToFirstAction(Red, Red);
 
             editor.SetThemeMode(WorkingMode.Basic);
             string file = Path.Combine(folder, "basic" + ThemeManager.ThemeExtension);
             Assert.True(editor.SaveTheme(file, "basic", false));
+            Assert.Equal(new[] { "Color1", "Loop" }, changed);
             EditorManagement reopened = newEditor();
             reopened.OpenTheme(file, false);
             Assert.Equal(WorkingMode.Basic, reopened.ThemeMode);
