@@ -87,7 +87,8 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
             if (control == null) return;
             ActiveFan = Presenter.GetFan(control.Id).Clone();
             var window = new TermalSettingWindow(ActiveFan, Presenter.Sensors) { Owner = Window.GetWindow(this) };
-            if (window.ShowDialog() == true && window.IsChanged)
+            // OK makes a command, a new fixed speed too; one that changes nothing is dropped as redundant.
+            if (window.ShowDialog() == true)
                 Presenter.ToggleThermalControlSetting();
         }
 
