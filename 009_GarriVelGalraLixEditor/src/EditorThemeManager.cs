@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Media;
-using System.Xml.Linq;
 using GarriVel.GalraLix.Communication;
 using GarriVel.GalraLix.ModelResources;
 using GarriVel.GalraLix.Tools;
@@ -281,25 +280,6 @@ namespace GarriVel.GalraLix.Editor
             var copy = new Visualizations();
             copy.AddRange(visualizations.FindAll(visualization => visualization.Model == model));
             return copy;
-        }
-
-        /// <summary>The model's zones (010's SystemLeds data) with no action; null for a model without data.</summary>
-        public Zones GetDefaultZones(string model)
-        {
-            MemoryStream leds = ModelDataReader.Instance.ReadSystemLedsContent(model);
-            if (leds == null)
-                return null;
-            var zones = new Zones();
-            foreach (XElement element in XDocument.Load(leds).Root.Elements("Zone"))
-            {
-                var zone = new Zone((int)element.Attribute("ZoneID"), (string)element.Attribute("Name"), (bool)element.Attribute("Fixed"), false);
-                var group = new GroupLeds(zone.Name);
-                foreach (XElement led in element.Elements("Led"))
-                    group.Leds.Add(new Led((string)led.Attribute("Name"), (int)led.Attribute("LedID"), (string)led.Attribute("Description")));
-                zone.Groups.Add(group);
-                zones.Add(zone);
-            }
-            return zones;
         }
 
         /// <summary>The power-state colours (plugged in, on battery) of the current device's visualizations.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using GarriVel.GalraLix.Communication;
 using GarriVel.GalraLix.ModelResources;
@@ -162,23 +163,42 @@ namespace GarriVel.GalraLix.Tools
             int deviceId = 0, groupId = 0, zoneId = 0;
             foreach (GalraLixCapableDevice device in devices.AllDevices.FindAll(d => d.IsPresent))
             {
-                MemoryStream leds = ModelDataReader.Instance.ReadSystemLedsContent(device.Model);
-                if (leds == null)
+                Zones zones = GetDefaultZones(device.Model);
+                if (zones == null)
                     continue;
 
                 themeDS.Devices.AddRow(++deviceId, device.ProductId, device.Model);
                 themeDS.Visualizations.AddRow(deviceId, deviceId, (int)VisualizationType.Regular, "Default", "", 0);
-                foreach (XElement zone in XDocument.Load(leds).Root.Elements("Zone"))
+                foreach (Zone zone in zones)
                 {
-                    themeDS.Groups.AddRow(++groupId, (string)zone.Attribute("Name"));
-                    foreach (XElement led in zone.Elements("Led"))
-                        themeDS.Leds.AddRow(groupId, (int)led.Attribute("LedID"), (string)led.Attribute("Name"), (string)led.Attribute("Description"));
-                    themeDS.Zones.AddRow(++zoneId, deviceId, (int)zone.Attribute("ZoneID"), (string)zone.Attribute("Name"), "0", (bool)zone.Attribute("Fixed"), false);
+                    themeDS.Groups.AddRow(++groupId, zone.Name);
+                    foreach (Led led in zone.Groups.SelectMany(group => group.Leds))
+                        themeDS.Leds.AddRow(groupId, led.LedID, led.Name, led.Description);
+                    themeDS.Zones.AddRow(++zoneId, deviceId, zone.ZoneID, zone.Name, "0", zone.Fixed, false);
                     themeDS.ZonesGroups.AddRow(zoneId, groupId);
                     themeDS.Actions.AddRow(zoneId, (int)ActionEnum.Color, 0, color, color);
                 }
             }
             return deviceId > 0;
+        }
+
+        /// <summary>The model's zones (010's SystemLeds data) with no action; null for a model without data.</summary>
+        public Zones GetDefaultZones(string model)
+        {
+            MemoryStream leds = ModelDataReader.Instance.ReadSystemLedsContent(model);
+            if (leds == null)
+                return null;
+            var zones = new Zones();
+            foreach (XElement element in XDocument.Load(leds).Root.Elements("Zone"))
+            {
+                var zone = new Zone((int)element.Attribute("ZoneID"), (string)element.Attribute("Name"), (bool)element.Attribute("Fixed"), false);
+                var group = new GroupLeds(zone.Name);
+                foreach (XElement led in element.Elements("Led"))
+                    group.Leds.Add(new Led((string)led.Attribute("Name"), (int)led.Attribute("LedID"), (string)led.Attribute("Description")));
+                zone.Groups.Add(group);
+                zones.Add(zone);
+            }
+            return zones;
         }
     }
 }
