@@ -23,13 +23,13 @@ namespace GarriVel.GalraLix.Editor
     public delegate void ThemeNameChangedEventHandler();
     public delegate void PreviewDoneEventHandler();
 
-    /// <summary>The branches of the visualizations tree, in their fixed order (Common and Empty are no branch of it).</summary>
+    /// <summary>The branches of the visualizations tree, in their fixed order; Common is the defaults branch, whose first visualization is selected (Empty is no branch of it).</summary>
     public enum BranchType
     {
         DefaultVisualizations = 0,
         VisualizationEffects = 1,
         Applications = 2,
-        Common = 3,
+        Common = DefaultVisualizations,
         Empty = 4,
     }
 

@@ -88,7 +88,13 @@ namespace GarriVel.GalraLix.Editor
 
         public Visualization CurrentVisualization { get; set; }
 
-        public int CurrentDeviceID { get; private set; }
+        private string currentModel;
+
+        /// <summary>The selected model's device in the theme as it is now (a new theme numbers its devices after the selection).</summary>
+        public int CurrentDeviceID
+        {
+            get { Device device = themeDevices[currentModel]; return device == null ? 0 : device.DeviceID; }
+        }
 
         public string CurrentDevicePID { get; set; }
 
@@ -326,7 +332,7 @@ namespace GarriVel.GalraLix.Editor
         public void SetCurrentDevice(string model)
         {
             Device device = themeDevices[model];
-            CurrentDeviceID = device == null ? 0 : device.DeviceID;
+            currentModel = model;
             CurrentDevicePID = device == null ? "" : device.ProductId;
         }
 

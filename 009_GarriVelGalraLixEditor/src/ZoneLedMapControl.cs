@@ -37,8 +37,11 @@ namespace GarriVel.GalraLix.Editor
 
         public string Model { get; private set; }
 
+        /// <summary>Makes the model's map; the model already shown keeps its map.</summary>
         public void InitModel(string model)
         {
+            if (model == Model)
+                return;
             Model = model;
             leds.Clear();
             Type canvasType = typeof(ModelDataReader).Assembly.GetType(typeof(ModelDataReader).Namespace + "." + model + "Canvas");
@@ -58,8 +61,6 @@ namespace GarriVel.GalraLix.Editor
             }
             if (Content == null)
                 buildPlainMap();
-            foreach (Zone zone in zones)
-                paint(zone, zone.PrimaryInitialColor);
             ResetZoneGroups();
         }
 
@@ -70,7 +71,16 @@ namespace GarriVel.GalraLix.Editor
                 Dispatcher.Invoke(new System.Action(() => paint(zone, color)));
         }
 
+        /// <summary>The zones in the colours the theme now holds, none outlined.</summary>
         public void ResetZoneGroups()
+        {
+            if (zones != null)
+                foreach (Zone zone in zones)
+                    paint(zone, zone.PrimaryInitialColor);
+            clearOutlines();
+        }
+
+        private void clearOutlines()
         {
             foreach (Shape shape in leds.Values)
                 shape.StrokeThickness = 0;
@@ -78,7 +88,7 @@ namespace GarriVel.GalraLix.Editor
 
         public void SelectZone(List<string> zoneNames)
         {
-            ResetZoneGroups();
+            clearOutlines();
             if (zones == null || zoneNames == null)
                 return;
             foreach (Zone zone in zones.Where(zone => zoneNames.Contains(zone.Name)))

@@ -122,6 +122,22 @@ namespace GarriVel.Tests
         }
 
         [Fact]
+        public void AnApplicationAddedToANewThemeOfTheDeviceSelectedBeforeItIsSaved()
+        {
+            // As the editor's new theme does: the main device is selected before the theme exists.
+            EditorManagement editor = newEditor();
+            editor.SetCurrentDevice("Area51");
+            Assert.True(editor.CreateNewTheme(WorkingMode.Advanced, 200));
+            Assert.True(editor.AddVisualization("Area51", "sleep", "/bin/sleep"));
+            string file = Path.Combine(folder, "new" + ThemeManager.ThemeExtension);
+            Assert.True(editor.SaveTheme(file, "new", false));
+
+            EditorManagement reopened = newEditor();
+            reopened.OpenTheme(file, false);
+            Assert.NotNull(reopened.GetVisualizationsListCopy("Area51")["Area51", "sleep"]);
+        }
+
+        [Fact]
         public void ABasicSaveDropsTheAdvancedSettingsAndAPredefinedThemeIsNeverWritten()
         {
             EditorManagement editor = newEditor();
