@@ -25,10 +25,12 @@ namespace GarriVel.Keypad.Controls
             InitializeComponent();
         }
 
+        /// <summary>The modes, with the colours they hold now (a local profile hands back the same list).</summary>
         public void SetModes(List<ModeData> modes)
         {
             settingSelection = true;
             listModes.ItemsSource = modes;
+            listModes.Items.Refresh();
             settingSelection = false;
         }
 
