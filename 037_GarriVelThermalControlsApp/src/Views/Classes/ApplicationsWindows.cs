@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using GarriVel.GalraLix.Tools;
 using GarriVel.ThermalControls.Tools.Enums;
 
 namespace GarriVel.ThermalControls.App.Views.Classes
@@ -24,7 +25,7 @@ namespace GarriVel.ThermalControls.App.Views.Classes
         public string FullPath { get; private set; }
         public ObservableCollection<ApplicationTreeNode> Children { get; private set; }
 
-        /// <summary>Adds the folders that hold applications and the applications (.exe) of a folder.</summary>
+        /// <summary>Adds the folders that hold applications and the applications of a folder: its .exe files and its shortcuts' existing .exe targets.</summary>
         public static void Populate(Collection<ApplicationTreeNode> nodes, string folder)
         {
             if (!Directory.Exists(folder)) return;
@@ -35,8 +36,12 @@ namespace GarriVel.ThermalControls.App.Views.Classes
                 Populate(node.Children, sub);
                 if (node.Children.Count > 0 && !nodes.Contains(node)) nodes.Add(node);
             }
-            foreach (string file in Directory.GetFiles(folder, "*.exe"))
-                nodes.Add(new ApplicationTreeNode(ApplicationTreeNodeType.Application, Path.GetFileNameWithoutExtension(file), file));
+            foreach (string file in Directory.GetFiles(folder))
+            {
+                string target = string.Equals(Path.GetExtension(file), ".lnk", StringComparison.OrdinalIgnoreCase) ? new ShellLink(file).Target : file;
+                if (File.Exists(target) && string.Equals(Path.GetExtension(target), ".exe", StringComparison.OrdinalIgnoreCase))
+                    nodes.Add(new ApplicationTreeNode(ApplicationTreeNodeType.Application, Path.GetFileNameWithoutExtension(file), target));
+            }
         }
     }
 
