@@ -23,14 +23,14 @@ namespace GarriVel.GalraLix.Editor
     public delegate void ThemeNameChangedEventHandler();
     public delegate void PreviewDoneEventHandler();
 
-    /// <summary>The branches of the visualizations tree, in their fixed order; Common is the defaults branch, whose first visualization is selected (Empty is no branch of it).</summary>
+    /// <summary>The branches of the visualizations tree, in their fixed order; Common is the defaults branch, whose first visualization is selected, and Empty the branch the user can empty (Applications).</summary>
     public enum BranchType
     {
         DefaultVisualizations = 0,
         VisualizationEffects = 1,
         Applications = 2,
         Common = DefaultVisualizations,
-        Empty = 4,
+        Empty = Applications,
     }
 
     public enum ApplictionTreeNodeType

@@ -1325,6 +1325,7 @@ namespace GarriVel.GalraLix.Editor
 		{
 			editorManagement.SetThemeMode(mode);
 			editorManagement.SetCurrentVisualization(devices.CurrentDevice, VisualizationType.Generic);
+			zoneLedMap.InitData(editorManagement.CurrentVisualization != null ? editorManagement.CurrentVisualization.Zones : null);
 			visualizationsController.SetWorkingMode(mode);
 			visualizationsController.SelectDefaultVisualization();
 			zoneActions.AllowChangeLoop = !isPredefineTheme;

@@ -306,7 +306,7 @@ namespace GarriVel.GalraLix.Editor
             return copy;
         }
 
-        /// <summary>A device new to the theme gets its default visualization, each zone in the default colour.</summary>
+        /// <summary>A device new to the theme gets its default visualization, each zone in the default colour, and its e-mail visualization.</summary>
         public void AddDeviceDataToTheme(Device device)
         {
             Device known = themeDevices[device.Model];
@@ -326,6 +326,8 @@ namespace GarriVel.GalraLix.Editor
                 zone.Actions.Add(new Action(-1, ActionEnum.Color, color, color, GetThemeTempo(), DurationEnum.Momemtary));
             var visualization = new Visualization(GetNextVisualizationID(), DefaultThemeName, VisualizationType.Default, "", device.DeviceID, device.Model) { Zones = zones };
             AddVisualization(visualization);
+            // The e-mail visualization has no steps, so it plays nothing until the user gives it some.
+            AddVisualization(new Visualization(GetNextVisualizationID(), VisualizationType.NewEmail.ToString(), VisualizationType.Effect, "", device.DeviceID, device.Model) { Zones = GetDefaultZones(device.Model) });
             IsModified = true;
         }
 

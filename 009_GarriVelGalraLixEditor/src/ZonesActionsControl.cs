@@ -10,6 +10,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Documents;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
 using GarriVel.GalraLix.Tools;
 using GarriVel.Tools;
 using GarriVel.GalraLix.Tools.Classes;
@@ -715,10 +716,9 @@ namespace GarriVel.GalraLix.Editor
                 _lastZone.Loop = true;
             }
 
-            // The new item has no container yet, so _addingAction makes selectAction(int) defer
-            // the selection until the inner list's generator reports ContainersGenerated.
-            _addingAction = true;
-            selectAction(newIncremental);
+            // The list made the new step's container inside Add/Insert, and its button exists once
+            // the list is laid out, so the step is selected then.
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new System.Action(() => selectAction(newIncremental)));
 
             _zones.SetDataModified(false);
 

@@ -1,6 +1,6 @@
 namespace GarriVel.GalraLix.Tools
 {
-    /// <summary>The kind of an action; ThemeDataset stores it as ActionTypeID.</summary>
+    /// <summary>The kind of an action; ThemeDataset stores it as ActionTypeID. SOLID, MORPH and PULSE are Color, Morph and Pulse under other names.</summary>
     public enum ActionEnum
     {
         Morph = 1,
@@ -10,9 +10,9 @@ namespace GarriVel.GalraLix.Tools
         ChangeBankColor = 6,
         PersonalitySelect = 7,
         PPSColors = 8,
-        SOLID = 10,
-        MORPH = 11,
-        PULSE = 12,
+        SOLID = Color,
+        MORPH = Morph,
+        PULSE = Pulse,
         BLINK = 13,
         RIPPLE = 14,
     }
@@ -28,14 +28,14 @@ namespace GarriVel.GalraLix.Tools
     }
 
     /// <summary>A theme's mode (Theme.Mode): basic colours, or advanced (dynamic) with events,
-    /// whose visualizations play content (PlayContent is the same mode).</summary>
+    /// whose visualizations play content (PlayContent is the same mode). Hardware is the basic mode and Theme the advanced one.</summary>
     public enum WorkingMode
     {
         Basic = 0,
         Advanced = 1,
         PlayContent = Advanced,
-        Hardware = 3,
-        Theme = 4,
+        Hardware = Basic,
+        Theme = Advanced,
     }
 
     /// <summary>A visualization's kind (Visualizations.VisualizationTypeID).</summary>

@@ -100,11 +100,9 @@ namespace GarriVel.GalraLix.Tools
             switch ((ActionEnum)actionType)
             {
                 case ActionEnum.Morph:
-                case ActionEnum.MORPH:
                 case ActionEnum.RIPPLE:
                     return MORPH;
                 case ActionEnum.Pulse:
-                case ActionEnum.PULSE:
                 case ActionEnum.BLINK:
                     return PULSE;
                 default:

@@ -138,6 +138,24 @@ namespace GarriVel.Tests
         }
 
         [Fact]
+        public void ANewThemesSystemEventsBranchHoldsTheDevicesEmailVisualizationSavedAsNewEmail()
+        {
+            EditorManagement editor = newEditor();
+            Assert.True(editor.CreateNewTheme(WorkingMode.Advanced, 200));
+            Visualization email = new VisualizationsTree(editor.GetVisualizationsListCopy("Area51")).Branches[(int)BranchType.VisualizationEffects].Visualizations.Single();
+            Assert.All(email.Zones, zone => Assert.Empty(zone.Actions));
+            string file = Path.Combine(folder, "email" + ThemeManager.ThemeExtension);
+            Assert.True(editor.SaveTheme(file, "email", false));
+
+            var written = new ThemeDataset();
+            written.ReadXml(file);
+            Assert.Contains(written.Visualizations, row => row.VisualizationTypeID == (int)VisualizationType.NewEmail && row.Name == email.Name);
+            EditorManagement reopened = newEditor();
+            reopened.OpenTheme(file, false);
+            Assert.Equal(email.Name, new VisualizationsTree(reopened.GetVisualizationsListCopy("Area51")).Branches[(int)BranchType.VisualizationEffects].Visualizations.Single().Name);
+        }
+
+        [Fact]
         public void ABasicSaveDropsTheAdvancedSettingsAndAPredefinedThemeIsNeverWritten()
         {
             EditorManagement editor = newEditor();
