@@ -15,6 +15,8 @@ namespace GarriVel.TouchPad.App.Controls
         {
             InitializeComponent();
             handsMovementAnimation = (Storyboard)FindResource("HandsMovement");
+            // A first controllable run on the box, so valueChanged finds its clock holding the end values.
+            Loaded += delegate { handsMovementAnimation.Begin(this, true); };
         }
 
 
