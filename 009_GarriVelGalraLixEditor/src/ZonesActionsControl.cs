@@ -38,9 +38,6 @@ namespace GarriVel.GalraLix.Editor
         private RadioButton _lastZoneChecked;
         private RadioButton _lastActionChecked;
         private Zone _lastZone;
-        private bool _addingAction;
-        private ListBox _temporalHorizontalActions;
-        private int _temporalIndexAction = -1;
 
         private int themeTempo;
 
@@ -216,24 +213,6 @@ namespace GarriVel.GalraLix.Editor
                     {
                         selectAction(listBoxHorizontalActions, 0);
                     }
-                }
-            }
-        }
-
-        // List horizontal actions ItemContainerGenerator StatusChanged event handler.
-        public void ListHorizontaItemContainerGenerator_StatusChanged(object sender, EventArgs e)
-        {
-            ItemContainerGenerator generator = sender as ItemContainerGenerator;
-            if (generator != null && generator.Status == GeneratorStatus.ContainersGenerated)
-            {
-                if (_addingAction)
-                {
-                    // Runs once per deferred add: the pending list and index are cleared and
-                    // _addingAction is reset, so later generator changes select nothing.
-                    selectAction(_temporalHorizontalActions, _temporalIndexAction);
-                    _temporalHorizontalActions = null;
-                    _temporalIndexAction = -1;
-                    _addingAction = false;
                 }
             }
         }
@@ -426,9 +405,6 @@ namespace GarriVel.GalraLix.Editor
             _lastZoneChecked = null;
             _lastActionChecked = null;
             _lastZone = null;
-            _addingAction = false;
-            _temporalHorizontalActions = null;
-            _temporalIndexAction = -1;
 
             DataContext = null;
             themeTempo = 0;
@@ -557,19 +533,7 @@ namespace GarriVel.GalraLix.Editor
             // zone is found with the zones list's SelectedIndex.
             ListBoxItem itemSelected = listboxActions.ItemContainerGenerator.ContainerFromIndex(listboxZones.SelectedIndex) as ListBoxItem;
             ListBox listBoxHorizontalActions = Utils.GetDescendantByName(itemSelected, "ListBoxHorizontalActions") as ListBox;
-            if (_addingAction)
-            {
-                _temporalHorizontalActions = listBoxHorizontalActions;
-                _temporalIndexAction = index;
-                // Unsubscribing before subscribing keeps the handler attached at most once,
-                // however many times a step is added to the same list.
-                listBoxHorizontalActions.ItemContainerGenerator.StatusChanged -= ListHorizontaItemContainerGenerator_StatusChanged;
-                listBoxHorizontalActions.ItemContainerGenerator.StatusChanged += ListHorizontaItemContainerGenerator_StatusChanged;
-            }
-            else
-            {
-                selectAction(listBoxHorizontalActions, index);
-            }
+            selectAction(listBoxHorizontalActions, index);
         }
 
         public void SelectZone(int index)
