@@ -354,6 +354,7 @@ namespace GarriVel.AlienFusion.Controls
          Refresh();
          // Runs after Refresh, so the active plan is selected once the menu exists.
          Presenter.SelectActivePowerPlan();
+         updatePowerPlanNavigationSelection();
       }
 
       private void activePowerPlan_Click(object sender, RoutedEventArgs e)
