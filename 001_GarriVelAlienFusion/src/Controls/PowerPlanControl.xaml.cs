@@ -126,7 +126,7 @@ namespace GarriVel.AlienFusion.Controls
         {
             var oldQuickSettings = this.listboxQuickSettings.ItemsSource;
             var oldAdvancedSettings = this.listboxAdvancedSettings.ItemsSource;
-            clearData(true);
+            clearData(false);
             this.listboxQuickSettings.ItemsSource = oldQuickSettings;
             this.listboxAdvancedSettings.ItemsSource = oldAdvancedSettings;
             AdvancedSettingsExpanded = 0;
