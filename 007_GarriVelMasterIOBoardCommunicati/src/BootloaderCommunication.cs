@@ -393,8 +393,8 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                         break;          // Break out or for loop
                     }
 
-                    // The two bytes read here are taken to be the CR LF line ending; they are not
-                    // checked.
+                    // The two bytes read here are taken to be the CR LF line ending; a second byte
+                    // that is already the next line's colon is put back.
                     current_byte = (byte)readStream.ReadByte();
                     BytesReadSoFar += 1;
                     RecordType = Convert.ToUInt16(current_byte << 8);                // Line ending
@@ -405,6 +405,11 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                     current_byte = (byte)readStream.ReadByte();
                     BytesReadSoFar += 1;
                     RecordType |= current_byte;
+                    if (current_byte == 0x3A)       // Single-byte line ending: this is the next line's colon
+                    {
+                        readStream.Seek(-1, SeekOrigin.Current);
+                        BytesReadSoFar -= 1;
+                    }
 
                     if (BytesReadSoFar >= StreamLength)
                         break;
@@ -608,7 +613,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_ErasePage, BL_ErasePage_Size, BytesRead);
+            byte EraseStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
+            if (EraseStatus != COMMAND_SUCCESS)
+                BLR_CommandStatus = EraseStatus;
 
             // The device status is returned only when flash was locked again afterwards. Otherwise
             // the result is reported as protected.
@@ -639,7 +647,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteValidation, BL_WriteValidation_Size, BytesRead);
+            byte ValidationStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
+            if (ValidationStatus != COMMAND_SUCCESS)
+                BLR_CommandStatus = ValidationStatus;
 
             // COMMAND_FLASH_ENABLED (0x80) is non-zero, so a failed re-lock reads as a failure to
             // callers that test against 0.
@@ -678,7 +689,10 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteBytes, (byte)(BL_WriteBytes_Size + BytesToWrite), BytesRead);
+            byte WriteStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
+            if (WriteStatus != COMMAND_SUCCESS)
+                BLR_CommandStatus = WriteStatus;
 
             if (!FlashWriteProtected) return COMMAND_FLASH_ENABLED;
 
@@ -720,12 +734,13 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
         public bool Upgrade()
         {
-            // Starting at page 9, skip over consecutive pages that hold data. PageToLoad ends at
-            // the first empty page, so data beyond a gap is not programmed by this loop.
+            // Starting at page 9, find the last page that holds data. PageToLoad ends one past
+            // it, so empty pages between data pages are erased as well.
             byte PageToLoad = APP_START_PAGE;
-            /* Go past the pages in Buffer with contents */
-            while (PageFlags[PageToLoad] != 0)
-                PageToLoad++;
+            /* Go past the last page in Buffer with contents */
+            for (byte p = APP_START_PAGE; p < PageFlags.Length; p++)
+                if (PageFlags[p] != 0)
+                    PageToLoad = (byte)(p + 1);
 
             // The last data page may be at most 0x3E; otherwise the image is too large for
             // application flash.
@@ -790,7 +805,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                     {
                         result = Send_BL_CRCPage(CurrentProgPageAddress);
                         // A page that passes returns COMMAND_CRC_PASSED (0xC0), not 0.
-                        if (result != 0) return false;              // Problem send CRC
+                        if (result != COMMAND_CRC_PASSED) return false;              // Problem send CRC
                     }
                 }
             }
@@ -877,13 +892,12 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             {
                 if (PageFlags[i] != 0)
                 {
-                    // The flags are 0 or 1, so this sum is the number of pages with data. It is
-                    // then used as an upper page index.
-                    myPageUsed += PageFlags[i];	 // Locates the final [used] page in the space,
+                    // One past the last page with data. It is then used as an upper page index.
+                    myPageUsed = i + 1;	 // Locates the final [used] page in the space,
                 }
             }
 
-            // Two pages are added, in the same way as Upgrade, unless the count is already 0x3C or
+            // Two pages are added, in the same way as Upgrade, unless the value is already 0x3C or
             // more.
             if (myPageUsed < 0x3c)
                 myPageUsed = myPageUsed + 0x02;
@@ -947,7 +961,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                         BootloaderVersion[2] -= 0x30;
                         BootloaderVersion[3] -= 0x30;
 
-                        string sVersion = Encoding.UTF8.GetString(BootloaderVersion, 0, 4);
+                        string sVersion = string.Concat(BootloaderVersion[0], BootloaderVersion[1], BootloaderVersion[2], BootloaderVersion[3]);
                         // The four characters are read as a hex number. For example, digits "0200"
                         // would give 0x200, which equals PAGE_SIZE and turns on the extra CRC
                         // checks.

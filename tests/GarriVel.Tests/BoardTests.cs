@@ -159,5 +159,20 @@ namespace GarriVel.Tests {
             Assert.Contains(reports, r => r.StartsWith("8519 write 02 03 F4 C2 3D "));
             Assert.Contains("0519 out 02 03 01 00 00 00 00 00 00", reports);
         }
+
+        /// <summary>Lines may end in a line feed alone, and an empty page may lie between two with data.</summary>
+        [Fact]
+        public void WritesEveryPageOfAHexFileWithLineFeedsAndAGap() {
+            string hex = Path.Combine(Path.GetTempPath(), "garrivel-firmware-gap-test.hex");
+            // 16 bytes at 0x1200 (page 9) and 16 at 0x1600 (page 11); page 10 stays empty.
+            File.WriteAllText(hex, ":10120000000102030405060708090A0B0C0D0E0F66\n:10160000000102030405060708090A0B0C0D0E0F62\n:00000001FF\n");
+            string[] reports = null;
+            With0x519Board(api => {
+                api.OpenDevice();
+                reports = BoardLog.During(() => Assert.True(api.WriteFirmware(hex, false)));
+            });
+            Assert.Contains(reports, r => r.StartsWith("8519 write 02 35 F2 00 12 00 01 02 03"));
+            Assert.Contains(reports, r => r.StartsWith("8519 write 02 35 F2 00 16 00 01 02 03"));
+        }
     }
 }
