@@ -218,7 +218,7 @@ namespace GarriVel.GalraLix.DeviceDiscovery.Classes
         private DeviceChangeType ChangesFound(List<GalraLixDeviceSetupInfo> newDevicesDetected)
         {
             DeviceChangeType changes = DeviceChangeType.None;
-            allDevices.ForEach(device =>
+            AllDevices.ForEach(device =>
             {
                 changes |= getDeviceChange(newDevicesDetected, device);
             });
