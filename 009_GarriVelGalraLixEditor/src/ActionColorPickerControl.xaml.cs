@@ -591,10 +591,13 @@ namespace GarriVel.GalraLix.Editor
         {
             // Restores the backed-up fields into the same object the caller holds, then reports
             // rejection.
-            action.Type = backupAction.Type;
-            action.Color1 = backupAction.Color1;
-            action.Color2 = backupAction.Color2;
-            action.Duration = backupAction.Duration;
+            if (action != null)
+            {
+                action.Type = backupAction.Type;
+                action.Color1 = backupAction.Color1;
+                action.Color2 = backupAction.Color2;
+                action.Duration = backupAction.Duration;
+            }
             onButtonPressed(false);
             Visibility = Visibility.Collapsed;
         }
