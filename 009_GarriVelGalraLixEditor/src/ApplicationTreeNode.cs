@@ -130,11 +130,11 @@ namespace GarriVel.GalraLix.Editor
                         }
                         if (System.IO.File.Exists(path) && (Path.GetExtension(path) == ".exe") && (sh.Arguments == String.Empty))
                         {
-                            // Name comes from sh.ShortCutFile, while FullPath keeps only the
-                            // target's file name. For example, target "C:\Apps\tool.exe" gives
-                            // "tool.exe".
+                            // Name comes from sh.ShortCutFile, while FullPath keeps the
+                            // target's full path. For example, target "C:\Apps\tool.exe" gives
+                            // "C:\Apps\tool.exe".
                             string name_ = Path.GetFileNameWithoutExtension(sh.ShortCutFile);
-                            string shortcutfile = Path.GetFileName(path);
+                            string shortcutfile = path;
                             _children.Add(new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, shortcutfile));
                         }
                     }
