@@ -67,24 +67,31 @@ namespace GarriVel.GalraLix.Editor
             foreach (string item in files)
             {
                 // Extension checks are case-sensitive, so "APP.EXE" or "App.LNK" is skipped.
-                // Nothing here is caught, so one failing shortcut stops the whole scan.
+                // A file that cannot be read as a shortcut is skipped and the scan goes on.
                 if ((Path.GetExtension(item) == ".exe") || (Path.GetExtension(item) == ".lnk"))
                 {
-                    //Uninstaller files and windows executables are excluded
-                    ShellLink sh = new ShellLink(item);
-                    string path = sh.Target;
-                    bool isIllegalTarget = false;
-                    string[] illegalTargets = { "\\installer\\{", "iexplore.exe" };
-                    for (int i = 0; i < illegalTargets.Length && !isIllegalTarget; i++)
+                    try
                     {
-                        isIllegalTarget = path.IndexOf(illegalTargets[i], StringComparison.OrdinalIgnoreCase) != -1;
+                        //Uninstaller files and windows executables are excluded
+                        ShellLink sh = new ShellLink(item);
+                        string path = sh.Target;
+                        bool isIllegalTarget = false;
+                        string[] illegalTargets = { "\\installer\\{", "iexplore.exe" };
+                        for (int i = 0; i < illegalTargets.Length && !isIllegalTarget; i++)
+                        {
+                            isIllegalTarget = path.IndexOf(illegalTargets[i], StringComparison.OrdinalIgnoreCase) != -1;
+                        }
+                        // Only existing .exe targets without arguments are kept. The node name comes
+                        // from the target file, not the shortcut.
+                        if (!isIllegalTarget && System.IO.File.Exists(path) && (Path.GetExtension(path) == ".exe") && (sh.Arguments == String.Empty))
+                        {
+                            string name_ = Path.GetFileNameWithoutExtension(path);
+                            Add(new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, path));
+                        }
                     }
-                    // Only existing .exe targets without arguments are kept. The node name comes
-                    // from the target file, not the shortcut.
-                    if (!isIllegalTarget && System.IO.File.Exists(path) && (Path.GetExtension(path) == ".exe") && (sh.Arguments == String.Empty))
+                    catch (Exception)
                     {
-                        string name_ = Path.GetFileNameWithoutExtension(path);
-                        Add(new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, path));
+                        // The target could not be resolved, so this file is not listed.
                     }
                 }
             }
