@@ -185,9 +185,9 @@ namespace GarriVel.GalraLix.Editor
             if (dialog.ShowOpen(this))
             {
                 string name_ = Path.GetFileNameWithoutExtension(dialog.FileName);
-                // Only the file name is kept, as for tree children. For example, "C:\Program
-                // Files\Tool\tool.exe" gives Name "tool" and FullPath "tool.exe".
-                string shortcutfile = Path.GetFileName(dialog.FileName);
+                // The whole chosen path is kept. For example, "C:\Program Files\Tool\tool.exe"
+                // gives Name "tool" and FullPath "C:\Program Files\Tool\tool.exe".
+                string shortcutfile = dialog.FileName;
                 ApplicationTreeNode newItem = new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, shortcutfile);
                 // The node is added at the top level, and the sorted view places it.
                 _forest.Add(newItem);
