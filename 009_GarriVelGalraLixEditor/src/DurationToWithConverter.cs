@@ -7,7 +7,7 @@ using GarriVel.GalraLix.Tools;
 namespace GarriVel.GalraLix.Editor
 {
   /// <summary>
-  /// Declares DurationEnum as the source, but Convert below only tests for a boxed int.
+  /// Declares DurationEnum as the source; Convert below maps it through its integer value.
   /// </summary>
   [ValueConversion(typeof(DurationEnum), typeof(int))]
 
@@ -19,9 +19,14 @@ namespace GarriVel.GalraLix.Editor
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      // Any value that is not the int 1 or 2, including null or an enum value, gives the short
-      // width.
+      // Any value that is not 1 or 2 (as an int or a DurationEnum), including null, gives the
+      // short width.
       int newWidth = shortWidth;
+
+      if (value is DurationEnum)
+      {
+        value = (int)(DurationEnum)value;
+      }
 
       if (value is int)
       {
