@@ -874,7 +874,7 @@ namespace GarriVel.GalraLix.Editor
 					// The theme name is capped at 260 characters. For example, a 300-character
 					// file name keeps its first 260.
 					themeName = themeName.Substring(0, Math.Min(themeName.Length, 260));
-					editorManagement.SaveTheme(filePathName, themeName, themeOperations.ShouldShowMessage());
+					if (!editorManagement.SaveTheme(filePathName, themeName, themeOperations.ShouldShowMessage())) return false;
 					// The saved file is reopened so that the editor's state, including the
 					// predefined flag, matches the new file.
 					OpenTheme(filePathName);
