@@ -36,6 +36,7 @@ namespace GarriVel.GalraLix.Editor
       // up on its next tick.
       if (!worker.IsBusy)
       {
+        _abort = false;
         worker.RunWorkerAsync();
       }
 
