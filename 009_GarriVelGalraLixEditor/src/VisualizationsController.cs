@@ -55,8 +55,8 @@ namespace GarriVel.GalraLix.Editor
 
 			bool added = false;
 			// Loops until an entry is added, the dialog is dismissed, or the user answers anything
-			// but Retry to the "already exists" question. Retry sets added to true, so it ends the
-			// loop rather than reopening the dialog.
+			// but Retry to the "already exists" question. Retry leaves added false, so it reopens
+			// the dialog rather than ending the loop.
 			while (!added)
 			{
 				ApplicationTreeNode selectedNode = getApplicationData();
@@ -70,7 +70,7 @@ namespace GarriVel.GalraLix.Editor
 					if (!addApplicationSelectedToDevice(selectedNode, model, editorManagement.CurrentDeviceID))
 					{
 						string question = string.Format(Resources.ApplicationExistQuestion, selectedNode.Name);
-						added = MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) == MsgBoxResult.Retry;
+						added = MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) != MsgBoxResult.Retry;
 					}
 					else
 					{
@@ -90,7 +90,7 @@ namespace GarriVel.GalraLix.Editor
 					if (!subAdded)
 					{
 						string question = string.Format(Resources.ApplicationExistQuestion, selectedNode.Name);
-						added = MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) == MsgBoxResult.Retry;
+						added = MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) != MsgBoxResult.Retry;
 					}
 					else
 					{
@@ -176,9 +176,9 @@ namespace GarriVel.GalraLix.Editor
 			}
 
 			string question = string.Format(syncMode ? Resources.RemoveItemQuestionWithSync : Resources.RemoveItemQuestion, selectedItem.Name);
-			// The dialog returns early on every answer except Cancel, so removal goes ahead only
-			// when Cancel is the answer.
-			if (MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) != MsgBoxResult.Cancel)
+			// The dialog returns early on every answer except Retry, so removal goes ahead only
+			// when Retry is the answer.
+			if (MsgBox.Show(ApplicationSettings.ProductName.ToUpper(), question, MsgBoxIcon.Exclamation, MsgBoxButtons.RetryCancel) != MsgBoxResult.Retry)
 			{
 				return;
 			}
