@@ -118,15 +118,14 @@ namespace GarriVel.GalraLix.Editor
 				return false;
 			}
 
-			// The index found in _zones is then used as a ZoneID key into _zoneViews; the two
-			// agree only when ZoneIDs equal positions in _zones.
+			// Only zones in _zones are looked up; _zoneViews is keyed by ZoneID.
 			int idx = _zones.IndexOf(zone);
 			if (idx == -1)
 			{
 				return false;
 			}
 
-			return _zoneViews[idx].Selected;
+			return _zoneViews[zone.ZoneID].Selected;
 		}
 
 		#endregion Public Functions
