@@ -128,8 +128,8 @@ namespace GarriVel.Keypad.Controls
         private void initData()
         {
             // parentWindow and appController are set only when Loaded runs, because the top
-            // ancestor is unknown while constructing; until then every public method and Close
-            // meets a null controller.
+            // ancestor is unknown while constructing; until then every public method meets a
+            // null controller, and Close has nothing to close.
             parentWindow = Utils.GetTopAncestor(this) as Window;
             appController = ObjectFactory.NewApplicationControllerClass(this);
             // Handlers are attached before Load so that any event Load raises already reaches
@@ -179,7 +179,7 @@ namespace GarriVel.Keypad.Controls
 
         public override bool Close(bool force)
         {
-            return appController.Close();
+            return appController == null || appController.Close();
         }
 
         private void appController_CurentModeColorChanged()
