@@ -170,16 +170,22 @@ namespace GarriVel.CommandCenter.Controls
             imageChanged("MouseOverImage", MouseOverImage);
             imageChanged("ArrowNormalImage", ArrowNormalImage);
             imageChanged("ArrowMouseOverImage", ArrowMouseOverImage);
+
+            if (Animate)
+                startArrows();
         }
 
         /// <summary>
         /// startArrows and stopArrows need arrowholderR, which is set only in OnApplyTemplate.
-        /// Changing Animate before the template is applied reaches them with it still null.
+        /// Before the template is applied they do nothing, and OnApplyTemplate starts the spin
+        /// when Animate is already true.
         /// </summary>
         void startArrows()
         {
             // Clear any running animation first, including an unfinished stop ease, so the spin
             // always restarts cleanly from 360.
+            if (arrowholderR == null)
+                return;
             arrowholderR.BeginAnimation(RotateTransform.AngleProperty, null);
             arrowholderR.BeginAnimation(RotateTransform.AngleProperty, start);
         }
@@ -188,6 +194,8 @@ namespace GarriVel.CommandCenter.Controls
         {
             // Read the current animated angle before clearing, because removing the animation
             // drops Angle back to its base value.
+            if (arrowholderR == null)
+                return;
             stop.From = arrowholderR.Angle;
             arrowholderR.BeginAnimation(RotateTransform.AngleProperty, null);
             // The stop duration scales with the angle still left, at the same rate as the spin of
