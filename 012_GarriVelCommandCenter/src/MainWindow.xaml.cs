@@ -442,12 +442,13 @@ namespace GarriVel.CommandCenter
         // Casting truncates, so 100.7 is saved as 100.
         try
         {
-          // save the window location
-          helper.SetWindowLocation(
-            (int)this.Left,
-            (int)this.Top,
-            (int)this.Width,
-            (int)this.Height);
+          // save the window location; a minimized window keeps the previously saved location
+          if (this.WindowState != WindowState.Minimized)
+            helper.SetWindowLocation(
+              (int)this.Left,
+              (int)this.Top,
+              (int)this.Width,
+              (int)this.Height);
         }
         catch (Exception)
         { }
