@@ -47,6 +47,10 @@ namespace GarriVel.ThermalControls.ModelResources
 		/// </summary>
 		private void AddTo(ThermalConfigurationData configurationData, ThermalConfigurationData dataToAdd)
 		{
+			if (configurationData == null || dataToAdd == null)
+			{
+				return;
+			}
 			configurationData.Configuration = configurationData.Configuration + " " +
 			                                  dataToAdd.Configuration;
 			AddUniqueElement(configurationData.Sensors, dataToAdd.Sensors);
