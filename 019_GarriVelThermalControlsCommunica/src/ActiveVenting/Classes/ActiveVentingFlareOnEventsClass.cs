@@ -50,7 +50,7 @@ namespace GarriVel.ThermalControls.Communication.Core.ActiveVenting.Classes
         public void CloneFlareOnEvents(ObservableCollection<EventDataClass> cloneEvents)
         {
             cloneEvents.Clear();
-            foreach (EventDataClass evenData in Events)
+            foreach (EventDataClass evenData in Events ?? new List<EventDataClass>())
             {
                 EventDataClass newData = new EventDataClass { AppName = evenData.AppName, DisplayName = evenData.DisplayName, EventType = evenData.EventType, Selected = evenData.Selected };
                 cloneEvents.Add(newData);
@@ -63,6 +63,11 @@ namespace GarriVel.ThermalControls.Communication.Core.ActiveVenting.Classes
         /// </summary>
         public void ReplaceAllFlareOnEvents(ObservableCollection<EventDataClass> flareOnEvents)
         {
+            if (Events == null)
+            {
+                Events = new List<EventDataClass>();
+            }
+
             Events.Clear();
             foreach (EventDataClass eventData in flareOnEvents)
             {
