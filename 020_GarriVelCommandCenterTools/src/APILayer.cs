@@ -40,6 +40,6 @@ namespace GarriVel.CommandCenter.Tools
 		public static extern IntPtr FindWindow(String lpClassName, String lpWindowName);
 
 		[DllImport("kernel32.dll", SetLastError = true)]
-		public static extern bool GetVersionEx(out OSVERSIONINFO osvi);
+		public static extern bool GetVersionEx([In, Out] OSVERSIONINFO osvi);
 	}
 }
