@@ -34,7 +34,7 @@ public class FilterDriveService
         // disposed.
         if (communicationService.SupportAutomaticDoor) return true;
 
-        ((IDisposable)communicationService).Dispose();
+        disposeCommunicationService();
         return false;
     }
 
