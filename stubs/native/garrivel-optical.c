@@ -1,8 +1,8 @@
 /*
  * Stand-in for the optical filter driver \\.\AWOPFilterDriver and the kernel32.dll calls that
- * reach it (CreateFile, DeviceIoControl, CloseHandle) from 022's OpticalFilterDriver. Built into
- * libgarrivel-optical.so (stubs/Stubs.csproj) and mapped in place of kernel32.dll by the dllmap of
- * GarriVel.ThermalControls.OpticalDriver.dll.config.
+ * reach it (CreateFile, DeviceIoControl, CancelIoEx, GetOverlappedResult, CloseHandle) from 022's
+ * OpticalFilterDriver. Built into libgarrivel-optical.so (stubs/Stubs.csproj) and mapped in place
+ * of kernel32.dll by the dllmap of GarriVel.ThermalControls.OpticalDriver.dll.config.
  *
  * The driver holds one attached eject request and one attached load request: an ATTACH ioctl
  * answers ERROR_IO_PENDING and keeps the overlapped event, which the stand-in signals when the
@@ -29,6 +29,7 @@
 #define ERROR_FILE_NOT_FOUND 2
 #define ERROR_INVALID_FUNCTION 1
 #define ERROR_IO_PENDING 997
+#define ERROR_NOT_FOUND 1168
 
 enum { ATTACH_EJECT = 0x0FBC6008, ATTACH_LOAD = 0x0FBC600C, GO_EJECT = 0x0FBC6010, GO_LOAD = 0x0FBC6014,
        SET_TIMEOUT = 0x0FBCA018, GET_TIMEOUT = 0x0FBC601C };
@@ -131,4 +132,26 @@ int DeviceIoControl(void *device, uint32_t code, void *in, int in_size, void *ou
     }
     pthread_mutex_unlock(&lock);
     return ok;
+}
+
+/* Cancels the attached request that waits on this overlapped: its event is no longer signalled. */
+int CancelIoEx(void *device, OVERLAPPED *overlapped)
+{
+    int found = 0;
+    pthread_mutex_lock(&lock);
+    if (device == DRIVER_HANDLE && overlapped && overlapped->event) {
+        if (eject_event == overlapped->event) { eject_event = NULL; found = 1; }
+        if (load_event == overlapped->event) { load_event = NULL; found = 1; }
+    }
+    pthread_mutex_unlock(&lock);
+    if (!found) errno = ERROR_NOT_FOUND;
+    return found;
+}
+
+/* A request here ends once signalled or cancelled and moves no data, so the wait is already over. */
+int GetOverlappedResult(void *device, OVERLAPPED *overlapped, int *transferred, int wait)
+{
+    (void)device; (void)overlapped; (void)wait;
+    if (transferred) *transferred = 0;
+    return 1;
 }

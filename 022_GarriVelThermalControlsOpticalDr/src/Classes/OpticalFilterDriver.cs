@@ -12,6 +12,7 @@ public class OpticalFilterDriver : FilterDriver
 {
     const short INVALID_HANDLE_VALUE    = -1;
     const int   ERROR_IO_PENDING        = 997;
+    const int   RETRY_DELAY_MS          = 1000;
 
     const uint  GENERIC_READ            = 0x80000000;
     const uint  GENERIC_WRITE           = 0x40000000;
@@ -66,6 +67,14 @@ public class OpticalFilterDriver : FilterDriver
     [DllImport("kernel32.dll", SetLastError = true)]
     [return: MarshalAs(UnmanagedType.Bool)]
     static extern bool CloseHandle(IntPtr hHandle);
+
+    [DllImport("kernel32.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    static extern bool CancelIoEx(IntPtr hFile, ref NativeOverlapped lpOverlapped);
+
+    [DllImport("kernel32.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    static extern bool GetOverlappedResult(IntPtr hFile, ref NativeOverlapped lpOverlapped, out int lpNumberOfBytesTransferred, bool bWait);
 
     public event EjectEventHandler Eject;
     public event LoadEventHandler Load;
@@ -236,6 +245,8 @@ public class OpticalFilterDriver : FilterDriver
                 if (retVal == 0)
                 {
                     // thread will be shut down
+                    CancelIoEx(filterDeviceHandle, ref nativeOverlapped);
+                    GetOverlappedResult(filterDeviceHandle, ref nativeOverlapped, out _, true);
                     break;
                 }
                 
@@ -259,6 +270,11 @@ public class OpticalFilterDriver : FilterDriver
             catch 
             {
                 // something didn't work out, retry
+                ejectEvent.Reset();
+                if (ejectEventThreadExitEvent.WaitOne(RETRY_DELAY_MS))
+                {
+                    break;
+                }
             }
         }
     }
@@ -289,6 +305,8 @@ public class OpticalFilterDriver : FilterDriver
                 if (retVal == 0)
                 {
                     // thread will be shut down
+                    CancelIoEx(filterDeviceHandle, ref nativeOverlapped);
+                    GetOverlappedResult(filterDeviceHandle, ref nativeOverlapped, out _, true);
                     break;
                 }
 
@@ -310,6 +328,11 @@ public class OpticalFilterDriver : FilterDriver
             catch
             {
                 // something didn't work out, retry
+                loadEvent.Reset();
+                if (loadEventThreadExitEvent.WaitOne(RETRY_DELAY_MS))
+                {
+                    break;
+                }
             }
         }
     }
