@@ -52,7 +52,7 @@ namespace GarriVel.GalraLix.Controller
 
         private LightsZoneController lightZoneController;
 
-        private bool monitoringEnabled;
+        private volatile bool monitoringEnabled;
 
         /// <summary>
         /// Shared with the watchdog thread. These flags keep it from re-enabling lights that were
@@ -572,27 +572,9 @@ namespace GarriVel.GalraLix.Controller
                 // event disable, go-dark (which sets DisabledByUser) and suspend all hold it back.
                 if (!monitoringEnabled && !DisabledByUser && !DisabledByEvent && !s3ModeInProgress)
                 {
-                    LogManager.Log(LogLevel.Information, "WatchDogEnableControllerThread", "Trying to enable controller. " + DateTime.Now);
-                    enableGalraLix();
-
-                    if (!monitoringEnabled)
-                    {
-                        attemptCount++;
-                    }
-                    else
-                    {
-                        attemptCount = 0;
-                    }
-                    
-                    // Equality rather than >= means the error balloon appears once per run of
-                    // failures. It shows on the twelfth attempt, about 165 seconds after the first
-                    // at 15-second spacing. Later failures keep counting without another balloon
-                    // until a success resets the count.
-                    if (attemptCount == ATTEMPTS_TO_ENABLE_CONTROLLER && lightZoneController.IsChassisPresent)
-                    {
-                        string message = Resources.ControllerCommunicationError;
-                        trayIconOperations.ShowBalloon(message, ToolTipIcon.Error);
-                    }
+                    // Enabling touches the menu and tray, so it runs on the UI thread, which
+                    // checks the flags again before acting.
+                    BeginInvoke(new MethodInvoker(watchDogTryEnable));
                 }
 
                 // Nothing else holds this event, so WaitOne always runs the full 15 seconds. Join
@@ -605,6 +587,36 @@ namespace GarriVel.GalraLix.Controller
             LogManager.Log(LogLevel.Trace, "WatchDogEnableControllerThread", "Closing the thread. " + DateTime.Now);
         }
         
+        private void watchDogTryEnable()
+        {
+            if (!continueWatching || monitoringEnabled || DisabledByUser || DisabledByEvent || s3ModeInProgress)
+            {
+                return;
+            }
+
+            LogManager.Log(LogLevel.Information, "WatchDogEnableControllerThread", "Trying to enable controller. " + DateTime.Now);
+            enableGalraLix();
+
+            if (!monitoringEnabled)
+            {
+                attemptCount++;
+            }
+            else
+            {
+                attemptCount = 0;
+            }
+
+            // Equality rather than >= means the error balloon appears once per run of
+            // failures. It shows on the twelfth attempt, about 165 seconds after the first
+            // at 15-second spacing. Later failures keep counting without another balloon
+            // until a success resets the count.
+            if (attemptCount == ATTEMPTS_TO_ENABLE_CONTROLLER && lightZoneController.IsChassisPresent)
+            {
+                string message = Resources.ControllerCommunicationError;
+                trayIconOperations.ShowBalloon(message, ToolTipIcon.Error);
+            }
+        }
+
         private MenuItem[] createQuickChangeColorMenuItems()
         {
             List<MenuItem> items = new List<MenuItem>();
