@@ -170,6 +170,8 @@ namespace GarriVel.GalraLix.Controller
 
             foreach (ThemeDataset.ZonesRow zoneRow in activeLightsVis.Row.GetZonesRows())
             {
+                if (zoneRow.GetActionsRows().Length == 0)
+                    continue;
                 foreach (ThemeDataset.ZonesGroupsRow zoneGroupRow in zoneRow.GetZonesGroupsRows())
                 {
                     foreach (ThemeDataset.LedsRow ledRow in zoneGroupRow.GroupsRow.GetLedsRows())
@@ -177,7 +179,7 @@ namespace GarriVel.GalraLix.Controller
                         intendedLeds.Add((uint)ledRow.LedID);
                         // Each LED adds two entries, its ID and then a colour, so the list reads
                         // ID, colour, ID, colour. The colour comes from the zone's first action
-                        // only, and indexing [0] throws if the zone has no actions.
+                        // only, and zones with no actions are skipped above.
                         intendedLeds.Add(getColorUintFromColorString(zoneRow.GetActionsRows()[0].Color1.Replace("#", "")));
                     }
                 }
@@ -301,7 +303,7 @@ namespace GarriVel.GalraLix.Controller
             {
                 // Only the chassis device can exclude keypad LEDs based on model data. Other
                 // devices get their exclusions only from zones flagged 0x8000.
-                if (CommunicationService.ChassisDevice.ProductId == visualization.PID)
+                if (CommunicationService.ChassisDevice != null && CommunicationService.ChassisDevice.ProductId == visualization.PID)
                 {
                     var modelSettings = new ModelSettings(CommunicationService.ChassisDevice.Model);
                     if (modelSettings.SupportKeypad)
@@ -310,15 +312,13 @@ namespace GarriVel.GalraLix.Controller
                         var counter = 0;
                         // The loop ends only once every set bit has been cleared. Each pass tests
                         // one bit position, and a set bit at position n adds the bit at position
-                        // 2^n, not n. Bit 0 (value 1) sets bit 1 and bit 1 (value 2) sets bit 2.
-                        // Positions of 5 or more give a shift count of 32 or more, which C# wraps
-                        // to the low 5 bits.
+                        // n.
                         while (keypadLEDs > 0)
                         {
                             var item = 1 << counter++;
                             if ((keypadLEDs & item) > 0)
                             {
-                                excludedKeypadLeds = excludedKeypadLeds | (1 << item);
+                                excludedKeypadLeds = excludedKeypadLeds | item;
                                 keypadLEDs = keypadLEDs & ~((uint)item);
                             }
                         }
@@ -389,8 +389,9 @@ namespace GarriVel.GalraLix.Controller
 
                 return excludedKeypadLeds;
             }
-            catch
+            catch (Exception ex)
             {
+                LogManager.Log(LogLevel.Error, "SetVisualization", ex.Message + " " + DateTime.Now);
             }
 
             return excludedKeypadLeds;
@@ -442,8 +443,9 @@ namespace GarriVel.GalraLix.Controller
         {
             var defaultZonesList = new Dictionary<string, List<byte[]>>();
 
-            getAllConnectedDevices().ForEach(device =>
-                                             getDefaultZones(device.ProductId, onlyFixedZones, defaultZonesList));
+            lock (_syncObject)
+                getAllConnectedDevices().ForEach(device =>
+                                                 getDefaultZones(device.ProductId, onlyFixedZones, defaultZonesList));
             return defaultZonesList;
         }
 
@@ -535,12 +537,15 @@ namespace GarriVel.GalraLix.Controller
 
         private Dictionary<string, List<byte[]>> getCommandsInBlackButFixedZones()
         {
-            _visualizationManager.CleanVisualizations();
-            setPackets();
+            lock (_syncObject)
+            {
+                _visualizationManager.CleanVisualizations();
+                setPackets();
 
-            var blackZonesList = new Dictionary<string, List<byte[]>>();
-            getAllConnectedDevices().ForEach(device => getCommandsInBlack(device.ProductId, blackZonesList));
-            return blackZonesList;
+                var blackZonesList = new Dictionary<string, List<byte[]>>();
+                getAllConnectedDevices().ForEach(device => getCommandsInBlack(device.ProductId, blackZonesList));
+                return blackZonesList;
+            }
         }
 
         private void getCommandsInBlack(string pid, Dictionary<string, List<byte[]>> blackZonesList)
