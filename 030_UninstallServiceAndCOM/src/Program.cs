@@ -24,7 +24,7 @@ namespace UninstallServiceAndCOM {
                 // "#xC:\Tools\ #yD:\My Bin\", this gives "C:\Tools\" here and, after the Trim of
                 // the whole string, "D:\My Bin\" below. The value is concatenated directly with
                 // "gacutil.exe", so it must end with a path separator.
-                string gacutilExeDrive = retVal[1].Substring(1);
+                string gacutilExeDrive = retVal[1].Substring(1).TrimEnd();
                 string sourceBinFolderPath = retVal[2].Substring(1);
                 string gacutilExePath = string.Format("{0}gacutil.exe", gacutilExeDrive);
                 string argVal2 = @"/u GarriVel.MasterIOBoard.Communication.PID0x513";
@@ -129,10 +129,10 @@ namespace UninstallServiceAndCOM {
                     // argument to regasm.
                     string regasmArgs = string.Format("/unregister \"{0}LightFX.dll\"", sourceDirPath);
                     runProcessAndWaitForExit(regasmDirPath, regasmArgs);
-                    // This checks the bitness of this process, not of the operating system. The
-                    // 64-bit unregistration runs only when this helper itself runs as a 64-bit
-                    // process.
-                    if(Environment.Is64BitProcess)
+                    // This checks the bitness of the operating system, not of this process. The
+                    // 64-bit unregistration runs on any 64-bit operating system, even when this
+                    // helper itself runs as a 32-bit process.
+                    if(Environment.Is64BitOperatingSystem)
                     {
                         regasmDirPath = "C:\\Windows\\Microsoft.NET\\Framework64\\v4.0.30319\\regasm.exe";
                         regasmArgs = string.Format("/unregister \"{0}LightFX.dll\"", sourceDirPath);
@@ -149,9 +149,8 @@ namespace UninstallServiceAndCOM {
         }
         /// <summary>
         /// Starts a tool hidden and blocks until it exits. WaitForExit has no timeout, so a tool
-        /// that never exits stalls the whole uninstall. Start failures are discarded and the exit
-        /// code is never read, so a caller cannot tell success from failure; only the "Running:"
-        /// line is logged.
+        /// that never exits stalls the whole uninstall. A start failure is logged and the next tool
+        /// still runs; the exit code is never read.
         /// </summary>
         private static void runProcessAndWaitForExit(string fileName, string arguments)
         {
@@ -172,8 +171,9 @@ namespace UninstallServiceAndCOM {
                 process.Start();
                 process.WaitForExit();
             }
-            catch
+            catch (Exception ex)
             {
+                Console.WriteLine(string.Format("Failed to run {0}: {1}", fileName, ex.Message));
             }
         }
     }
