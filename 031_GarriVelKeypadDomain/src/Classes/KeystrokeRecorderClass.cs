@@ -79,7 +79,7 @@ namespace GarriVel.Keypad.Domain.Classes
 		{
 			if (this.Keystroke == null || this.releasedKeys == null || this.releasedKeys.Count == this.Keystroke.Count)
 			{
-				return true;
+				return (flags & 1) == 0;
 			}
 			// Flag bit 1 marks key-up; bits 2 and 4 tell extended keys apart from others that
 			// share a scan code.
