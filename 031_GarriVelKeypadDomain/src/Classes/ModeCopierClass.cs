@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace GarriVel.Keypad.Domain.Classes
 {
     public class ModeCopierClass : ModeCopier
@@ -7,9 +9,9 @@ namespace GarriVel.Keypad.Domain.Classes
 		{
 			if (mode != null)
 			{
-				// The copy shares the source's SpecialKeys list, so changes to keys show in both
-				// modes.
-				return new ModeDataClass(mode.ID, mode.Name, mode.SpecialKeys)
+				// The copy gets its own SpecialKeys list, so adding or removing keys in one mode
+				// does not change the other.
+				return new ModeDataClass(mode.ID, mode.Name, mode.SpecialKeys.ToList())
 				{
 					Color = mode.Color
 				};
