@@ -55,9 +55,12 @@ namespace GarriVel.ThermalControls.Domain.Classes
             if (referenceCounter != 1) { return; }
 
             CommunicationService = ObjectFactory.NewCommunicationService();
-            // The timer starts only if exactly one element is already registered. Otherwise the
+            // The timer starts if any element is already registered. Otherwise the
             // first registration starts it.
-            wakeupIfNeeded();
+            if (rpmFans.Count + sensorTemperatures.Count > 0 && timer == null)
+            {
+                createTimer();
+            }
         }
 
         public void Stop()
