@@ -172,7 +172,7 @@ namespace GarriVel.ThermalControls.Domain.Profiles.Classes
                     // The fan-speed limits come from the profile's trigger-point fan.
                     FanData DefaultTriggerPointFan = Profile.GetFanTriggerPoint();
                     Profile.ActiveVentingUseFanSpeed.Fan =
-                        DefaultTriggerPointFan.FanID.ToString();
+                        DefaultTriggerPointFan != null ? DefaultTriggerPointFan.FanID.ToString() : Profile.ActiveVentingUseFanSpeed.Fan;
                     Profile.ActiveVentingUseFanSpeed.MaximumRPM =
                         DefaultTriggerPointFan != null ? DefaultTriggerPointFan.MaximumRPM : (ushort)4500;
                     Profile.ActiveVentingUseFanSpeed.MinimumRPM =
