@@ -32,8 +32,8 @@ namespace InstallServiceAndCOMforAlienFusion
 				// Index 0 is whatever precedes the first '#', so the support dir is the second
 				// piece; Substring(1) drops the one character after the '#' (the S of "#S"). Fewer
 				// than two '#' throws and is caught in Main.
-				string supportDir = splitSelf [1].Substring (1);
-				string targetDir  = splitSelf [2].Substring (1);
+				string supportDir = splitSelf [1].Substring (1).Trim();
+				string targetDir  = splitSelf [2].Substring (1).Trim();
 
 				registerAlienFusionCOM(platform, targetDir, supportDir);
 

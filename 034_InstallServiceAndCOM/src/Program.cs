@@ -28,10 +28,10 @@ namespace InstallServiceAndCOM
                 // Arguments are joined with single spaces and split on '#', so the expected shape
                 // is "#<char><supportDir>#<char><targetDir>". Substring(1) drops the first
                 // character after each '#'. For example, "#S C:\Support\ #T C:\Target\" gives
-                // lst[1] = "S C:\Support\ " and sourceDir = " C:\Support\ ", which keeps the
-                // leading space.
-                string sourceDir = lst[1].Substring(1);
-                string destinationDir = lst[2].Substring(1);
+                // lst[1] = "S C:\Support\ " and sourceDir = "C:\Support\" once the surrounding
+                // spaces are trimmed.
+                string sourceDir = lst[1].Substring(1).Trim();
+                string destinationDir = lst[2].Substring(1).Trim();
                 registerLightFX(destinationDir, sourceDir);
             }
             catch (Exception ex)
@@ -53,9 +53,9 @@ namespace InstallServiceAndCOM
             string arguments = string.Format("\"{0}LightFX.dll\"", targetDir);            
             runProcessAndWaitForExit(fileName, arguments);
 
-            // IntPtr.Size is 8 only when this process itself runs as 64-bit. A 32-bit process on a
-            // 64-bit system skips the Framework64 registration.
-            if (IntPtr.Size == 8)
+            // The Framework64 registration runs on any 64-bit system, whatever the bitness of
+            // this process.
+            if (Environment.Is64BitOperatingSystem)
             {
                 //Register 64-bit version
                 fileName = @"C:\Windows\Microsoft.NET\Framework64\v4.0.30319\regasm.exe";
@@ -205,9 +205,9 @@ namespace InstallServiceAndCOM
                 p.Start();
                 p.WaitForExit();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                Console.WriteLine(string.Format("Failed to run {0}: {1}", fileName, ex.Message));
             }
         }
     }

@@ -26,8 +26,8 @@ namespace UninstallServiceAndCOMforAlienFusion
                 string[] tempArray = temp.Trim().Split('#');
                 // Substring(1) drops the first character after each '#'. Fewer than three segments
                 // throws, which Main catches and prints, so nothing is uninstalled.
-                string ys = tempArray[1].Substring(1);
-                string ds = tempArray[2].Substring(1);
+                string ys = tempArray[1].Substring(1).Trim();
+                string ds = tempArray[2].Substring(1).Trim();
 
                 //Unregistration of COM using registration utils gacutil, regasm, installutil
                 runRegistrationUtils(ys, ds, platform);

@@ -74,5 +74,14 @@ namespace GarriVel.Tests {
                 Assert.Contains("Index was outside the bounds of the array.", output);
             }
         }
+
+        /// <summary>The shell may pass the two folders as two arguments; they are joined with a space between.</summary>
+        [Fact]
+        public void TheFoldersMayComeAsTwoArguments() {
+            foreach (string program in new[] { "InstallServiceAndCOM.exe", "UninstallServiceAndCOM.exe" }) {
+                string[] steps = Steps(Suite.Run(program, "#S" + Support, "#T" + Target));
+                Assert.Contains(steps, s => s.StartsWith(Support + "gacutil.exe /"));
+            }
+        }
     }
 }

@@ -5,8 +5,8 @@ namespace GarriVel.Tests {
         [Fact]
         public void StartsAProgramOfItsOwnFolderWithTheRestOfTheArguments() {
             string output = Suite.Run("Launcher.exe", "UninstallServiceAndCOMforAlienFusion.exe", "#s/tmp/support/", "#t/tmp/target/");
-            // The child rejoins its two arguments with a space before splitting them on '#'.
-            Assert.Contains("Running: /tmp/support/ gacutil.exe /u AlienFusionCOM", output);
+            // The child rejoins its two arguments with a space before splitting them on '#', and trims it.
+            Assert.Contains("Running: /tmp/support/gacutil.exe /u AlienFusionCOM", output);
         }
 
         [Fact]
