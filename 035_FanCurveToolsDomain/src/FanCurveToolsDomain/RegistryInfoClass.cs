@@ -21,7 +21,7 @@ namespace FanCurveToolsDomain
         /// Example: Registry "0x1A:1B" gives "0x1B".
         /// </summary>
         public string LowRegistryEntry { get { return "0x" + Registry.Substring(Registry.IndexOf(':') + 1); } }
-        public string HighRegistryEntry { get { return Registry.Substring(0,Registry.Length - Registry.IndexOf(':')+1); } }
+        public string HighRegistryEntry { get { return Registry.Substring(0,Registry.IndexOf(':')); } }
         /// <summary>
         /// Needs at least two characters. Example: AWValue "0x1234" gives low "0x34" and high
         /// "0x12".
