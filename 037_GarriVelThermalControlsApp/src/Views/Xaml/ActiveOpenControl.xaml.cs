@@ -14,7 +14,7 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
 
         public ActiveOpenService Model { get { return Presenter != null ? Presenter.Model : null; } }
 
-        public ViewType Type { get { return ViewType.ActiveVenting; } }
+        public ViewType Type { get { return ViewType.ActiveOpen; } }
         
         public string ImagesPath { get { return @"ActiveOpen/"; } }
         
