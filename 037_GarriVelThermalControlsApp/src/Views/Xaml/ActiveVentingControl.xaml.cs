@@ -322,6 +322,10 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
 					toggleUseFanSpeed = true;
 				}
 			}
+			else if (!e.Handled)
+			{
+				toggleUseFanSpeed = false;
+			}
 
 		}
 
