@@ -353,12 +353,14 @@ namespace GarriVel.ThermalControls.App.Views.Xaml
 
         private void changeActiveProfile(Profile profile)
         {
-            // Yes saves the pending changes; any other answer calls Presenter.Cancel.
+            // Yes saves the pending changes and Cancel aborts the switch; any other answer calls Presenter.Cancel.
             if (IsDirty)
             {
                 MsgBoxResult result = MsgBox.Show(Properties.Resources.ChangeProfileText, string.Format(Properties.Resources.Doyouwanttosavethechangesto, Presenter.GetCurrentProfileName()), MsgBoxIcon.Question, MsgBoxButtons.YesNoCancel);
                 if (result == MsgBoxResult.Yes)
                     Presenter.SaveProfile();
+                else if (result == MsgBoxResult.Cancel)
+                    return;
                 else
                     Presenter.Cancel();
             }
