@@ -45,6 +45,9 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 							int idx = 0;
 							while (idx < fanCurve.Length && commandOK != false) {
 								commandOK = (API as LightsAPI).WriteStart(DataID.THERMAL);
+								if (!commandOK) {
+									break;
+								}
 								string str;
 								int j = 1;
 								const int sizePollOrBlockByBlockData = 8;
