@@ -93,7 +93,7 @@ namespace GarriVel.Tests
             FanCurveDataManager manager = ObjectFactoryClass.NewFanCurveDataManager();
             string msg;
             bool isDefault;
-            Assert.True(manager.ReadFile(Path.Combine(Suite.Root, "035_FanCurveToolsDomain", "example", "FanCurves.xlsx"), out msg), msg);
+            Assert.True(manager.ReadFile(Path.Combine(Suite.Root, "FanCurveToolsDomain", "example", "FanCurves.xlsx"), out msg), msg);
             Assert.True(manager.GenerateDataFile("fcd.dat", out msg), msg);
             string dataFile = msg.Trim();
             Assert.Equal("FCD_DESKTOP_SYSTEMPERFORMANCE_1.DAT", dataFile);
