@@ -15,7 +15,7 @@ namespace GarriVel.GalraLix.Editor
     public delegate void IndependentLedClickedEventHandler();
 
     /// <summary>
-    /// The LED map of the selected model: the model's canvas of 010 (&lt;Model&gt;Canvas, its LED
+    /// The LED map of the selected model: the model's canvas of CyberelGalraLixModelResources (&lt;Model&gt;Canvas, its LED
     /// shapes named as the zones' LEDs, mask&lt;n&gt; over led&lt;n&gt;), or for a model without one a row
     /// of LED squares. Paints the zones' colours, marks the selected zones and reports the clicked
     /// group, or the keypad LED (the shapes named keypad…).

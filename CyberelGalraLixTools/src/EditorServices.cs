@@ -36,7 +36,7 @@ namespace GarriVel.GalraLix.Tools
         }
     }
 
-    /// <summary>A model's picture (the embedded &lt;Model&gt;.Thumb.png of 010); null when it has none.</summary>
+    /// <summary>A model's picture (the embedded &lt;Model&gt;.Thumb.png of CyberelGalraLixModelResources); null when it has none.</summary>
     public static class ThumbReader
     {
         public static ImageSource GetThumbImage(string model)
@@ -167,7 +167,7 @@ namespace GarriVel.GalraLix.Tools.Classes
         }
     }
 
-    /// <summary>Starts what the editor needs, when not running: the service controller, then the lighting controller (020's launcher).</summary>
+    /// <summary>Starts what the editor needs, when not running: the service controller, then the lighting controller (GarriVel.CommandCenter.Tools's launcher).</summary>
     public static class GalraLixRequiredAppLauncherClass
     {
         public static void LaunchRequiredApplication()

@@ -7,7 +7,7 @@ using GarriVel.GalraLix.ModelResources;
 namespace GarriVel.GalraLix.Tools
 {
     /// <summary>
-    /// A model's settings, from its model data (010); a model without data supports nothing and
+    /// A model's settings, from its model data (CyberelGalraLixModelResources); a model without data supports nothing and
     /// keeps full brightness.
     /// </summary>
     public class ModelSettings

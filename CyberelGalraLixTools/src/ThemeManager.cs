@@ -152,7 +152,7 @@ namespace GarriVel.GalraLix.Tools
 
         /// <summary>
         /// A basic theme for the present devices: for each, one Regular visualization holding its
-        /// model's zones (010's SystemLeds data), each zone one colour action.
+        /// model's zones (CyberelGalraLixModelResources's SystemLeds data), each zone one colour action.
         /// </summary>
         private bool createBasicTheme(string color)
         {
@@ -182,7 +182,7 @@ namespace GarriVel.GalraLix.Tools
             return deviceId > 0;
         }
 
-        /// <summary>The model's zones (010's SystemLeds data) with no action; null for a model without data.</summary>
+        /// <summary>The model's zones (CyberelGalraLixModelResources's SystemLeds data) with no action; null for a model without data.</summary>
         public Zones GetDefaultZones(string model)
         {
             MemoryStream leds = ModelDataReader.Instance.ReadSystemLedsContent(model);

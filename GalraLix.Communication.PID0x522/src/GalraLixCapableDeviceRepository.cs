@@ -3,7 +3,7 @@ using GarriVel.MasterIOBoard.Communication;
 namespace GarriVel.GalraLix.Communication.PID0x522.Classes
 {
     /// <summary>
-    /// The 0x522 lighting device: 002's controllers over the board's API, with this assembly's
+    /// The 0x522 lighting device: GalraLix.Communication.PID0x518's controllers over the board's API, with this assembly's
     /// firmware upgrader.
     /// </summary>
     public class GalraLixCapableDeviceRepository

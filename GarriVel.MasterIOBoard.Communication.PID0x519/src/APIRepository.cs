@@ -1,7 +1,7 @@
 namespace GarriVel.MasterIOBoard.Communication.PID0x519
 {
     /// <summary>
-    /// The board API of the thermal board of 014: 007's API for product ID 0x519.
+    /// The board API of the thermal board of GarriVel.ThermalControls.Communication.PID0x519: GarriVel.MasterIOBoard.Communication.PID0x513's API for product ID 0x519.
     /// </summary>
     public class APIRepository : PID0x513.APIRepository
     {

@@ -3,7 +3,7 @@ using System;
 namespace GarriVel.MasterIOBoard.Communication
 {
     /// <summary>
-    /// The whole board API; 014 uses it directly and 038 casts it to the parts below.
+    /// The whole board API; GarriVel.ThermalControls.Communication.PID0x519 uses it directly and GarriVel.ThermalControls.Communication.PID0x513 casts it to the parts below.
     /// </summary>
     public interface API : LightsAPI, USBAPI, ThermalAPI, VentingAPI, AutomaticDoorAPI, FanCurveAPI
     {
@@ -74,7 +74,7 @@ namespace GarriVel.MasterIOBoard.Communication
     }
 
     /// <summary>
-    /// What a device's base class (019, GalraLix.Communication.Core) asks of the board connection.
+    /// What a device's base class (GarriVel.ThermalControls.Communication.Core, GalraLix.Communication.Core) asks of the board connection.
     /// Made by Core.ObjectFactory.NewConnectionController.
     /// </summary>
     public interface ConnectionController : IDisposable

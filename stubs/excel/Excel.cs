@@ -1,6 +1,6 @@
 /*
  * Stand-in for Excel (the Excel.Application COM server) and its interop assembly
- * Microsoft.Office.Interop.Excel, with the types and members the fan-curve tools (035) call:
+ * Microsoft.Office.Interop.Excel, with the types and members the fan-curve tools (FanCurveToolsDomain) call:
  * Application (Workbooks, Quit), Workbooks (Open, Close), Workbook (Sheets, Close), Sheets (Count,
  * [index]), Worksheet (Name, Cells) and Range ([row, column], Cells, Value2). Open reads the real
  * .xlsx (or .xls) workbook through the ExcelDataReader package; Value2 gives a cell's value as

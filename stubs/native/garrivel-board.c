@@ -1,12 +1,12 @@
 /*
  * Stand-in for the USB boards (VID 0x187C) and the Windows calls that reach them: hid.dll,
  * setupapi.dll and the kernel32.dll file calls (CreateFile, ReadFile, WriteFile, CloseHandle) of
- * 007's Hid. Built into libgarrivel-board.so (stubs/Stubs.csproj) and mapped in place of those DLLs by the dllmap of
+ * GarriVel.MasterIOBoard.Communication.PID0x513's Hid. Built into libgarrivel-board.so (stubs/Stubs.csproj) and mapped in place of those DLLs by the dllmap of
  * GarriVel.MasterIOBoard.Communication.PID0x513.dll.config.
  *
  * Each board keeps its state (status, chassis, thermal configuration, fan mode and duties,
  * vents, door, data blocks, model, firmware, flash while in the bootloader) and answers the
- * reports 007 sends. Every report received is appended to the log file named by
+ * reports GarriVel.MasterIOBoard.Communication.PID0x513 sends. Every report received is appended to the log file named by
  * GARRIVEL_BOARD_LOG (default /tmp/garrivel-board.log), one line each: the board's product ID as
  * it shows, "out" (HidD_SetOutputReport) or "write" (WriteFile, bootloader), and the bytes in hex.
  *
@@ -152,7 +152,7 @@ static void log_report(const board *b, const char *kind, const uint8_t *data, in
     fclose(f);
 }
 
-/* The bootloader's CRC: reflected CCITT (0x8408) from 0, as 007's BootloaderCommunication. */
+/* The bootloader's CRC: reflected CCITT (0x8408) from 0, as GarriVel.MasterIOBoard.Communication.PID0x513's BootloaderCommunication. */
 static uint16_t crc16(const uint8_t *data, int length, uint16_t crc)
 {
     for (int i = 0; i < length; i++) {

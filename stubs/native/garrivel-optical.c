@@ -1,6 +1,6 @@
 /*
  * Stand-in for the optical filter driver \\.\AWOPFilterDriver and the kernel32.dll calls that
- * reach it (CreateFile, DeviceIoControl, CancelIoEx, GetOverlappedResult, CloseHandle) from 022's
+ * reach it (CreateFile, DeviceIoControl, CancelIoEx, GetOverlappedResult, CloseHandle) from GarriVel.ThermalControls.OpticalDriver's
  * OpticalFilterDriver. Built into libgarrivel-optical.so (stubs/Stubs.csproj) and mapped in place
  * of kernel32.dll by the dllmap of GarriVel.ThermalControls.OpticalDriver.dll.config.
  *

@@ -3,7 +3,7 @@
    performance, Power saver) with a small set of subgroups and settings, lets them be copied,
    renamed, deleted, edited and activated, and keeps them while the process runs. The battery
    state is read from Linux's /sys/class/power_supply (or the folder $POWRPROF_POWER_SUPPLY). It also
-   answers user32.dll's power-setting registrations for 016's settings watcher. */
+   answers user32.dll's power-setting registrations for GarriVel.AlienFusion.Domain.impl's settings watcher. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -370,7 +370,7 @@ int32_t CallNtPowerInformation(int level, void *input, DWORD inputLength, void *
     return 0;
 }
 
-/* user32.dll's power-setting registrations, which 016's settings watcher makes for its window: a
+/* user32.dll's power-setting registrations, which GarriVel.AlienFusion.Domain.impl's settings watcher makes for its window: a
    handle for each, until it is unregistered. No notification is broadcast here. */
 #define MAX_REGISTRATIONS 64
 static struct { void *window; GUID setting; int used; } registrations[MAX_REGISTRATIONS];

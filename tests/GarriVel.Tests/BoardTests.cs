@@ -48,7 +48,7 @@ namespace GarriVel.Tests {
     }
 
     /// <summary>
-    /// The board API of 007 as the programs build it (APIRepository.Instance), against the board
+    /// The board API of GarriVel.MasterIOBoard.Communication.PID0x513 as the programs build it (APIRepository.Instance), against the board
     /// stand-in of stubs/native, whose log shows every report the board received.
     /// </summary>
     /// <summary>The 0x513 board's API, disposed after the tests so that its watcher thread ends.</summary>

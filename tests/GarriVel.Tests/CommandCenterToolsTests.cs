@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using Xunit;
 
 namespace GarriVel.Tests {
-    /// <summary>020's rules: UI mode, model verification against the registry, image names.</summary>
+    /// <summary>GarriVel.CommandCenter.Tools's rules: UI mode, model verification against the registry, image names.</summary>
     public class CommandCenterToolsTests {
         readonly string path = @"GarriVelTests\" + Guid.NewGuid().ToString("N");
 

@@ -9,7 +9,7 @@ using Xunit;
 namespace GarriVel.Tests
 {
     /// <summary>
-    /// The fan-curve tools (035) as the README's example calls them: the example workbook, read
+    /// The fan-curve tools (FanCurveToolsDomain) as the README's example calls them: the example workbook, read
     /// through the Excel stand-in, becomes a .dat file that is validated against the board and
     /// written to it. The 0x513 board reports a desktop chassis meanwhile, in an AppDomain of its own
     /// (see ThermalTests).
@@ -21,7 +21,7 @@ namespace GarriVel.Tests
     }
 
     /// <summary>
-    /// Runs a scenario of a BoardScenarios class in an AppDomain of its own (007's Hid keeps one
+    /// Runs a scenario of a BoardScenarios class in an AppDomain of its own (GarriVel.MasterIOBoard.Communication.PID0x513's Hid keeps one
     /// board per AppDomain), while the 0x513 board reports a desktop chassis with the thermal
     /// configuration SystemPerformance + CoolOrQuiet. The domain is released, not unloaded, as in
     /// ThermalTests; the scenario gives its failure as text.

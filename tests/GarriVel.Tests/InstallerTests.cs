@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GarriVel.Tests {
     /// <summary>
-    /// 018, 030, 034, 036 run with this machine's gacutil folder (Mono's) as the support folder and an
+    /// InstallServiceAndCOMforAlienFusion, UninstallServiceAndCOM, InstallServiceAndCOM, UninstallServiceAndCOMforAlienFusion run with this machine's gacutil folder (Mono's) as the support folder and an
     /// empty target folder, in the argument form their code parses: #&lt;char&gt;&lt;support&gt;#&lt;char&gt;&lt;target&gt;.
     /// regasm and InstallUtil stay at their fixed Windows paths, so they cannot start here.
     /// </summary>

@@ -4,7 +4,7 @@ using Microsoft.Win32;
 using Xunit;
 
 namespace GarriVel.Tests {
-    /// <summary>017 through its COM interface, over the MDDL stand-in (state from GARRIVEL_MDDL_KB/SM).</summary>
+    /// <summary>GarriVel.Tools.CCMadDog.COM through its COM interface, over the MDDL stand-in (state from GARRIVEL_MDDL_KB/SM).</summary>
     public class KeyboardStateTests {
         const string Cyberel = @"Software\Cyberel";
 

@@ -17,7 +17,7 @@ using static GarriVel.Tests.KeypadRig;
 
 namespace GarriVel.Tests {
     /// <summary>
-    /// The keypad controller (021) and domain (031) in this process, as the controller joins them:
+    /// The keypad controller (CyberelTactXMacroController) and domain (GarriVel.Keypad.Domain) in this process, as the controller joins them:
     /// the profile lives in a folder of its own, the keypad's reports go in through the user32
     /// stand-in and the keys it plays come out of its log.
     /// </summary>

@@ -12,9 +12,9 @@ using ObjectFactory = GarriVel.GalraLix.Tools.Classes.ObjectFactory;
 namespace GarriVel.Tests
 {
     /// <summary>
-    /// The lighting editor's theme logic (009's EditorManagement, as its page calls it) on the
+    /// The lighting editor's theme logic (CyberelGalraLixEditor's EditorManagement, as its page calls it) on the
     /// board stand-in's devices (the 0x513 Area-51 mainboard and the 0x518 keypad board), read
-    /// back by the controller's theme manager (024). WPF's colours come from stubs/wpf.
+    /// back by the controller's theme manager (CyberelGalraLixController). WPF's colours come from stubs/wpf.
     /// </summary>
     [Collection("Lighting")]
     public class LightingEditorTests : IDisposable

@@ -18,7 +18,7 @@ using Xunit;
 namespace GarriVel.Tests
 {
     /// <summary>
-    /// The lighting controller (024) on CyberelGalraLixTools: its LightsZoneController sends what
+    /// The lighting controller (CyberelGalraLixController) on CyberelGalraLixTools: its LightsZoneController sends what
     /// it would give the boards to Sent instead. The devices are the board stand-in's (0x513, an
     /// Area-51 mainboard, and 0x518); the theme is a temporary .ath made active for the test.
     /// </summary>

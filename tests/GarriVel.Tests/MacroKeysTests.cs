@@ -22,7 +22,7 @@ using static GarriVel.Tests.KeypadRig;
 
 namespace GarriVel.Tests {
     /// <summary>
-    /// The Macro Keys page's controller (011) over the profile the keypad controller (021) reads,
+    /// The Macro Keys page's controller (GarriVel.Keypad) over the profile the keypad controller (CyberelTactXMacroController) reads,
     /// in this process as KeypadRig joins them. WPF does not run here: the page's classes name
     /// WPF's Window in their signatures only, so a bare Window type is handed to Mono in place of
     /// PresentationFramework, and the dialogs' presenters are replaced by what their OK gives.

@@ -118,7 +118,7 @@ namespace GarriVel.Tests {
                 run.Get<MacroRecordingSynchronizerClient>("MacroRecordingSynchronizer_SERVER").StartRecording();
                 Assert.True(started.WaitOne(5000));
 
-                // The keypad colour, sent as 002 does it, reaches the board from the service's process.
+                // The keypad colour, sent as GalraLix.Communication.PID0x518 does it, reaches the board from the service's process.
                 var device = (KeypadColorController)new GalraLix.Communication.PID0x518.Classes.ObjectFactory().NewGalraLixCapableDevice();
                 var green = new List<byte[]> { new byte[] { 0, 0x83, 1, 0, 0, 0, 0, 0xFF, 0, 0, 0, 0 } };
                 Assert.True(device.SetRealTimeColor(GalraLix.Communication.Core.ObjectFactory.NewVisualizationData(ResetModifiers.LEDON, 0, false, green)));
@@ -162,7 +162,7 @@ namespace GarriVel.Tests {
         [Fact]
         public void OnAProTheThermalMonitorReadsTheBoardAndTheWatcherReportsLaunches() {
             using (var run = new ServiceControllerRun("Pro")) {
-                // The board opened through the service, as 038 does, is the one its monitor reads.
+                // The board opened through the service, as GarriVel.ThermalControls.Communication.PID0x513 does, is the one its monitor reads.
                 API board = run.Get<MasterIOBoard.Communication.PID0x513.APIRepository>("APIRepository_0513_SERVER").Instance;
                 Assert.Equal("Ready", board.OpenDevice().ToString());
                 var monitor = run.Get<ThermalMonitor>("ThermalMonitor_SERVER");

@@ -12,7 +12,7 @@ using Xunit;
 namespace GarriVel.Tests
 {
     /// <summary>
-    /// The thermal controller's start (033) without its windows, against the 0x513 board stand-in:
+    /// The thermal controller's start (ThermalController) without its windows, against the 0x513 board stand-in:
     /// the active profile reaches the board at start and again when the plug-in asks for it.
     /// </summary>
     public class ThermalControllerTests
@@ -20,7 +20,7 @@ namespace GarriVel.Tests
         [Fact] public void The_start_applies_the_active_profile_and_a_refresh_event_applies_it_again() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.StartAndRefresh)); }
         [Fact] public void The_start_drops_profiles_of_another_configuration_and_falls_back_to_default() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.OtherConfigurationDropped)); }
 
-        // Run in a domain of its own too: after the scenarios' domains, Mono may fail to bind 033's members in the test's own.
+        // Run in a domain of its own too: after the scenarios' domains, Mono may fail to bind ThermalController's members in the test's own.
         [Fact] public void Gadgets_stored_in_the_registry_are_added_and_removed() { DesktopBoardDomain.Run<ThermalControllerScenarios>(nameof(ThermalControllerScenarios.GadgetsAddedAndRemoved)); }
     }
 

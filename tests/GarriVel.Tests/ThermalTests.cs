@@ -22,9 +22,9 @@ using Xunit;
 namespace GarriVel.Tests
 {
     /// <summary>
-    /// The thermal domain (032) as the plug-in and the controller join it, against the 0x513 board
+    /// The thermal domain (ThermalControls.Domain) as the plug-in and the controller join it, against the 0x513 board
     /// stand-in set up as a desktop chassis (vents) with the thermal configuration SystemPerformance
-    /// + CoolOrQuiet. 007's Hid keeps one board per AppDomain, so the scenarios run in an AppDomain
+    /// + CoolOrQuiet. GarriVel.MasterIOBoard.Communication.PID0x513's Hid keeps one board per AppDomain, so the scenarios run in an AppDomain
     /// of their own, started as the controller starts and stopped at the end (not unloaded: Mono
     /// then fails to bind the board API in the test's own domain).
     /// </summary>
@@ -50,7 +50,7 @@ namespace GarriVel.Tests
         [Fact] public void Only_profiles_of_the_boards_configuration_are_verified() { domain.Run(nameof(ThermalScenarios.Verified)); }
 
         /// <summary>
-        /// 014's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own
+        /// GarriVel.ThermalControls.Communication.PID0x519's fan-curve upgrade on the 0x519 board, plugged in for it, in an AppDomain of its own
         /// where nothing else opens a board.
         /// </summary>
         [Fact]

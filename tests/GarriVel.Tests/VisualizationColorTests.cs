@@ -3,7 +3,7 @@ using Microsoft.Win32;
 using Xunit;
 
 namespace GarriVel.Tests {
-    /// <summary>005: the zone colours the visualization dialog reads and writes per media-player plug-in.</summary>
+    /// <summary>CalbeTo: the zone colours the visualization dialog reads and writes per media-player plug-in.</summary>
     public class VisualizationColorTests {
         const string Root = @"Software\Cyberel\WiTunesPlugin";
 

@@ -6,7 +6,7 @@ using GarriVel.GalraLix.Tools;
 
 namespace GarriVel.GalraLix.Controller.Classes
 {
-    /// <summary>Tells the editor (009) what the controller did, through the named events it waits on.</summary>
+    /// <summary>Tells the editor (CyberelGalraLixEditor) what the controller did, through the named events it waits on.</summary>
     public class ControllerStatusEventManager
     {
         public void Loaded()
@@ -20,7 +20,7 @@ namespace GarriVel.GalraLix.Controller.Classes
         }
     }
 
-    /// <summary>The controller's one tray icon (020's TrayIcon).</summary>
+    /// <summary>The controller's one tray icon (GarriVel.CommandCenter.Tools's TrayIcon).</summary>
     public static class GalraLixTrayIcon
     {
         private static readonly TrayIcon icon = new TrayIcon { BalloonTipTitle = GalraLix.Tools.ApplicationSettings.ProductName };

@@ -5,7 +5,7 @@ using GarriVel.MasterIOBoard.Communication;
 
 namespace GarriVel.GalraLix.Tools.Classes
 {
-    /// <summary>The device repository on the device discovery (004).</summary>
+    /// <summary>The device repository on the device discovery (GalraLix.DeviceDiscovery).</summary>
     public class GalraLixDeviceRepositoryClass : GalraLixDeviceRepository
     {
         private readonly GalraLixDeviceDiscovery discovery;

@@ -3,7 +3,7 @@ using GarriVel.MasterIOBoard.Communication;
 namespace GarriVel.GalraLix.Communication.Core.Classes
 {
     /// <summary>
-    /// A lighting device on one of the boards that have no driver of their own beside 002's
+    /// A lighting device on one of the boards that have no driver of their own beside GalraLix.Communication.PID0x518's
     /// controllers (0x511 ... 0x522, XPS). A mainboard's model is the computer's: the one the
     /// installer recorded, else WMI's, written without spaces or dashes as the model data names
     /// it ("Area-51" is Area51).

@@ -11,7 +11,7 @@ namespace GarriVel.Keypad.Classes
 {
     /// <summary>
     /// The plug-in page's controller over the shared profile manager, the one the keypad
-    /// controller (021) reads: each assignment, macro change or mode change goes to it and is
+    /// controller (CyberelTactXMacroController) reads: each assignment, macro change or mode change goes to it and is
     /// saved there; its mode changes come back as RefreshView.
     /// </summary>
     public class ApplicationControllerClass : ApplicationController

@@ -2,7 +2,7 @@ namespace GarriVel.MasterIOBoard.Communication.Core
 {
     /// <summary>
     /// The protocol's command bytes (byte 1 of an output report) and their sub-commands. Get
-    /// Status is 0x06 and USB reboot 0x0C (written as numbers in 007).
+    /// Status is 0x06 and USB reboot 0x0C (written as numbers in GarriVel.MasterIOBoard.Communication.PID0x513).
     /// </summary>
     public static class DataTypes
     {

@@ -1,7 +1,7 @@
 namespace GarriVel.TouchPad.Domain.Classes
 {
     /// <summary>
-    /// 032's ordered queue of pending commands, at most one per setting, with the touch pad's
+    /// ThermalControls.Domain's ordered queue of pending commands, at most one per setting, with the touch pad's
     /// names for adding and clearing.
     /// </summary>
     public class CommandContainerClass : ThermalControls.Domain.Classes.CommandContainerClass, CommandContainer
