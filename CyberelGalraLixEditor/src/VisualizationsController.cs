@@ -186,7 +186,7 @@ namespace GarriVel.GalraLix.Editor
 			if (!syncMode)
 			{
 				// Deleting the Application branch
-				branches.Branches[2].Visualizations.Remove(selectedItem);
+				branches.Branches[(int)BranchType.Applications].Visualizations.Remove(selectedItem);
 				editorManagement.RemoveVisualization(selectedItem);
 				return;
 			}
@@ -201,7 +201,7 @@ namespace GarriVel.GalraLix.Editor
 			if (editorManagement.CurrentDeviceID == deviceID)
 			{
 				// Deleting the Application branch
-				branches.Branches[2].Visualizations.Remove(item);
+				branches.Branches[(int)BranchType.Applications].Visualizations.Remove(item);
 			}
 
 			// Removal goes by model and name, so each device drops its own entry with the same
