@@ -33,8 +33,8 @@ namespace GarriVel.Keypad.Domain.Classes.Repositories
 			try
 			{
 				// Create a custom channel that will use the binary formatter
-				var armor = new BinaryClientFormatterSinkProvider();
-				var binaryChannel = new TcpClientChannel("KeypadProfileManager_tcp_" + DateTime.Now.Ticks, armor);
+				var clientProvider = new BinaryClientFormatterSinkProvider();
+				var binaryChannel = new TcpClientChannel("KeypadProfileManager_tcp_" + DateTime.Now.Ticks, clientProvider);
 
 				// Register our custom channel.
 				ChannelServices.RegisterChannel(binaryChannel, false);
