@@ -168,8 +168,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             // assumed once the send works.
             if (Command == BL_ExitBootload) // Early quit if this is exit bootloader mode.
             {
-                // Zero here is COMMAND_SUCCESS.
-                BLR_CommandStatus = 0;
+                BLR_CommandStatus = COMMAND_SUCCESS;
                 return flag;
             }
 
@@ -766,7 +765,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             if (BLR_CommandStatus != COMMAND_SUCCESS)
                 return false;
             // This for statement depends on if we retain 1st PageToLoad must be 0x09
-            for (byte i = 9; i < PageToLoad; i++)
+            for (byte i = APP_START_PAGE; i < PageToLoad; i++)
             {
                 ushort CurrentProgPageAddress;
 
@@ -792,11 +791,11 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                         byte state = Send_BL_WriteBytes((ushort)(CurrentProgPageAddress + j), 50);
                         // Any non-zero result (fail, CRC failed, flash enabled or protected)
                         // aborts the upgrade right away and leaves the device in bootloader mode.
-                        if (state != 0) return false;           // Problem send byte
+                        if (state != COMMAND_SUCCESS) return false;           // Problem send byte
                     }
 
                     byte result = Send_BL_WriteBytes((ushort)(CurrentProgPageAddress + 500), 12);
-                    if (result != 0) return false;              // Problem send byte
+                    if (result != COMMAND_SUCCESS) return false;              // Problem send byte
 
                     /*	Ensure bytes were written correctly; check CRC of the whole page
                         for V2.20 CRC_Update bootloader.
@@ -908,7 +907,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             Parameters[1] = 0x00;
 
             IntPtr hHandle = hid.GetDeviceHandle();
-            for (byte i = 9; i < myPageUsed; i++)                       // Pages start from 0x0009 (4608_DEC)
+            for (byte i = APP_START_PAGE; i < myPageUsed; i++)                       // Pages start from 0x0009 (4608_DEC)
             {
                  if (PageFlags[i] != 0)                              // If reached some page with data, then..
                 {                                                   // Make the CRC... This calculation needs to be inside the loop..
@@ -916,7 +915,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
 
                     // One running CRC covers every flagged page in ascending order. The device
                     // must accumulate the same pages in the same order for the values to match.
-                    for (ushort ConsecutiveBytes = 0; ConsecutiveBytes < 512; ConsecutiveBytes++)
+                    for (ushort ConsecutiveBytes = 0; ConsecutiveBytes < PAGE_SIZE; ConsecutiveBytes++)
                     {
                         byte getByte = MemoryImage[CurrentProgPageAddress + ConsecutiveBytes];
                         CalculatedCRC = UpdateCRC(CalculatedCRC, getByte);
