@@ -612,10 +612,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_ErasePage, BL_ErasePage_Size, BytesRead);
-            byte EraseStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
-            if (EraseStatus != COMMAND_SUCCESS)
-                BLR_CommandStatus = EraseStatus;
 
             // The device status is returned only when flash was locked again afterwards. Otherwise
             // the result is reported as protected.
@@ -646,10 +643,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteValidation, BL_WriteValidation_Size, BytesRead);
-            byte ValidationStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
-            if (ValidationStatus != COMMAND_SUCCESS)
-                BLR_CommandStatus = ValidationStatus;
 
             // COMMAND_FLASH_ENABLED (0x80) is non-zero, so a failed re-lock reads as a failure to
             // callers that test against 0.
@@ -688,10 +682,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             hHandle = hid.GetDeviceHandle();
 
             SendBootloadCommand(hHandle, BL_WriteBytes, (byte)(BL_WriteBytes_Size + BytesToWrite), BytesRead);
-            byte WriteStatus = BLR_CommandStatus;
             WriteProtectFlashMemory();
-            if (WriteStatus != COMMAND_SUCCESS)
-                BLR_CommandStatus = WriteStatus;
 
             if (!FlashWriteProtected) return COMMAND_FLASH_ENABLED;
 
@@ -812,9 +803,11 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
         }
 
 
-        // Re-enables flash write protection
+        // Re-enables flash write protection. A failure of the command sent before it stays in
+        // BLR_CommandStatus rather than being overwritten by the lock's reply.
         void WriteProtectFlashMemory()
         {
+            byte commandStatus = BLR_CommandStatus;
             byte[] BytesRead = new byte[2];
             // Zero key codes lock flash again. FLASH_KEY0 and FLASH_KEY1 unlock it.
             BytesRead[0] = 0x00;
@@ -827,6 +820,8 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
             bool bResult = SendBootloadCommand(hHandle, BL_SetFlashKeyCodes, BL_SetFlashKeyCodes_Size, BytesRead);
             if (bResult == true)
                 FlashWriteProtected = true;
+            if (commandStatus != COMMAND_SUCCESS)
+                BLR_CommandStatus = commandStatus;
         }
 
         // Removes flash write protection
