@@ -568,14 +568,9 @@ namespace GarriVel.GalraLix.Controller
             continueWatching = true;
             while (continueWatching)
             {
-                // Retries only when nothing has switched the lights off on purpose. User disable,
-                // event disable, go-dark (which sets DisabledByUser) and suspend all hold it back.
-                if (!monitoringEnabled && !DisabledByUser && !DisabledByEvent && !s3ModeInProgress)
-                {
-                    // Enabling touches the menu and tray, so it runs on the UI thread, which
-                    // checks the flags again before acting.
-                    BeginInvoke(new MethodInvoker(watchDogTryEnable));
-                }
+                // Enabling touches the menu and tray, so it runs on the UI thread, which decides
+                // there whether to retry.
+                BeginInvoke(new MethodInvoker(watchDogTryEnable));
 
                 // Nothing else holds this event, so WaitOne always runs the full 15 seconds. Join
                 // in closingApplication can therefore wait up to that long before the loop sees
@@ -589,6 +584,8 @@ namespace GarriVel.GalraLix.Controller
         
         private void watchDogTryEnable()
         {
+            // Retries only when nothing has switched the lights off on purpose. User disable,
+            // event disable, go-dark (which sets DisabledByUser) and suspend all hold it back.
             if (!continueWatching || monitoringEnabled || DisabledByUser || DisabledByEvent || s3ModeInProgress)
             {
                 return;
