@@ -134,8 +134,7 @@ namespace GarriVel.GalraLix.Editor
                             // target's full path. For example, target "C:\Apps\tool.exe" gives
                             // "C:\Apps\tool.exe".
                             string name_ = Path.GetFileNameWithoutExtension(sh.ShortCutFile);
-                            string shortcutfile = path;
-                            _children.Add(new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, shortcutfile));
+                            _children.Add(new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, path));
                         }
                     }
                 }

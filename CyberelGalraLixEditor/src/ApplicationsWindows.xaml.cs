@@ -187,8 +187,7 @@ namespace GarriVel.GalraLix.Editor
                 string name_ = Path.GetFileNameWithoutExtension(dialog.FileName);
                 // The whole chosen path is kept. For example, "C:\Program Files\Tool\tool.exe"
                 // gives Name "tool" and FullPath "C:\Program Files\Tool\tool.exe".
-                string shortcutfile = dialog.FileName;
-                ApplicationTreeNode newItem = new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, shortcutfile);
+                ApplicationTreeNode newItem = new ApplicationTreeNode(ApplictionTreeNodeType.File, name_, dialog.FileName);
                 // The node is added at the top level, and the sorted view places it.
                 _forest.Add(newItem);
                 // The container may not be generated yet, so focus is skipped when it is null.

@@ -119,8 +119,7 @@ namespace GarriVel.GalraLix.Editor
 			}
 
 			// Only zones in _zones are looked up; _zoneViews is keyed by ZoneID.
-			int idx = _zones.IndexOf(zone);
-			if (idx == -1)
+			if (!_zones.Contains(zone))
 			{
 				return false;
 			}
