@@ -316,15 +316,14 @@ namespace GarriVel.GalraLix.Editor
         {
             clipboardHelper = new ClipboardHelperClass();
 
-            // Class bindings apply to every instance of this control; the handlers act on the
-            // instance the command was routed to.
-            CommandManager.RegisterClassCommandBinding(typeof(ZonesActionsControl),
+            // Each instance binds the commands to its own handlers.
+            CommandBindings.Add(
                 new CommandBinding(ApplicationCommands.Cut, onExecutedCut, onCanExecuteCut));
 
-            CommandManager.RegisterClassCommandBinding(typeof(ZonesActionsControl),
+            CommandBindings.Add(
                 new CommandBinding(ApplicationCommands.Copy, onExecutedCopy, onCanExecuteCopy));
 
-            CommandManager.RegisterClassCommandBinding(typeof(ZonesActionsControl),
+            CommandBindings.Add(
                 new CommandBinding(ApplicationCommands.Paste, onExecutedPaste, onCanExecutePaste));
         }
 
