@@ -347,6 +347,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                         UInt32 nRet = GetLastError();
 
                         // No more items were found, so we're finished
+                        SetupDiDestroyDeviceInfoList(hDevInfo);
                         return false;
                     }
                     nIndex++;
@@ -389,6 +390,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                         }
                     }
                 }
+                SetupDiDestroyDeviceInfoList(hDevInfo);
             }
             catch
             { }
@@ -719,6 +721,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                 if (!bLoop)
                 {
                     // No more items were found, so we're finished
+                    SetupDiDestroyDeviceInfoList(hDevInfo);
                     return 0;
                 }
                 nIndex++;
@@ -751,6 +754,7 @@ namespace GarriVel.MasterIOBoard.Communication.PID0x513
                     }
                 }
             }
+            SetupDiDestroyDeviceInfoList(hDevInfo);
             return productId;
         }
 

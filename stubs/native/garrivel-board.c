@@ -15,7 +15,8 @@
  * XPS_SFF9010); GARRIVEL_BOARD_THERMAL, the thermal configuration nibble (default 1);
  * GARRIVEL_BOARD_FIRMWARE, the firmware version (default 102). GarriVelBoardPlug(pid, plugged)
  * plugs a board in or out while running; GarriVelBoardList gives the plugged ones to the WMI
- * stand-in. GarriVelBoardSet(pid, chassis, thermal) changes what a board reports.
+ * stand-in. GarriVelBoardSet(pid, chassis, thermal) changes what a board reports;
+ * GarriVelBoardOpenLists counts the SetupAPI device lists not freed yet.
  */
 #define _GNU_SOURCE
 #include <pthread.h>
@@ -64,7 +65,7 @@ typedef struct {
  * its own). */
 typedef struct {
     pthread_mutex_t lock;
-    int board_count, plugged_read;
+    int board_count, plugged_read, open_lists;
     board boards[MAX_BOARDS];
 } machine;
 
@@ -327,6 +328,9 @@ int GarriVelBoardList(uint16_t *pids, int max)
     return n;
 }
 
+/* How many device lists SetupDiGetClassDevsA gave that SetupDiDestroyDeviceInfoList has not freed. */
+int GarriVelBoardOpenLists(void) { return shared()->open_lists; }
+
 /* ---- hid.dll ---- */
 
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
@@ -373,6 +377,7 @@ void *SetupDiGetClassDevsA(GUID *guid, void *enumerator, void *parent, uint32_t 
     (void)guid; (void)enumerator; (void)parent; (void)flags;
     pthread_mutex_lock(&lock);
     read_plugged_boards();
+    shared()->open_lists++;
     pthread_mutex_unlock(&lock);
     return DEVINFO_HANDLE;
 }
@@ -411,7 +416,14 @@ int SetupDiGetDeviceInterfaceDetailW(void *set, SP_DEVICE_INTERFACE_DATA *data, 
 }
 
 int SetupDiGetDeviceRegistryPropertyA(void) { return 0; }
-int SetupDiDestroyDeviceInfoList(void *set) { (void)set; return 1; }
+int SetupDiDestroyDeviceInfoList(void *set)
+{
+    pthread_mutex_lock(&lock);
+    int ok = set == DEVINFO_HANDLE && shared()->open_lists > 0;
+    if (ok) shared()->open_lists--;
+    pthread_mutex_unlock(&lock);
+    return ok;
+}
 
 /* ---- kernel32.dll file calls on a board's path ---- */
 
