@@ -45,7 +45,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
                 {
                     InitThermalConfiguration();
                 }
-                return thermalConfiguration.Value;
+                return thermalConfiguration ?? ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED;
 	        }
         }
 
@@ -65,8 +65,9 @@ namespace GarriVel.ThermalControls.Communication.PID0x513
 
 	    private void InitThermalConfiguration() {
 	        thermalConfiguration = PersistentDataReader.ReadThermalConfigurationFromBoard();
+	        // A failed read is not kept, so the next one asks the board again.
 	        if (thermalConfiguration == ThermalConfiguration.ERROR) {
-	            thermalConfiguration = ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED;
+	            thermalConfiguration = null;
 	        }
 	     }
 

@@ -56,7 +56,7 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                     initThermalConfiguration();
                 }
                 if (!thermalConfiguration.HasValue) {
-                    return ThermalConfiguration.ERROR;
+                    return ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED;
                 }
                 return thermalConfiguration.Value; } 
         }        
@@ -64,10 +64,11 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
         private void initThermalConfiguration() {
             thermalConfiguration = PersistentDataReader.ReadThermalConfigurationFromBoard();
 
+            // A failed read is not kept, so the next one asks the board again.
             if (thermalConfiguration == ThermalConfiguration.ERROR &&
                 thermalConfiguration != null)
             {
-                thermalConfiguration = ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED;
+                thermalConfiguration = null;
             }
         }
         
@@ -84,8 +85,9 @@ namespace GarriVel.ThermalControls.Communication.PID0x519.Classes
                     ChassisType.AIO.ToString().ToLower()
                 });
 
-
-                return supportedModels.Exists(x => x == Model.ToLower());
+                // The model is fixed; the board reports the chassis type.
+                string chassisType;
+                return ReadModelFromBoard(out chassisType) && supportedModels.Exists(x => x == chassisType.ToLower());
             }
         }
         

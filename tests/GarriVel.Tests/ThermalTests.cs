@@ -58,6 +58,12 @@ namespace GarriVel.Tests
         {
             ThermalDomain.Isolated(nameof(ThermalScenarios.FanCurveUpgrade), () => ThermalBoards.Plug(0x519, 1), () => ThermalBoards.Plug(0x519, 0));
         }
+
+        [Fact]
+        public void The_0x519_chassis_vents_by_the_chassis_type_its_board_reports_and_reads_its_configuration_again_after_a_failed_read()
+        {
+            ThermalDomain.Isolated(nameof(ThermalScenarios.Chassis0x519), () => ThermalBoards.Plug(0x519, 1), () => ThermalBoards.Plug(0x519, 0));
+        }
     }
 
     /// <summary>
@@ -378,6 +384,23 @@ namespace GarriVel.Tests
             Assert.True(device.WriteFanCurve());
             Assert.Contains(ThermalBoards.Sent(mark, "0519"), r => r == "02 07 0A 14 1E 28 32 3C 46");
             Assert.Equal(7, device.GetFanCurveVersion());
+        }
+
+        public void Chassis0x519()
+        {
+            var device = GarriVel.ThermalControls.Communication.PID0x519.Classes.ThermalControlsCapableDeviceRepository.Instance;
+            ThermalBoards.Set(0x519, 2, 5);
+            Assert.True(device.SupportsVenting);
+            ThermalBoards.Set(0x519, 4, 5);
+            Assert.False(device.SupportsVenting);
+
+            // The read fails while the reader has no board API.
+            var reader = (GarriVel.ThermalControls.Communication.PID0x519.Classes.PersistentDataReaderClass)((GarriVel.ThermalControls.Communication.Core.ThermalControlsCapableDeviceBase)device).PersistentDataReader;
+            API api = reader.API;
+            reader.API = null;
+            Assert.Equal(ThermalConfiguration.ERROR_NA_BIOS_READ_FAILED, device.ThermalConfiguration);
+            reader.API = api;
+            Assert.Equal(ThermalConfiguration.SystemPerformance | ThermalConfiguration.CoolOrQuiet, device.ThermalConfiguration);
         }
 
         public void CommandContainer()
