@@ -113,16 +113,13 @@ namespace GarriVel.Tests {
             Assert.True(afterReset.Count(r => r == "0513 out 02 06 00 00 00 00 00 00 00") >= 4);
         }
 
-        [System.Runtime.InteropServices.DllImport("libgarrivel-board.so")]
-        static extern int GarriVelBoardOpenLists();
-
         /// <summary>A search for a board, found or not, and a rescan on a plug event free the device list they ask for.</summary>
         [Fact]
         public void EverySearchForABoardFreesItsDeviceList() {
             Assert.True(new MasterIOBoard.Communication.PID0x513.Hid().FindDevice(0x187C, 0x513));
             Assert.False(new MasterIOBoard.Communication.PID0x513.Hid().FindDevice(0x187C, 0x600));
             Assert.NotEqual(0, MasterIOBoard.Communication.PID0x513.Hid.ReportHidDeviceInserted());
-            Assert.True(Suite.WaitUntil(() => GarriVelBoardOpenLists() == 0, 2000));
+            Assert.True(Suite.WaitUntil(() => ThermalBoards.OpenLists() == 0, 2000));
         }
 
         /// <summary>Runs the action on the API of the 0x519 board, plugged in for the while.</summary>

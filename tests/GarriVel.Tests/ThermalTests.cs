@@ -443,6 +443,10 @@ namespace GarriVel.Tests
         [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardPlug")]
         public static extern void Plug(int pid, int plugged);
 
+        /// <summary>How many SetupAPI device lists the suite asked for and has not freed.</summary>
+        [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardOpenLists")]
+        public static extern int OpenLists();
+
         [DllImport("libgarrivel-board.so", EntryPoint = "GarriVelBoardSet")]
         static extern void GarriVelBoardSet(int pid, int chassis, int thermal);
 
